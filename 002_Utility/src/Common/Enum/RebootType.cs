@@ -1,0 +1,10 @@
+using System;
+
+namespace Utility.Enum
+{
+    public enum RebootType
+    {
+        None,
+        Reboot
+    }
+}

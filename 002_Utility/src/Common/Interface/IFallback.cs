@@ -1,0 +1,14 @@
+using System.ServiceModel;
+
+namespace Utility.Interfaces
+{
+/// <summary>
+/// Interface for communication to FallbackService
+/// </summary>
+    [ServiceContract]
+    public interface IFallback
+    {
+        [OperationContract]
+        void Stop();
+    }
+}

@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace App.Views
+{
+    public sealed partial class EmptyControl : UserControl
+    {
+        public EmptyControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

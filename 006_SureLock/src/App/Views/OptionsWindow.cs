@@ -1,0 +1,10 @@
+namespace App.Views
+{
+    public sealed partial class OptionsWindow : CenteredWindowBase
+    {
+        public OptionsWindow()
+        {
+            InitializeComponent();
+        }
+    }
+}

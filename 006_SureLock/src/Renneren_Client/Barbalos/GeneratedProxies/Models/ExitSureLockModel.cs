@@ -1,0 +1,6 @@
+namespace SureLockWin8.Model
+{
+    class ExitSureLockModel
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace KioskShell
+{
+    public sealed partial class PasswordPromptControl : DialogBase
+    {
+        public PasswordPromptControl()
+        {
+            InitializeComponent();
+            passwordBox.Focus();
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.ComponentModel;
+using Microsoft.Win32;
+
+namespace KioskShell
+{
+    public sealed partial class DisplaySettingsWatcher : DialogBase
+    {
+        public DisplaySettingsWatcher()
+        {
+            InitializeComponent();
+            SystemEvents.DisplaySettingsChanging += OnDisplaySettingsChanging;
+        }
+
+        private void OnDisplaySettingsChanging(object e, EventArgs x)
+        {
+            RefreshBackground();
+        }      
+
+        private void VirtualKeyboardWindow_Closing(object e, CancelEventArgs x)
+        {
+            SystemEvents.DisplaySettingsChanging -= OnDisplaySettingsChanging;
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using Microsoft.Win32;
+using System.ComponentModel;
+using System.Windows.Controls;
+
+namespace App.Views
+{
+    /// <summary>
+    /// Interaction logic for UnlockWindow.xaml
+    /// </summary>
+    public sealed partial class UnlockWindow : CenteredWindowBase2
+    {
+        #region Constructors
+        public UnlockWindow()
+        {
+            InitializeComponent();
+            SystemEvents.DisplaySettingsChanging += SystemEvents_DisplaySettingsChanging;
+            CenterOnScreen2();
+            InputBox.Focus();
+        }
+        #endregion
+
+        #region Events
+        void SystemEvents_DisplaySettingsChanging(object sender, System.EventArgs e)
+        {
+            CenterOnScreen2();
+        }
+
+        private void Window_Closing(object sender, CancelEventArgs e)
+        {
+            SystemEvents.DisplaySettingsChanging -= SystemEvents_DisplaySettingsChanging;
+        }
+        #endregion
+
+    }
+}

@@ -1,0 +1,90 @@
+using System;
+using System.Windows;
+using SureLockWin8.Model;
+using SureLockWin8.Common;
+using System.Windows.Input;
+using Utility.Common;
+using SureLockWin8.Interfaces;
+
+namespace SureLockWin8.ViewModel
+{
+    public class ApplicationPasswordViewModel : ViewModelBase,IClosable
+    {
+        public ApplicationPasswordViewModel(RootModel rm)
+        {
+            baseModel = rm;
+        }
+        public string Password { get; set; }
+       
+        public event PasswordDelegate OnOKClick;
+        public delegate void PasswordDelegate(string password);
+        public Visibility DefaultVisibility
+        {
+            get 
+            {
+                return System.Windows.Visibility.Hidden;
+            }
+        }
+        public Visibility KeyVisibility
+        {
+            get
+            {
+                return System.Windows.Visibility.Collapsed;
+            }
+        }
+        private ICommand ok;
+        private ICommand cancel;
+        public ICommand OK
+        {
+            get
+            {
+                if (ok == null)
+                {
+                    ok = new RelayCommand((param) =>
+                    {
+                        OnOK();
+                    });
+                }
+                return ok;
+            }
+
+        }
+        public ICommand Cancel
+        {
+            get
+            {
+                if (cancel == null)
+                {
+                    cancel = new RelayCommand((param) =>
+                    {
+                        OnCancel();
+                    });
+                }
+                return cancel;
+            }
+        }
+        private void OnCancel()
+        {
+            SureLockUtils.SetPasswordPrompt(false,false);
+            Close();
+        }
+        private void OnOK()
+        {
+            
+                if (OnOKClick != null)
+                {
+                    OnOKClick(this.Password);
+                }
+                Close();
+        }
+       
+        private void Close()
+        {
+            Taskbar.HideKeyboard();
+            SureLockUtils.SetHomeScreen(true);
+            if(RequestClose!=null)
+                RequestClose(this, null);
+        }
+        public event EventHandler<EventArgs> RequestClose;
+    }
+}

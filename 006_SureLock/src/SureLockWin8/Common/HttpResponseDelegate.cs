@@ -1,0 +1,4 @@
+namespace SureLockWin8.Common
+{
+    public delegate void HttpResponseDelegate(string result);
+}

@@ -1,0 +1,4 @@
+namespace SureLockWin8.Pipe
+{
+    public delegate void DelegateMessage(string Reply);
+}
