@@ -10,8 +10,8 @@ namespace Utility.Logger
     public class Logger
     {
         #region Variables & properties
-        private static string _message = "Message";
-        private static string _debug = "Debug";
+        private static string _message = Path.Combine(Path.GetTempPath(), "SureLock_ServiceLog.txt");
+        private static string _debug = Path.Combine(Path.GetTempPath(), "SureLock_DiagnosticsLog.txt");
         #endregion
         public static void LogMessage(string message)
         {

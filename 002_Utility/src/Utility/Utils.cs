@@ -1,6 +1,4 @@
-using Microsoft.CSharp.RuntimeBinder;
 using Microsoft.Win32;
-using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

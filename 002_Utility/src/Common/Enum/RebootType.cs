@@ -5,6 +5,7 @@ namespace Utility.Enum
     public enum RebootType
     {
         None,
-        Reboot
+        Reboot,
+        Soft = Reboot
     }
 }

@@ -28,7 +28,7 @@ namespace Utility.License
                 throw new FormatException(StringLookup.bx(-1712101482));
             }
             Month = isDecrementRequired ? mm - 1 : mm;
-            if (Month < 0 && Month > 11)
+            if (Month < 0 || Month > 11)
             {
                 throw new FormatException(StringLookup.bx(-1712101444));
             }

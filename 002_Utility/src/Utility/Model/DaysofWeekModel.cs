@@ -17,6 +17,8 @@ namespace Utility.Model
         private bool _saturday;
         #endregion
 
+        public DaysofWeekModel() { }
+
         public DaysofWeekModel(
             bool sunday,
             bool monday,

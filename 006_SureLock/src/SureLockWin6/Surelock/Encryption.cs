@@ -3,7 +3,7 @@ using System.Text;
 using System.Security.Cryptography;
 using System.Security;
 
-namespace SureLockWin8.Common
+namespace Utility.Common
 {  
     public class MD5
     {
