@@ -149,7 +149,8 @@ namespace Utility.License
                 {
                     keyInfo = VerifyWithNativeDll(LicKey, MacWifi, MacBluetooth, GUID);
                 }
-                keyInfo.expiryDate.Month = keyInfo.expiryDate.Month + 1;
+                if (keyInfo.expiryDate != null)
+                    keyInfo.expiryDate.Month = keyInfo.expiryDate.Month + 1;
                 return keyInfo;
             }
             catch (Exception ex)
