@@ -1,3 +1,5 @@
+using RegistrySettings;
+using Start_Kiosk.Views.User_Control;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -16,21 +18,21 @@ namespace StartKiosk
         {
             if (IsVisible)
             {
-                this.UserNameText.Text = Navigator.GetMainWindow().LoginPage.UserNameBox.Text;
+                this.UserNameText.Text = SettingsWindow.GetInstance().Credentials.username.Text;
             }
         }
 
         private void BackButton_Click(object sender, RoutedEventArgs e)
         {
-            if (Navigator.GetLoginPage().ClearFieldsCheckBox.IsChecked == true)
+            if (SettingsWindow.GetCredentials().ClearFieldsCheckBox.IsChecked == true)
             {
-                Navigator.GetLoginPage().UserNameBox.Clear();
-                Navigator.GetLoginPage().PasswordBox.Clear();
-                Navigator.GetLoginPage().ServerBox.Clear();
+                SettingsWindow.GetCredentials().username.Clear();
+                SettingsWindow.GetCredentials().password.Clear();
+                SettingsWindow.GetCredentials().domainTextBox.Clear();
             }
 
-            Navigator.GetOptionsPage().Visibility = Visibility.Hidden;
-            Navigator.GetLoginPage().Visibility = Visibility.Visible;
+            SettingsWindow.GetOptions().Visibility = Visibility.Hidden;
+            SettingsWindow.GetCredentials().Visibility = Visibility.Visible;
         }
 
         private void CloseButton_Click(object sender, RoutedEventArgs e)
@@ -40,11 +42,11 @@ namespace StartKiosk
 
         private void StartButton_Click(object sender, RoutedEventArgs e)
         {
-            string u = Navigator.GetLoginPage().UserNameBox.Text;
-            string p = Navigator.GetLoginPage().PasswordBox.Password;
-            string s = Navigator.GetLoginPage().DomainBox.Text;
-            bool c = Navigator.GetOptionsPage().OptionCheckBox.IsChecked == true;
-            bool f = Navigator.GetOptionsPage().StartOptionCheckBox.IsChecked == true;
+            string u = SettingsWindow.GetCredentials().username.Text;
+            string p = SettingsWindow.GetCredentials().password.Password;
+            string s = SettingsWindow.GetCredentials().domainTextBox.Text;
+            bool c = SettingsWindow.GetOptions().OptionCheckBox.IsChecked == true;
+            bool f = SettingsWindow.GetOptions().StartOptionCheckBox.IsChecked == true;
 
             SessionSettings.Apply(u, p, s, c, f);
 
@@ -67,7 +69,7 @@ namespace StartKiosk
         {
             if (!SessionSettings.TrySetOption(t))
             {
-                MessageWindow.Show(Strings.Get(1064379907), true);
+                CustomDialog.Show(Strings.Get(1064379907), true);
             }
         }
     }

@@ -5,6 +5,8 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using Utility;
+using Start_Kiosk.Views.User_Control;
+using StartKiosk;
 
 namespace RegistrySettings
 {
@@ -32,12 +34,12 @@ namespace RegistrySettings
             return instance;
         }
 
-        public static CredentialsPanel GetCredentials()
+        public static LoginScreen GetCredentials()
         {
             return instance.Credentials;
         }
 
-        public static OptionsPanel GetOptions()
+        public static OptionsPage GetOptions()
         {
             return instance.Options;
         }
@@ -62,16 +64,16 @@ namespace RegistrySettings
                 displayKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64)
                                         .OpenSubKey(StringTable.bn(1835064846));
                 var accountKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(StringTable.bn(1835064939));
-                var isAdmin = accountKey.GetValue(StringTable.bn(1835065259)).ToString();
+                var isAdmin = accountKey.GetValue(StringTable.bn(1835065259), string.Empty).ToString();
                 accountKey.Close();
 
                 if (isAdmin.Equals(StringTable.bn(1835065290)))
                 {
-                    this.Options.radAdmin.IsChecked = false;
+                    this.Options.OptionCheckBox.IsChecked = false;
                 }
                 else if (isAdmin.Equals(StringTable.bn(1835065298)))
                 {
-                    this.Options.radAdmin.IsChecked = true;
+                    this.Options.OptionCheckBox.IsChecked = true;
                 }
 
                 if (displayKey == null)
@@ -88,25 +90,25 @@ namespace RegistrySettings
                 }
                 else
                 {
-                    var prefixValue = displayKey.GetValue(StringTable.bn(1835064460));
+                    var prefixValue = displayKey.GetValue(StringTable.bn(1835064460), string.Empty);
                     if (prefixValue != (object)"")
                     {
                         prefixText = prefixValue.ToString();
 
-                        this.Credentials.tbDBPrefix.Text = prefixText;
+                        this.Credentials.username.Text = prefixText;
                     }
 
-                    var storedPassword = displayKey.GetValue(StringTable.bn(1835064919));
+                    var storedPassword = displayKey.GetValue(StringTable.bn(1835064919), string.Empty);
                     if (storedPassword != (object)"")
                     {
                         passwordValue = storedPassword;
                         try
                         {
-                            this.Credentials.txtPasswordBoxForDB.Password = PasswordCrypto.dg(passwordValue.ToString(), true);
+                            this.Credentials.password.Password = PasswordCrypto.dg(passwordValue.ToString(), true);
                         }
                         catch (Exception)
                         {
-                            this.Credentials.txtPasswordBoxForDB.Password = passwordValue.ToString();
+                            this.Credentials.password.Password = passwordValue.ToString();
                         }
                     }
 
@@ -116,22 +118,22 @@ namespace RegistrySettings
                         commandValue = reg_dbcmd;
                         if (reg_dbcmd.ToString().Equals(StringTable.bn(1835064206), StringComparison.InvariantCultureIgnoreCase))
                         {
-                            this.Options.radDBcmd.IsChecked = true;
+                            this.Options.StartOptionCheckBox.IsChecked = true;
                         }
                         else
                         {
-                            this.Options.radDBcmd.IsChecked = false;
+                            this.Options.StartOptionCheckBox.IsChecked = false;
                         }
                     }
 
-                    var dbserver = displayKey.GetValue(StringTable.bn(1835064920)).ToString().ToLower();
+                    var dbserver = displayKey.GetValue(StringTable.bn(1835064920), string.Empty).ToString().ToLower();
                     if (dbserver.ToString().Equals(StringTable.bn(1835064894)) || string.IsNullOrEmpty(dbserver.ToString()) || dbserver.Equals(System.Environment.MachineName.ToLower()))
                     {
-                        this.Credentials.txtDBHost.Text = Environment.MachineName;
+                        this.Credentials.domainTextBox.Text = Environment.MachineName;
                     }
                     else
                     {
-                        this.Credentials.txtDBHost.Text = dbserver.ToUpper();
+                        this.Credentials.domainTextBox.Text = dbserver.ToUpper();
                     }
 
                     displayKey.Close();

@@ -1,3 +1,4 @@
+using RegistrySettings;
 using Start_Kiosk.Views.User_Control;
 using System;
 using System.Windows;
@@ -19,14 +20,14 @@ namespace Start_Kiosk.Views.User_Control
         public static void ShowCustomDialog()
         {
             CustomDialog customDialog = new CustomDialog();
-            customDialog.Owner = (Window)MainWindow.getMainWindow();
+            customDialog.Owner = SettingsWindow.GetInstance();
             customDialog.ShowDialog();
         }
 
         public static void Show(String message)
         {
             CustomDialog customDialog = new CustomDialog();
-            customDialog.Owner = (Window)MainWindow.getMainWindow();
+            customDialog.Owner = SettingsWindow.GetInstance();
             customDialog.ErrorMessageTextBlock.Text = message;
             customDialog.ShowDialog();
         }
@@ -34,7 +35,7 @@ namespace Start_Kiosk.Views.User_Control
         public static void Show(String message, Boolean isError)
         {
             CustomDialog customDialog = new CustomDialog();
-            customDialog.Owner = (Window)MainWindow.getMainWindow();
+            customDialog.Owner = SettingsWindow.GetInstance();
             if(!isError)
             {
                 customDialog.ErrorRun.Text = "Error: ";

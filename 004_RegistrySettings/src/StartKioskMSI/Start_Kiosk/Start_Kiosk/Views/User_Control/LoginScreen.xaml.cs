@@ -1,6 +1,6 @@
 using Start_Kiosk.Code;
 using Start_Kiosk.Code.File_Operations;
-using Start_Kiosk.Code.Logger;
+using RegistrySettings;
 using Start_Kiosk.Code.Model;
 using Start_Kiosk.Views.User_Control;
 using System;
@@ -10,6 +10,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
 using System.Windows.Threading;
+using Utility.Logger;
 using static Start_Kiosk.Code.UserManagement;
 
 namespace Start_Kiosk.Views.User_Control
@@ -32,7 +33,7 @@ namespace Start_Kiosk.Views.User_Control
                 this.verifyPassword.Visibility = Visibility.Hidden;
                 this.domainTextBox.Visibility = Visibility.Visible;
                 this.ValidateButtonText.Text = "Validate";
-                MainWindow.getMainWindow().InitProperties();
+                SettingsWindow.GetInstance().LoadRegistrySettings();
             }
         }
 
@@ -155,9 +156,9 @@ namespace Start_Kiosk.Views.User_Control
 
         internal void showStartKioskScreen()
         {
-            MainWindow mainWindow = Application.Current.MainWindow as MainWindow;
-            mainWindow.LoginScreenUserControlInMainScreen.Visibility = Visibility.Hidden;
-            mainWindow.StartKioskScreenControlInMainScreen.Visibility = Visibility.Visible;
+            SettingsWindow mainWindow = Application.Current.MainWindow as SettingsWindow;
+            mainWindow.Credentials.Visibility = Visibility.Hidden;
+            mainWindow.Options.Visibility = Visibility.Visible;
         }
 
 
