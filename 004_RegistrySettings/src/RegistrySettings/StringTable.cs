@@ -10,7 +10,7 @@ namespace RegistrySettings
     {
         private static readonly Dictionary<int, string> strings = new Dictionary<int, string>
         {
-            { 1835064986, "src/RegistrySettings/SettingsWindow.xaml" },
+            { 1835064986, "/src/RegistrySettings/SettingsWindow.xaml" },
             { 1835064963, "Start" },
             { 1835064983, "Reboot" },
             { 1835064846, @"SOFTWARE\selriRen\Start Kiosk" },
