@@ -730,5 +730,10 @@ namespace Utility
                 Logger.Logger.LogException(ex);
             }
         }
+
+        public static string GetURL(WebsiteSettingsModel website)
+        {
+            return website == null ? null : GetURL(website.URL, website.Type);
+        }
     }
 }

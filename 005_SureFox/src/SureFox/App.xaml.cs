@@ -5,7 +5,7 @@ using System.Reflection;
 using SureFox.Code.Logger;
 using System.Diagnostics;
 using SureFox.Code;
-using Utility.Utils;
+using Utility;
 using Utility.Model;
 namespace SureFox
 {
@@ -14,7 +14,6 @@ namespace SureFox
     /// </summary>
     public partial class App : Application
     {
-        public static string SettingsPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\SureLock.settings";
         protected override void OnStartup(StartupEventArgs e)
         {
             Logger.LogMessage("++OnStartup");
@@ -23,7 +22,7 @@ namespace SureFox
 
                 string hwnd = e.Args[0];
                 string mode = e.Args[1];
-                if (File.Exists(SettingsPath))
+                if (File.Exists(SureFox.Code.Settings.SettingsPath))
                 {
                     DeviceLicense license = new DeviceLicense();
                     bool isValidDevice = license.IsValid();

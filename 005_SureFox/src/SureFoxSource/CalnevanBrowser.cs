@@ -1,6 +1,4 @@
 using mshtml;
-using SHDocVw;
-using SureFox.Code.Interfaces;
 using SureFox.View;
 using System;
 using System.Runtime.InteropServices;

@@ -129,7 +129,7 @@ namespace SureFox.Code
             for (int i = 0; i < MacWifiList.Count; i++)
             {
                 string mac = MacWifiList[i];
-                if (IsLicenseValid(mac, DeviceIDType.NicMAC))
+                if (IsLicenseValid(mac, DeviceIDType.WIFI_MAC))
                 {
                     IsLicensed = true;
                     break;
@@ -141,7 +141,7 @@ namespace SureFox.Code
                 for (int i = 0; i < MacBluetoothList.Count; i++)
                 {
                     string mac = MacBluetoothList[i];
-                    if (IsLicenseValid(mac, DeviceIDType.BluetoothMAC))
+                    if (IsLicenseValid(mac, DeviceIDType.BT_MAC))
                     {
                         IsLicensed = true;
                         break;
@@ -151,7 +151,7 @@ namespace SureFox.Code
 
             if (!IsLicensed)
             {
-                IsLicensed = IsLicenseValid(GUID, DeviceIDType.SureLockGUID);
+                IsLicensed = IsLicenseValid(GUID, DeviceIDType.GUID);
             }
         }
 
@@ -163,15 +163,15 @@ namespace SureFox.Code
 
             switch (deviceIDType)
             {
-                case DeviceIDType.NicMAC:
+                case DeviceIDType.WIFI_MAC:
                     mac = deviceID;
                     break;
 
-                case DeviceIDType.BluetoothMAC:
+                case DeviceIDType.BT_MAC:
                     bluetoothMac = deviceID;
                     break;
 
-                case DeviceIDType.SureLockGUID:
+                case DeviceIDType.GUID:
                     surelockGUID = deviceID;
                     break;
             }

@@ -14,6 +14,10 @@ namespace SureFox.Code
     public class Settings
     {
         /// <summary>
+        /// SureLock's settings file, beside SureFox.exe (kept out of App so that no WPF type is loaded to read it).
+        /// </summary>
+        public static string SettingsPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\SureLock.settings";
+        /// <summary>
         /// Gets or sets the IsLicensed.
         /// </summary>
         private bool IsLicensed { get; set; }
@@ -82,9 +86,9 @@ namespace SureFox.Code
         {
             try
             {
-                if (File.Exists(App.SettingsPath))
+                if (File.Exists(SettingsPath))
                 {
-                    XDocument xDocument = XDocument.Load(App.SettingsPath);
+                    XDocument xDocument = XDocument.Load(SettingsPath);
                     var browserSettings = xDocument.Root.Descendants().Where(x => x.Name == "BrowserSettings").FirstOrDefault();
                     if (browserSettings != null)
                     {
@@ -107,9 +111,9 @@ namespace SureFox.Code
         /// </summary>
         public ObservableCollection<WebsiteSettingsModel> GetAllowedWebsites(bool visible = false)
         {
-            if (File.Exists(App.SettingsPath))
+            if (File.Exists(SettingsPath))
             {
-                XDocument xDocument = XDocument.Load(App.SettingsPath);
+                XDocument xDocument = XDocument.Load(SettingsPath);
                 var allowedWebsites = xDocument.Root.Descendants().Where(x => x.Name == "allowedWebsites").FirstOrDefault();
                 var surelockSettings = xDocument.Root.Descendants().Where(x => x.Name == "SureLockSettings").FirstOrDefault();
                 if (allowedWebsites != null)
@@ -139,13 +143,32 @@ namespace SureFox.Code
         }
 
         /// <summary>
+        /// Get the blocked websites (the first two when unlicensed)
+        /// </summary>
+        public ObservableCollection<BlockedUrlSettingsModel> GetBlockedWebsites()
+        {
+            if (File.Exists(SettingsPath))
+            {
+                XDocument xDocument = XDocument.Load(SettingsPath);
+                var blockedWebsites = xDocument.Root.Descendants().Where(x => x.Name == "blockedWebsites").FirstOrDefault();
+                if (blockedWebsites != null)
+                {
+                    XmlSerializer xmlSerializer = new XmlSerializer(typeof(ObservableCollection<BlockedUrlSettingsModel>), new XmlRootAttribute("blockedWebsites"));
+                    var websites = xmlSerializer.Deserialize(blockedWebsites.CreateReader()) as ObservableCollection<BlockedUrlSettingsModel>;
+                    return IsLicensed ? websites : new ObservableCollection<BlockedUrlSettingsModel>(websites.Take(2));
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
         /// Get Password Taps
         /// </summary>
         public static int GetPasswordCount()
         {
-            if (File.Exists(App.SettingsPath))
+            if (File.Exists(SettingsPath))
             {
-                XDocument xDocument = XDocument.Load(App.SettingsPath);
+                XDocument xDocument = XDocument.Load(SettingsPath);
                 var numberOfTaps = xDocument.Root.Descendants().Where(x => x.Name == "NumberOfTaps").FirstOrDefault();
                 if (numberOfTaps != null)
                 {

@@ -582,6 +582,34 @@ namespace SureFox.View
             Logger.LogMessage("--SetupWndProc");
         }
 
+        /// <summary>
+        /// Hook the COM events of the current browser that the WinForms WebBrowser does not raise
+        /// </summary>
+        private void HookSpecialEvents()
+        {
+            try
+            {
+                var webBrowser = GetCurrentBrowser();
+                if (webBrowser == null)
+                {
+                    return;
+                }
+                if (webBrowser.ActiveXInstance == null)
+                {
+                    webBrowser.CreateControl();
+                }
+                SureFoxBrowser = (SHDocVw.WebBrowser)webBrowser.ActiveXInstance;
+                new ComAwareEventInfo(typeof(IWebBrowserEvents), "NewWindow3").AddEventHandler(SureFoxBrowser, new DWebBrowserEvents2_NewWindow3EventHandler(SureFoxBrowser_NewWindow3));
+                new ComAwareEventInfo(typeof(IWebBrowserEvents), "FileDownload").AddEventHandler(SureFoxBrowser, new DWebBrowserEvents2_FileDownloadEventHandler(SureFoxBrowser_FileDownload));
+                new ComAwareEventInfo(typeof(IWebBrowserEvents), "CommandStateChange").AddEventHandler(SureFoxBrowser, new DWebBrowserEvents2_CommandStateChangeEventHandler(SureFoxBrowser_CommandStateChange));
+                new ComAwareEventInfo(typeof(IWebBrowserEvents), "NavigateError").AddEventHandler(SureFoxBrowser, new DWebBrowserEvents2_NavigateErrorEventHandler(SureFoxBrowser_NavigateError));
+            }
+            catch (Exception ex)
+            {
+                Logger.LogException(ex);
+            }
+        }
+
         void SureFoxBrowser_FileDownload(bool ActiveDocument, ref bool Cancel)
         {
             if (TabBrowsing)
@@ -799,7 +827,7 @@ namespace SureFox.View
                 SetTabTitle(Title);
 
                 if (!string.IsNullOrWhiteSpace(Title) 
-                    && !ApplicationConstants.Protocols.Any(x => Title.StartsWith(x))
+                    && !SureFox.Code.Common.ApplicationConstants.Protocols.Any(x => Title.StartsWith(x))
                     && TitleBar
                     && !NavigationURL && urlBlocking != null && urlBlocking.IsAllowed(webBrowser.Url))
                 {
@@ -1218,7 +1246,7 @@ namespace SureFox.View
                         switch (website.Icon)
                         {
                             case IconType.Default:
-                                if (website.Type != URLType.Default)
+                                if (website.Type != URLType.FILE)
                                 {
                                     // Use API to download fav icon
                                     var faviconURL = new Uri(string.Format("http://www.google.com/s2/favicons?domain={0}", website.URL));

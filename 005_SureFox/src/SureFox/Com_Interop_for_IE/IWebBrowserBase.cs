@@ -5,13 +5,13 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
-[ComImport, Guid("0002DF05-0000-0000-C000-000000000046"), DefaultMember("#=zQFhbd9M="), TypeIdentifier]
+[ComImport, Guid("0002DF05-0000-0000-C000-000000000046"), DefaultMember("Name"), TypeIdentifier]
 public interface IWebBrowserBase : IWebBrowser
 {
     [SpecialName]
     void _VtblGap1_29();
     [DispId(0)]
-    string DefaultValue { [return: MarshalAs(UnmanagedType.BStr)][MethodImpl(MethodImplOptions.InternalCall), DispId(0)] get; }
+    string Name { [return: MarshalAs(UnmanagedType.BStr)][MethodImpl(MethodImplOptions.InternalCall), DispId(0)] get; }
 }
 
 

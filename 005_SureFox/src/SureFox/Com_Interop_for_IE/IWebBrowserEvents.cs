@@ -8,14 +8,14 @@ public interface IWebBrowserEvents
 {
     [SpecialName]
     void _VtblGap1_4();
-    event CommandStateChangeHandler CommandStateChange;
+    event SHDocVw.DWebBrowserEvents2_CommandStateChangeEventHandler CommandStateChange;
     [SpecialName]
     void _VtblGap2_46();
-    event FileDownloadHandler FileDownload;
-    event NavigateErrorHandler NavigateError;
+    event SHDocVw.DWebBrowserEvents2_FileDownloadEventHandler FileDownload;
+    event SHDocVw.DWebBrowserEvents2_NavigateErrorEventHandler NavigateError;
     [SpecialName]
     void _VtblGap3_8();
-    event NewWindow3Handler NewWindow3;
+    event SHDocVw.DWebBrowserEvents2_NewWindow3EventHandler NewWindow3;
 }
 
 

@@ -5,10 +5,10 @@ using Utility.Model;
 
 public sealed class UrlFilter
 {
-    private SettingsLoader settingsLoader;
+    private SureFox.Code.Settings settingsLoader;
     public UrlFilter(bool showBlockingUI)
     {
-        settingsLoader = new SettingsLoader(showBlockingUI);
+        settingsLoader = new SureFox.Code.Settings(showBlockingUI);
     }
 
     public bool IsUrlAllowed(Uri uri)
@@ -16,8 +16,8 @@ public sealed class UrlFilter
         bool returnValue = false;
 
         var url = uri.ToString();
-        ObservableCollection<WebsiteSettingsModel> webList = settingsLoader.LoadWebsites(false);
-        ObservableCollection<BlockedUrlSettingsModel> blockedList = settingsLoader.LoadBlockedUrls(false);
+        ObservableCollection<WebsiteSettingsModel> webList = settingsLoader.GetAllowedWebsites(false);
+        ObservableCollection<BlockedUrlSettingsModel> blockedList = settingsLoader.GetBlockedWebsites();
 
         var hostNameEntered = uri.Host;
         try
@@ -40,7 +40,7 @@ public sealed class UrlFilter
                     if (uri.IsFile)
                     {
                         var localfileName = uri.LocalPath;
-                        if (!wURL.Replace("file://", string.Empty).Equals(localfileName, StringComparison.InvariantCultureIgnoreCase))
+                        if (!wURL.Replace("file:///", string.Empty).Equals(localfileName, StringComparison.InvariantCultureIgnoreCase))
                         {
                             continue;
                         }
@@ -82,7 +82,7 @@ public sealed class UrlFilter
                             if (websiteItem.AllowSubDomains)
                             {
                                 if (string.IsNullOrWhiteSpace(hostNameEntered) || string.IsNullOrWhiteSpace(webSiteHost) ||
-                                    !hostNameEntered.EndsWith(webSiteHost))
+                                    !(hostNameEntered.Equals(webSiteHost, StringComparison.InvariantCultureIgnoreCase) || hostNameEntered.EndsWith("." + webSiteHost, StringComparison.InvariantCultureIgnoreCase)))
                                 {
                                     continue;
                                 }
@@ -104,7 +104,7 @@ public sealed class UrlFilter
         }
         catch (Exception ex)
         {
-            AppLogger.LogException(ex);
+            SureFox.Code.Logger.Logger.LogException(ex);
         }
 
         return returnValue;
@@ -114,7 +114,7 @@ public sealed class UrlFilter
     {
         bool returnValue = true;
         var url = uri.ToString();
-        ObservableCollection<BlockedUrlSettingsModel> blockedList = settingsLoader.LoadBlockedUrls(false);
+        ObservableCollection<BlockedUrlSettingsModel> blockedList = settingsLoader.GetBlockedWebsites();
 
         var hostNameEntered = uri.Host;
         foreach (var blockedURL in blockedList)
@@ -124,7 +124,7 @@ public sealed class UrlFilter
             if (uri.IsFile)
             {
                 var fileName = uri.LocalPath;
-                if (!bURL.Replace("file://", string.Empty).Equals(fileName, StringComparison.InvariantCultureIgnoreCase))
+                if (!bURL.Replace("file:///", string.Empty).Equals(fileName, StringComparison.InvariantCultureIgnoreCase))
                 {
                     continue;
                 }
@@ -146,7 +146,7 @@ public sealed class UrlFilter
                     }
 
                     if (!string.IsNullOrWhiteSpace(hostNameEntered) && !string.IsNullOrWhiteSpace(websiteHost) &&
-                        hostNameEntered.EndsWith(websiteHost))
+                        (hostNameEntered.Equals(websiteHost, StringComparison.InvariantCultureIgnoreCase) || hostNameEntered.EndsWith("." + websiteHost, StringComparison.InvariantCultureIgnoreCase)))
                     {
                         returnValue = false;
                         break;

@@ -8,7 +8,7 @@ namespace SureFox.Code.Common
     {
         #region Variable Region
 
-        public HTMLDOMEvent HTMLDOMEventHandler;
+        public HtmlEventHandler HTMLDOMEventHandler;
 
         /// <summary>
         /// Represents the current DOM Document.

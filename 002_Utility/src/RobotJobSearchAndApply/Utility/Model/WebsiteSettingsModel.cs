@@ -119,7 +119,7 @@ namespace Utility.Model
             set { fontSize = value; }
         }
 
-        ImageSource iconProp;
+        object iconProp;
         [XmlIgnore]
         public ImageSource IconProp
         {
@@ -127,7 +127,7 @@ namespace Utility.Model
             {
                 if (iconProp == null)
                     return new BitmapImage(new Uri("/images/Download.png", UriKind.RelativeOrAbsolute));
-                return iconProp;
+                return (ImageSource)iconProp;
             }
 
             set

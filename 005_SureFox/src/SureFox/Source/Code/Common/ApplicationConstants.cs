@@ -3,11 +3,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using SureFox.Code.BusinesObjects;
-using SureFox.Code.Configuration;
-using SureFox.Code.BusinessLogic;
 using System.Windows.Threading;
-using SureFox.Code.FileOperations;
 using Utility;
 using System.Windows.Media.Animation;
 
