@@ -75,7 +75,7 @@ namespace SureFox.Code
                     {
                         object licKey = licenseRegistry.GetValue("LicKey");
                         object renewKey = licenseRegistry.GetValue("RenewKey");
-                        string activationCode = licenseRegistry.GetValue("ActivationCode").ToString();
+                        string activationCode = licenseRegistry.GetValue("ActivationCode")?.ToString();
 
                         if (renewKey != null)
                         {
