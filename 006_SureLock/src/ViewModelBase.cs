@@ -315,11 +315,5 @@ public abstract class ViewModelBase : IChangeTracking, INotifyPropertyChanged, I
 
 	public delegate void IntHandler(int msgID);
 
-	public delegate void ActionItemHandler(ActionItem item);
-
 	public delegate void StringPairHandler(string cmd, string argument);
-
-	public delegate void ActionItemTargetHandler(ActionItem item, ActionTarget target);
-
-	public delegate void ActionItemSourceHandler(ActionItem item, ActionSource source);
 }

@@ -9,6 +9,7 @@ namespace Utility
     {
         Binary,
         String,
-        Document
+        Document,
+        XML
     }
 }

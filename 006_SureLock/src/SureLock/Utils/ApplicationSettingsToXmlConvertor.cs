@@ -126,7 +126,7 @@ static class AppHelpers
             writer.WriteCData(payloadXmlData);
 
             writer.WriteEndElement();
-            writer.WriteElementString(StringTable.rq(-586880505), machineDetails.OS);
+            writer.WriteElementString(StringTable.rq(-586880505), machineDetails.OperatingSystem);
             writer.WriteElementString(StringTable.rq(-586880043), machineDetails.Model);
             if (settingsModel.isLicensed)
             {
@@ -186,7 +186,7 @@ static class AppHelpers
 
             writer.WriteStartElement(StringTable.rq(-586880011));
             writer.WriteElementString(StringTable.rq(-586890080), filePath);
-            writer.WriteElementString(StringTable.rq(-586880505), machineDetails.OS);
+            writer.WriteElementString(StringTable.rq(-586880505), machineDetails.OperatingSystem);
             writer.WriteElementString(StringTable.rq(-586880043), machineDetails.Model);
 
             if (settingsModel.isLicensed)
@@ -612,7 +612,7 @@ static class AppHelpers
     /// <returns>Result of the check</returns>
     public static bool IsWindows8OrLater()
     {
-        var minSppVersion = new Version(6, 2, 9200, 0);
+        var minSppVersion = new System.Version(6, 2, 9200, 0);
         if (Environment.OSVersion.Platform == PlatformID.Win32NT)
         {
             if (Environment.OSVersion.Version >= minSppVersion)

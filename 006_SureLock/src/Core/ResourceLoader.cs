@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Texts of the licence messages, by resource key.
+/// </summary>
+public static class ResourceLoader
+{
+    private static readonly Dictionary<string, string> strings = new Dictionary<string, string>
+    {
+        { "KeyHeaderText", "License Key" },
+        { "KeyCongrats", "Congratulations! SureLock is activated." },
+        { "KeyErrorGeneric", "The license key is not valid (error code {0})." },
+        { "KeyErrorInvalidOrExpired", "The license key is invalid or has expired." },
+        { "LicenseStatusErrorHeader", "Activation Error" },
+        { "FailureCallActivationError", "Could not reach the activation server. Please make sure device has internet connectivity." },
+        { "CallDeactivationError", "Could not reach the deactivation server. Please make sure device has internet connectivity." },
+        { "DeactStatusHeader", "Deactivation" },
+    };
+
+    public static string GetString(string key)
+    {
+        return strings[key];
+    }
+}
