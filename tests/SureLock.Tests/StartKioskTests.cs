@@ -12,7 +12,7 @@ namespace SureLock.Tests
         public void Start_RunsSureLockStartBesideIt_AndRebootAlsoRestartsWindows()
         {
             // SureLockAPI sends "Start Kiosk.exe Start" and "Start Kiosk.exe Start Reboot"
-            Assert.Equal(new[] { "Start", "Reboot" }, new[] { StringTable.bn(1835064963), StringTable.bn(1835064983) });
+            Assert.Equal(new[] { "Start", "Reboot" }, new[] { RegistrySettings.StringTable.bn(1835064963), RegistrySettings.StringTable.bn(1835064983) });
 
             var start = Assert.Single(StartupOptions.Commands(false));
             Assert.Equal(Path.Combine(Path.GetDirectoryName(typeof(StartupOptions).Assembly.Location), "SureLock.exe"), start.FileName);
@@ -40,12 +40,12 @@ namespace SureLock.Tests
             using (var account = key.CreateSubKey("Account"))
             {
                 SessionSettings.Save(key, account, "kiosk", "secret", "DOMAIN", true, false);
-                Assert.Equal("kiosk", key.GetValue(StringTable.bn(1835064460)));
-                Assert.Equal("secret", PasswordCrypto.dg((string)key.GetValue(StringTable.bn(1835064919)), true));
-                Assert.Equal("DOMAIN", key.GetValue(StringTable.bn(1835064920)));
+                Assert.Equal("kiosk", key.GetValue(RegistrySettings.StringTable.bn(1835064460)));
+                Assert.Equal("secret", PasswordCrypto.dg((string)key.GetValue(RegistrySettings.StringTable.bn(1835064919)), true));
+                Assert.Equal("DOMAIN", key.GetValue(RegistrySettings.StringTable.bn(1835064920)));
                 // the window checks the option on "1" and the start option on "True"
-                Assert.Equal(StringTable.bn(1835065298), account.GetValue(StringTable.bn(1835065259)));
-                Assert.Equal("False", key.GetValue(StringTable.bn(1835064878)));
+                Assert.Equal(RegistrySettings.StringTable.bn(1835065298), account.GetValue(RegistrySettings.StringTable.bn(1835065259)));
+                Assert.Equal("False", key.GetValue(RegistrySettings.StringTable.bn(1835064878)));
             }
             Registry.CurrentUser.DeleteSubKeyTree(@"Software\SureLock.Tests");
         }
