@@ -16,5 +16,6 @@ namespace Utility.Common
         public const string DeactivationServerUrl = "http://localhost/surelock/deactivate";
         public const string CloudGetSettingsUrl = "http://localhost/surelock/cloud/getsettings";
         public static readonly string[] FileAssociationApp = { "rundll32.exe", "explorer.exe" };
+        public const string MINIMIZE_PasswordKey = "sfsen";
     }
 }

@@ -22,3 +22,30 @@ public sealed class VersionInfo
         return System.Windows.Forms.Application.ProductVersion;
     }
 }
+
+namespace SureLockWin8.SureLockApi
+{
+    // The ISureLock host (net.pipe://localhost/selriren/surelockapi) is the job of the SureLockAPI host.
+    public static class SureLockApiListener
+    {
+        public static void InitListener()
+        {
+        }
+    }
+}
+
+namespace SureLockWin8.ViewModel
+{
+    // The network settings window's view model comes with the network settings job; the home screen forwards USB
+    // modem arrival/removal to it.
+    public class NetworkSettingsViewModel
+    {
+        public void DeviceArrived()
+        {
+        }
+
+        public void deviceRemoved()
+        {
+        }
+    }
+}

@@ -105,6 +105,10 @@ public static class StringTable
         { -586890097, ":\\" },
         { -586890108, "Resources\\Unlocked.ico" },
         { -586890120, ";" },
+        { -586907071, "Please enter the passcode." },
+        { -586907039, "The password has been reset." },
+        { -586906979, "Invalid passcode." },
+        { -586882713, "sfsen" },
     };
 
     public static string rq(int id) { return strings[id]; }

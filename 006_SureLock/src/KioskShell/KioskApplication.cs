@@ -12,7 +12,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Diagnostics;
 
 namespace KioskShell {
-    public sealed class KioskApplication : Application {
+    public sealed partial class KioskApplication : Application {
         private RootModel rootModel;
         private string settingsPath;
         public static il SharedSession = null;
@@ -24,14 +24,14 @@ namespace KioskShell {
                 ab.tf();
             }
 
-            settingsPath = ci.bbi(string.Empty);
+            settingsPath = AppHelpers.ResolveSettingsPath(string.Empty);
             string result = string.Empty;
             try {
                 if (!string.IsNullOrEmpty(settingsPath) && File.Exists(settingsPath))
                     result = File.ReadAllText(settingsPath);
 
                 if (!string.IsNullOrEmpty(result)) {
-                    rootModel = nb.ezg(settingsPath);
+                    rootModel = SettingsLoader.LoadSettings(settingsPath);
                 } else {
                     rootModel = new RootModel(true);
                 }
@@ -111,7 +111,7 @@ namespace KioskShell {
                     mainWindow.OnWindowHandleReady(hwnd);
                     viewModel.dqh(hwnd);
                     mainWindow.Show();
-                    ci.bbr();
+                    AppHelpers.RegisterDriveMenuEntries();
                     Utils.SetBrowserRegistry(false, ResourceKeys.rl(2096601835));
                 } else if (args.Args[0].Equals(ResourceKeys.rl(2096601758)) && args.Args.Length == 2) {
                     string msg = args.Args[1];
@@ -123,7 +123,7 @@ namespace KioskShell {
                     string msg = args.Args[1];
                     string msg1 = args.Args[2];
                     string retMsg = al.zj(rootModel, msg, msg1);
-                    ci.bbh(this.rootModel, string.Empty, false);
+                    AppHelpers.SaveModelToFile(this.rootModel, string.Empty, false);
                     Win32.AttachConsole(-1);
                     Console.WriteLine(retMsg);
                     this.Shutdown(0);
@@ -135,8 +135,8 @@ namespace KioskShell {
                             object pcName = registryKey.GetValue(ResourceKeys.rl(2096601721));
                             registryKey.Close();
                             if (passcode != null && passcode.ToString() != string.Empty && usrName != null && pcName != null) {
-                                je temp = new je(this.rootModel);
-                                temp.dka(passcode.ToString(), usrName.ToString(), pcName.ToString(), true);
+                                ActivationService temp = new ActivationService(this.rootModel);
+                                temp.Deactivate(passcode.ToString(), usrName.ToString(), pcName.ToString(), true);
                             }
                         }
                     }
@@ -161,23 +161,12 @@ namespace KioskShell {
             Logger.LogMessage(ResourceKeys.rl(2096601568) + args.Exception.StackTrace);
         }
 
-        [DebuggerNonUserCode]
-        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        public void LoadMainResources() {
-            if (this.contentLoaded) {
-                return;
-            }
-            this.contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri((string)ResourceKeys.rl(2096601492), System.UriKind.Relative);
-            Application.LoadComponent(this, resourceLocater);
-        }
-
         [STAThread]
         [DebuggerNonUserCode]
         [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
         public static void Main() {
             KioskApplication temp = new KioskApplication();
-            temp.LoadMainResources();
+            temp.InitializeComponent();
             int exitCode = temp.Run();
         }
     }

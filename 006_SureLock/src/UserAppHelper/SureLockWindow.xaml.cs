@@ -11,7 +11,6 @@ using System.Windows.Interop;
 using Microsoft.Win32;
 using SureLockWin8.Model;
 using SureLockWin8.SureLockApi;
-using SureLockWin8.View;
 using SureLockWin8.ViewModel;
 using Utility.Common;
 using Utility.Logger;
@@ -305,8 +304,8 @@ public sealed partial class MainWindow : Window
 			wv = new WebBrowser();
 			wv.IsWebBrowserContextMenuEnabled = false;
 			wv.ScriptErrorsSuppressed = true;
-			ScriptBridge wvEvent = new ScriptBridge();
-			wvEvent.clickHandler = LaunchApp;
+			EventSource wvEvent = new EventSource();
+			wvEvent.AddHandler(LaunchApp);
 			wv.ObjectForScripting = wvEvent;
 		}
 		catch (Exception ex)
@@ -482,8 +481,8 @@ public sealed partial class MainWindow : Window
 		this.AddShellEventOneHandler(viewModel.applicationStarted);
 		this.AddShellEventTwoHandler(viewModel.suspendInputLockProcess);
 		this.AddShellEventCustomHandler(viewModel.resumeInputLockProcess);
-		this.menuPanel.addProxyBackHandler(viewModel.LaunchAppsFromWebPage);
-		this.menuPanel.addProxyForwardHandler(viewModel.denyKeyBoardShortCuts);
+		this.menuPanel.AddActionHandler(viewModel.LaunchAppsFromWebPage);
+		this.menuPanel.AddItemMovedHandler(viewModel.denyKeyBoardShortCuts);
 		this.AddVolumeMaskHandler(viewModel.newDeviceAttached);
 		this.AddNetworkChangedHandler(viewModel.updateNetworkStatus);
 		viewModel.hasCustomViewStateChanged(showCustomView);
@@ -507,8 +506,8 @@ public sealed partial class MainWindow : Window
 		this.RemoveShellEventOneHandler(viewModel.applicationStarted);
 		this.RemoveShellEventTwoHandler(viewModel.suspendInputLockProcess);
 		this.RemoveShellEventCustomHandler(viewModel.resumeInputLockProcess);
-		this.menuPanel.removeProxyBackHandler(viewModel.LaunchAppsFromWebPage);
-		this.menuPanel.removeProxyForwardHandler(viewModel.denyKeyBoardShortCuts);
+		this.menuPanel.RemoveActionHandler(viewModel.LaunchAppsFromWebPage);
+		this.menuPanel.RemoveItemMovedHandler(viewModel.denyKeyBoardShortCuts);
 		this.RemoveVolumeMaskHandler(viewModel.newDeviceAttached);
 		this.RemoveNetworkChangedHandler(viewModel.updateNetworkStatus);
 		viewModel.removeCustomViewStateChange(showCustomView);
@@ -717,7 +716,7 @@ public sealed partial class MainWindow : Window
 		{
 			if (System.Windows.Application.Current != null && System.Windows.Application.Current.Windows.Count > 0)
 			{
-				SettingsWindow window = System.Windows.Application.Current.Windows.OfType<SettingsWindow>().FirstOrDefault();
+				Window window = System.Windows.Application.Current.Windows.OfType<Window>().FirstOrDefault(w => w.DataContext is NetworkSettingsViewModel);
 				if (window != null)
 				{
 					NetworkSettingsViewModel networkViewModel = window.DataContext as NetworkSettingsViewModel;
@@ -740,7 +739,7 @@ public sealed partial class MainWindow : Window
 		{
 			if (System.Windows.Application.Current != null && System.Windows.Application.Current.Windows.Count > 0)
 			{
-				SettingsWindow window = System.Windows.Application.Current.Windows.OfType<SettingsWindow>().FirstOrDefault();
+				Window window = System.Windows.Application.Current.Windows.OfType<Window>().FirstOrDefault(w => w.DataContext is NetworkSettingsViewModel);
 				if (window != null)
 				{
 					NetworkSettingsViewModel networkViewModel = window.DataContext as NetworkSettingsViewModel;

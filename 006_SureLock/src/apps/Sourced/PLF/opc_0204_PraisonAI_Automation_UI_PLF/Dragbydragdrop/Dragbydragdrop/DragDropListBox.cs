@@ -275,8 +275,8 @@ namespace App.Views
             if (currWindow != null)
             {
                 bool ssEnableDoubleClick = false;
-                if (currWindow.DataContext != null && currWindow.DataContext is MainViewModel)
-                    ssEnableDoubleClick = (currWindow.DataContext as MainViewModel).ckv.ssModel.EnableDoubleClick;
+                if (currWindow.DataContext != null && currWindow.DataContext is KioskShell.ShellViewModel)
+                    ssEnableDoubleClick = (currWindow.DataContext as KioskShell.ShellViewModel).bll.ssModel.EnableDoubleClick;
 
                 if (ssEnableDoubleClick && this.SelectedItem != null)
                 {
@@ -330,8 +330,8 @@ namespace App.Views
                 if (currWindow != null)
                 {
                     bool ssEnableDoubleClick = true;
-                    if (currWindow.DataContext != null && currWindow.DataContext is MainViewModel)
-                        ssEnableDoubleClick = (currWindow.DataContext as MainViewModel).ckv.ssModel.EnableDoubleClick;
+                    if (currWindow.DataContext != null && currWindow.DataContext is KioskShell.ShellViewModel)
+                        ssEnableDoubleClick = (currWindow.DataContext as KioskShell.ShellViewModel).bll.ssModel.EnableDoubleClick;
 
                     if (!ssEnableDoubleClick && this.SelectedItem != null)
                     {
@@ -425,7 +425,7 @@ namespace App.Views
         {
             if (dragAdorner != null)
             {
-                dragAdorner.dys();
+                dragAdorner.Detach();
                 dragAdorner = null;
             }
         }
@@ -620,7 +620,7 @@ namespace App.Views
             }
             if (dragAdorner != null)
             {
-                dragAdorner.dyr(e.X - dragStartPoint.X + dragOffset.X, e.Y - dragStartPoint.Y + dragOffset.Y);
+                dragAdorner.Reposition(e.X - dragStartPoint.X + dragOffset.X, e.Y - dragStartPoint.Y + dragOffset.Y);
             }
         }
     }

@@ -1,0 +1,272 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.NetworkInformation;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Input;
+using SureLockWin8.Model;
+using Utility.Common;
+using Utility.Logger;
+using Utility.Model;
+
+namespace KioskShell
+{
+    /// <summary>
+    /// The home screen: tiles of the allowed applications and websites, and the shell events of KioskShell.MainWindow.
+    /// </summary>
+    public sealed class ShellViewModel : ViewModelBase
+    {
+        private RootModelHandler mainWindowCallback;
+        private Action<bool> customViewChanged;
+        private IntPtr shellHandle;
+
+        public ShellViewModel(RootModel model)
+        {
+            rootModel = model;
+            HomeScreenItems = new ObservableCollection<object>(GetVisibleApps().Cast<object>().Concat(GetVisibleWebsites()));
+            model.Refreshed += (sender, e) => mainWindowCallback?.Invoke(rootModel);
+        }
+
+        public RootModel bll { get { return rootModel; } }
+
+        public ObservableCollection<object> HomeScreenItems { get; private set; }
+
+        private ApplicationSettingsModel[] GetVisibleApps()
+        {
+            var apps = rootModel.allowedAppsModel.allowedapps.Take(GetAllowedAppCount());
+            return apps.Where(app => !app.HideIconOnHomeScreen).ToArray();
+        }
+
+        // The order that SureFox's "SureFox.exe <index> 0" counts in (Settings.GetAllowedWebsites(true)).
+        private WebsiteSettingsModel[] GetVisibleWebsites()
+        {
+            var sites = rootModel.allowedWebsitesModel.allowedWebsites.Take(GetAllowedWebsiteCount());
+            return sites.Where(site => !site.HideURL).ToArray();
+        }
+
+        public void dqh(IntPtr handle)
+        {
+            shellHandle = handle;
+        }
+
+        public void MainWindowCallbackCall(RootModelHandler handler)
+        {
+            mainWindowCallback = handler;
+        }
+
+        public void hasCustomViewStateChanged(Action<bool> handler) { customViewChanged += handler; }
+
+        public void removeCustomViewStateChange(Action<bool> handler) { customViewChanged -= handler; }
+
+        public void OnMainWindowLoaded()
+        {
+            UpdateAppOnFirstStart();
+            startLockDown(true);
+        }
+
+        public void LaunchPageNavigation(object sender, EventArgs e)
+        {
+            OnPropertyChanged("HomeScreenItems");
+        }
+
+        /// <summary>
+        /// Starts the applications marked "launch at startup".
+        /// </summary>
+        public void UpdateAppOnFirstStart()
+        {
+            foreach (ApplicationSettingsModel app in GetVisibleApps().Where(app => app.LaunchAtStarup))
+            {
+                StartApplication(app);
+            }
+        }
+
+        public void startLockDown(bool start)
+        {
+            if (start && !rootModel.ssModel.EnableTaskbar)
+            {
+                DisplayManager.byf();
+            }
+            Watchdog.WatchdogInstance.StartWatchdog();
+        }
+
+        /// <summary>
+        /// A tile (or the custom home page) asks for an application or a website.
+        /// </summary>
+        public void LaunchAppsFromWebPage(object item)
+        {
+            var app = item as ApplicationSettingsModel;
+            if (app != null)
+            {
+                if (string.IsNullOrEmpty(app.Password))
+                {
+                    StartApplication(app);
+                }
+                else
+                {
+                    AskPassword(MD5.DecryptString(app.Password, ApplicationConstants.MINIMIZE_PasswordKey), () => StartApplication(app));
+                }
+                return;
+            }
+            var site = item as WebsiteSettingsModel;
+            int index = Array.IndexOf(GetVisibleWebsites(), site);
+            if (site != null && index >= 0)
+            {
+                StartProcess(Path.Combine(ExeFolder(), SureLockConstants.SUREFOX_EXE), index + " 0", null);
+            }
+        }
+
+        private static string ExeFolder()
+        {
+            return Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+        }
+
+        private void StartApplication(ApplicationSettingsModel app)
+        {
+            StartProcess(app.ExePath, app.Parameter, app.WorkingDirectory, app.RunAsAdmin);
+        }
+
+        private static void StartProcess(string path, string arguments, string workingDirectory, bool runAsAdmin = false)
+        {
+            try
+            {
+                var info = new ProcessStartInfo(path, arguments ?? string.Empty) { UseShellExecute = true };
+                if (!string.IsNullOrWhiteSpace(workingDirectory)) info.WorkingDirectory = workingDirectory;
+                if (runAsAdmin) info.Verb = "runas";
+                Process.Start(info);
+            }
+            catch (Exception ex)
+            {
+                Logger.LogException(ex);
+            }
+        }
+
+        /// <summary>
+        /// Asks a password in Views.PasswordWindow3; Enter with the right password runs onSuccess.
+        /// </summary>
+        private static void AskPassword(string password, Action onSuccess)
+        {
+            var window = new Views.PasswordWindow3();
+            window.PasswordInput.KeyDown += (sender, e) =>
+            {
+                if (e.Key == Key.Enter)
+                {
+                    bool ok = window.PasswordInput.Password == password;
+                    window.Close();
+                    if (ok) onSuccess(); else Toast.ShowToast(StringTable.rq(-586906979));
+                }
+                else if (e.Key == Key.Escape)
+                {
+                    window.Close();
+                }
+            };
+            window.Show();
+            window.Activate();
+            window.PasswordInput.Focus();
+        }
+
+        /// <summary>
+        /// N taps: the admin password, then the settings (their window comes with the settings job).
+        /// </summary>
+        public void enterSetting()
+        {
+            AskPassword(MD5.DecryptString(rootModel.ssModel.Password, StringTable.rq(-586882713)), () =>
+            {
+                Logger.LogMessage("ShellViewModel - admin password given");
+                OpenSettings?.Invoke(this, EventArgs.Empty);
+            });
+        }
+
+        /// <summary>
+        /// Raised when the admin password was given; the settings window's job handles it.
+        /// </summary>
+        public static event EventHandler OpenSettings;
+
+        /// <summary>
+        /// Tiles moved on the home screen: the new order is saved when icon relocation is on.
+        /// </summary>
+        public void denyKeyBoardShortCuts(int from, int to)
+        {
+            if (!rootModel.ssModel.IconRelocation || from == to || from < 0 || to < 0 || to >= HomeScreenItems.Count) return;
+            HomeScreenItems.Move(from, to);
+            for (int i = 0; i < HomeScreenItems.Count; i++)
+            {
+                if (HomeScreenItems[i] is ApplicationSettingsModel) ((ApplicationSettingsModel)HomeScreenItems[i]).Position = i;
+                else ((WebsiteSettingsModel)HomeScreenItems[i]).Position = i;
+            }
+            AppHelpers.SaveModelToFile(rootModel, string.Empty, false);
+        }
+
+        public void showMainWindow()
+        {
+            Window window = Application.Current.MainWindow;
+            window.Show();
+            window.Activate();
+        }
+
+        // SureFox (WM_COPYDATA 42) asks for the home screen.
+        public void launcherPageNotification(object sender, EventArgs e)
+        {
+            showMainWindow();
+        }
+
+        // WM_COPYDATA 43: the network returned; the network window comes with the network settings job.
+        public void launchNetwork(bool show)
+        {
+            Logger.LogMessage("ShellViewModel - network state changed");
+        }
+
+        // Shell hook HSHELL_WINDOWCREATED: the Task Manager is closed.
+        public void applicationStarted(IntPtr hwnd)
+        {
+            uint processId;
+            Win32.GetWindowThreadProcessId(hwnd, out processId);
+            try
+            {
+                Process process = Process.GetProcessById((int)processId);
+                if (process.ProcessName.Equals("Taskmgr", StringComparison.InvariantCultureIgnoreCase))
+                {
+                    process.Kill();
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.LogException(ex);
+            }
+        }
+
+        // HSHELL_WINDOWDESTROYED: an application closed, the home screen comes back.
+        public void suspendInputLockProcess(IntPtr hwnd)
+        {
+            if (Application.Current.MainWindow.IsVisible)
+            {
+                Application.Current.MainWindow.Activate();
+            }
+        }
+
+        // HSHELL_RUDEAPPACTIVATED: nothing to do for an allowed application.
+        public void resumeInputLockProcess(IntPtr hwnd)
+        {
+        }
+
+        // APPCOMMAND volume up / down / mute (volume control comes with the taskbar's audio job).
+        public void minimizeMainWindow() { Logger.LogMessage("ShellViewModel - volume key"); }
+
+        public void restoreMainWindow() { Logger.LogMessage("ShellViewModel - volume key"); }
+
+        public void rotateMainWindow() { Logger.LogMessage("ShellViewModel - volume key"); }
+
+        // A USB volume arrived (drive mask).
+        public void newDeviceAttached(int mask)
+        {
+            Logger.LogMessage(string.Format("ShellViewModel - USB volume arrived, mask {0}", mask));
+        }
+
+        public void updateNetworkStatus(object sender, NetworkAvailabilityEventArgs e)
+        {
+            Logger.LogMessage("ShellViewModel - network state changed");
+        }
+    }
+}
