@@ -1,4 +1,4 @@
-using System.Runtime.Serialization;
+using System.IO;
 using SureLockWin8.Model;
 using Utility.Common;
 using Utility.Model;
@@ -6,15 +6,36 @@ using Xunit;
 
 namespace SureLock.Tests
 {
-    // RootModel holds Utility.Model.WebsiteSettingsModel, whose ImageSource member does not load under Mono:
-    // the model is made without its constructor here, with the settings the verbs use.
     public class SureLockStartTests
     {
         private static RootModel ModelWithSettings()
         {
-            var model = (RootModel)FormatterServices.GetUninitializedObject(typeof(RootModel));
-            model.ssModel = new SureLockSettingsModel();
-            return model;
+            return new RootModel(true);
+        }
+
+        // SettingsLoader.LoadSettings and AppHelpers.SaveModelToFile read the screen size through WPF, which Mono lacks:
+        // the file goes through ObjectXMLSerializer<RootModel>, as both of them do.
+        [Fact]
+        public void SettingsFile_KeepsAppsAndWebsites_AndSureFoxReadsThem()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            var model = new RootModel(true);
+            model.allowedAppsModel.allowedapps.Add(new ApplicationSettingsModel { Label = "Notepad", ExePath = @"C:\Windows\notepad.exe" });
+            model.allowedWebsitesModel.allowedWebsites.Add(new WebsiteSettingsModel { Name = "Example", URL = "example.com", Type = URLType.HTTPS });
+            Utility.ObjectXMLSerializer<RootModel>.Save(model, path, Utility.SerializedFormat.XML, false);
+            try
+            {
+                RootModel loaded = Utility.ObjectXMLSerializer<RootModel>.Load(path);
+                Assert.Equal("Notepad", Assert.Single(loaded.allowedAppsModel.allowedapps).Label);
+                Assert.Equal("example.com", Assert.Single(loaded.allowedWebsitesModel.allowedWebsites).URL);
+
+                SureFox.Code.Settings.SettingsPath = path;
+                Assert.Equal("Example", Assert.Single(new SureFox.Code.Settings(false).GetAllowedWebsites()).Name);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
         }
 
         [Fact]

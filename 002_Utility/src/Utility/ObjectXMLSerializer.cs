@@ -33,7 +33,7 @@ namespace Utility
             }
             if (!string.IsNullOrEmpty(path))
             {
-                File.WriteAllText(path, xml);
+                File.WriteAllText(path, xml, System.Text.Encoding.Unicode);
             }
             return xml;
         }
