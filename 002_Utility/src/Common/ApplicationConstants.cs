@@ -12,10 +12,13 @@ namespace Utility.Common
         public const string Name = "Name";
         public const string RegKeySentToServer = "RegKeySentToServer";
         public const string FreeUpgradeDate = "FreeUpgradeDate";
-        public const string ActivationServerUrl = "http://localhost/surelock/activate";
-        public const string DeactivationServerUrl = "http://localhost/surelock/deactivate";
-        public const string CloudGetSettingsUrl = "http://localhost/surelock/cloud/getsettings";
+        public static string ActivationServerUrl { get { return ServerUrl + "/surelock/activate"; } }
+        public static string DeactivationServerUrl { get { return ServerUrl + "/surelock/deactivate"; } }
+        public static string CloudGetSettingsUrl { get { return ServerUrl + "/surelock/cloud/getsettings"; } }
         public static readonly string[] FileAssociationApp = { "rundll32.exe", "explorer.exe" };
         public const string MINIMIZE_PasswordKey = "sfsen";
+        // Licence and cloud settings servers: this machine (stubs/ serves them), or the address set here.
+        public static string ServerUrl = "http://localhost";
+        public static string CloudPutSettingsUrl { get { return ServerUrl + "/surelock/cloud/putsettings"; } }
     }
 }

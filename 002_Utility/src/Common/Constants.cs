@@ -38,5 +38,6 @@ namespace Utility.Common
         public const string EXE_EXTENSION = ".exe";
         public const string ON_SCREEN_KEYBOARD_PATH = @"C:\Windows\System32\osk.exe";
         public const string TOUCH_KEYBOARD_PATH = @"C:\Program Files\Common Files\microsoft shared\ink\TabTip.exe";
+        public const string DefaultSettingPath = @"C:\Users";
     }
 }

@@ -45,9 +45,7 @@ public sealed class SqliteEventLog
         {
             var command =
                 new SQLiteCommand(
-                    "UPDATE AllowedApplicationTable SET STATUS = @exists, LASTSTATUSUPDATETIMESTAMP = @packageId" +
-                    " WHERE LASTSTATUSUPDATETIMESTAMP = @lastStatusUpdateTime" +
-                    " AND STATUS = 'yes';", liteConnection);
+                    "INSERT into CloudAccess values(NULL,@exists,@packageId,@lastStatusUpdateTime);", liteConnection);
             command.Parameters.AddWithValue("@exists", exists);
             command.Parameters.AddWithValue("@packageId", packageId);
             command.Parameters.AddWithValue("@lastStatusUpdateTime", lastStatusUpdateTime.ToString());
@@ -74,9 +72,7 @@ public sealed class SqliteEventLog
             liteConnection.Open();
             var command =
                    new SQLiteCommand(
-                       "UPDATE AllowedApplicationTable SET STATUS = 'yes', LASTSTATUSUPDATETIMESTAMP = @packageId" +
-                       " WHERE LASTSTATUSUPDATETIMESTAMP = @lastStatusUpdateTime AND STATUS = 'yes' AND AO_NAME = @agentName" +
-                       ";", liteConnection);
+                       "UPDATE CloudAccess set isimport=@packageId,timeat=@lastStatusUpdateTime where cloudid=@agentName;", liteConnection);
             command.Parameters.AddWithValue("@packageId", packageId);
             command.Parameters.AddWithValue("@lastStatusUpdateTime", DateTime.Now.ToString());
             command.Parameters.AddWithValue("@agentName", agentName);

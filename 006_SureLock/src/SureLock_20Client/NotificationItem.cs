@@ -53,12 +53,12 @@ public sealed class NotificationItem : ViewModelBase
     switch (pWorks.Kind)
     {
       case 0:
-        pWorks.SummaryProp = "Flushed Successfully " + nT;
+        pWorks.SummaryProp = "Exported " + nT;
         pWorks.IconProp = "../resource/images/granted.ico";
         break;
 
       case 1:
-        pWorks.SummaryProp = "Flushed Failed " + nT;
+        pWorks.SummaryProp = "Imported " + nT;
         pWorks.IconProp = "../resource/images/denied.ico";
         break;
 
@@ -73,9 +73,9 @@ public sealed class NotificationItem : ViewModelBase
   public ObservableCollection<NotificationItem> ReadItemsFromDatabase()
   {
     ObservableCollection<NotificationItem> pWorks = new ObservableCollection<NotificationItem>();
-    SQLiteConnection pCon = new SQLiteConnection("FlushHistory.db");
+    SQLiteConnection pCon = new SQLiteConnection(Utility.Database.SQLiteDBManager.LiteDBConnectionString);
     pCon.Open();
-    string query = "select * from FlushHistory order by ID desc";
+    string query = "select * from CloudAccess order by id desc";
     SQLiteCommand pComm = new SQLiteCommand(query, pCon);
     SQLiteDataReader pReader = pComm.ExecuteReader();
     pWorks.Clear();
@@ -96,9 +96,9 @@ public sealed class NotificationItem : ViewModelBase
     {
       ObservableCollection<NotificationItem> fInfo = new ObservableCollection<NotificationItem>();
       fInfo.Clear();
-      SQLiteConnection con = new SQLiteConnection("FlushHistory.db");
+      SQLiteConnection con = new SQLiteConnection(Utility.Database.SQLiteDBManager.LiteDBConnectionString);
       con.Open();
-      string query = "create table if not exists FlushHistory (ID int(2) primary key ASC,HomeURL varchar(255) not null, Status char(250), Time varchar(100));";
+      string query = StringTable.rq(-586906052);
       SQLiteCommand comm = new SQLiteCommand(query, con);
       SQLiteDataReader reader = comm.ExecuteReader();
       return fInfo;

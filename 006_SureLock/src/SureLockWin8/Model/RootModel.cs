@@ -96,6 +96,8 @@ namespace SureLockWin8.Model
                 key?.SetValue(StringTable.rq(-586881373), id, RegistryValueKind.DWord);
             }
         }
+
+        public KeyboardFilteringSettings keyboardFiltering = new KeyboardFilteringSettings();
     }
 
     [Serializable]

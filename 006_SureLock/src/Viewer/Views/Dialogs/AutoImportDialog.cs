@@ -6,7 +6,6 @@ using System.Windows.Interop;
 using Microsoft.Win32;
 using SureLockWin8.Model;
 using Utility.Common;
-using Utility.Service.UI;
 using System.IO;
 using Utility;
 public sealed class AutoImportDialog : ViewModelBase, IViewModel
@@ -273,7 +272,7 @@ private string fileNameValue;
         }
         catch (Exception ex)
         {
-            Logger.Logger.LogException(ex);
+            Utility.Logger.Logger.LogException(ex);
         }
     }
 }

@@ -33,7 +33,7 @@ public sealed class SubscriptionViewModel : ViewModelBase, IViewModel
     /// </summary>
     public bool IsSubscription
     {
-        get { return this.rootModel.LicKeyInfo != null && this.rootModel.LicKeyInfo.license_Type == Utility.Enum.LicenseType.Subscription; }
+        get { return this.rootModel.LicKeyInfo != null && this.rootModel.LicKeyInfo.license_Type == Utility.Enum.LicenseType.SUBSCRIPTION; }
     }
 
     private void OnActivateEventClicked()
