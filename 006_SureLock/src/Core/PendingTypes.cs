@@ -13,6 +13,11 @@ public sealed class WindowManager
     {
         Utility.Utils.HideKeyboard();
     }
+
+    // applies the taskbar settings to the taskbar window, which comes with the taskbar job
+    public static void HideAppsPanelAsync(SureLockWin8.Model.RootModel pRootModel)
+    {
+    }
 }
 
 public sealed class VersionInfo

@@ -15,6 +15,9 @@ public static class ResourceLoader
         { "FailureCallActivationError", "Could not reach the activation server. Please make sure device has internet connectivity." },
         { "CallDeactivationError", "Could not reach the deactivation server. Please make sure device has internet connectivity." },
         { "DeactStatusHeader", "Deactivation" },
+        { "ApplicationName", "SureLock" },
+        { "SingleAppMessage", "Single application mode is on: SureLock starts the only application of the home screen, and starts it again when it closes." },
+        { "BrowserSettingMessage", "Single application mode needs exactly one application or website on the home screen." },
     };
 
     public static string GetString(string key)

@@ -9,7 +9,11 @@ namespace Utility.Enum
 
     public enum WallpaperSize
     {
-        None
+        None,
+        // in the order of System.Windows.Media.Stretch, which the home screen gives the wallpaper
+        Fill,
+        Uniform,
+        UniformToFill
     }
 
     public enum IconType

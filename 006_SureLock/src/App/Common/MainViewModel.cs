@@ -58,11 +58,11 @@ public sealed class SingleAppModeViewModel : ViewModelBase, IViewModel
                 if (AppHelpers.HasSingleHiddenCategory(rootModel))
                 {
                     rootModel.singleAppModel.SingleAppMode = value;
-                    ShowMessage(ResourceUtil.GetString("SingleAppMessage"));
+                    ShowMessage(ResourceLoader.GetString("SingleAppMessage"));
                 }
                 else
                 {
-                    ShowMessage(ResourceUtil.GetString("BrowserSettingMessage"));
+                    ShowMessage(ResourceLoader.GetString("BrowserSettingMessage"));
                 }
             }
             else
@@ -84,7 +84,7 @@ public sealed class SingleAppModeViewModel : ViewModelBase, IViewModel
         {
             messageBox = value;
             messageBox.AddClosedHandler(message_box_Closed);
-            messageBox.Title = ResourceUtil.GetString("ApplicationName");
+            messageBox.Title = ResourceLoader.GetString("ApplicationName");
 
             OnPropertyChanged("messageBoxViewModel");
         }

@@ -1,4 +1,3 @@
-using SureLockWin8.Interfaces;
 using SureLockWin8.Model;
 using SureLockWin8.Utils;
 using System;
@@ -8,20 +7,20 @@ using Utility.Common;
 
 namespace SureLockWin8.ViewModel
 {
-    public class MouseSettingsViewModel : ViewModelBase, IClosable
+    public class MouseSchemeViewModel : ViewModelBase
     {
-        public event EventHandler<EventArgs> RequestClose;
+        public event EventHandler<EventArgs> Closed;
         private ICommand _ok;
         private ICommand _cancel;
 
         private ObservableCollection<string> _mouseSchemes = new ObservableCollection<string>();
         private int _currentScheme = -1;
 
-        public MouseSettingsViewModel(RootModel rm)
+        public MouseSchemeViewModel(RootModel rm)
         {
-            baseModel = rm;
+            rootModel = rm;
             InitMouseSchemes();
-            CurrentScheme = MouseSchemes.IndexOf(baseModel.ssModel.MouseScheme);
+            CurrentScheme = MouseSchemes.IndexOf(rootModel.ssModel.MouseScheme);
         }
 
         private void InitMouseSchemes()
@@ -81,7 +80,7 @@ namespace SureLockWin8.ViewModel
 
         private void OnOK()
         {
-            baseModel.ssModel.MouseScheme = MouseSchemes[CurrentScheme];
+            rootModel.ssModel.MouseScheme = MouseSchemes[CurrentScheme];
             Close();
         }
 
@@ -92,8 +91,8 @@ namespace SureLockWin8.ViewModel
 
         private void Close()
         {
-            if (RequestClose != null)
-                RequestClose(this, null);
+            if (Closed != null)
+                Closed(this, null);
         }
     }
 }

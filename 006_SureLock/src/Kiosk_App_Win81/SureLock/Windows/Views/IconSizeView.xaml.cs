@@ -380,7 +380,7 @@ public sealed class IconSizeViewModel2 : ViewModelBase
     /// </summary>
     private void showCustomIconSizeView()
     {
-        customIconSizeViewModel = new SettingsDialogViewModel(rootModel, Strings.kIconSizeStr, ViewType.Dashboard);
+        customIconSizeViewModel = new SettingsDialogViewModel(rootModel, Strings.kIconSizeStr, ViewType.IconSize);
         customIconSizeViewModel.Closed += OnCloseIconSizeClicked;
         customIconSizeViewVisible = Visibility.Visible;
         ParentEnabled = false;

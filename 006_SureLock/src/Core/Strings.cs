@@ -1,0 +1,7 @@
+/// <summary>
+/// Texts of SureLock's dialogs, by name.
+/// </summary>
+public static partial class Strings
+{
+    public const string kIconSizeStr = "Icon Size";
+}
