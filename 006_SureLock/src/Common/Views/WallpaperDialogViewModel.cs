@@ -134,7 +134,7 @@ public sealed class WallpaperDialogViewModel : ViewModelBase, IViewModel
         set
         {
             wallpaper = value;
-            OnPropertyChanged("PreviewImage");
+            OnPropertyChanged("Wallpaper");
         }
     }
 

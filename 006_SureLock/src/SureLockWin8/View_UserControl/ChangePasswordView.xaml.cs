@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using SureLockWin8.Properties;
 
 
 namespace SureLockWin8.View_UserControl
@@ -22,6 +21,18 @@ namespace SureLockWin8.View_UserControl
             if (Visibility == Visibility.Visible)
             {
                 FocusManager.SetFocusedElement(FocusManager.GetFocusScope(oldPassword), oldPassword);
+            }
+        }
+
+        // a PasswordBox's password cannot be bound: the view hands the three to its view model
+        private void OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            var viewModel = DataContext as ChangePasswordViewModel;
+            if (viewModel != null)
+            {
+                viewModel.OldPassword = oldPassword.Password;
+                viewModel.NewPassword = newPassword.Password;
+                viewModel.ConfirmationPassword = confirmation.Password;
             }
         }
     }

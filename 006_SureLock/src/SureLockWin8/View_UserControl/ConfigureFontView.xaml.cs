@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using SureLockWin8.Properties;
 
 namespace SureLockWin8.View_UserControl
 {

@@ -441,3 +441,15 @@ public sealed class IconSizeViewModel2 : ViewModelBase
 
     #endregion
 }
+
+namespace SureLockWin8.View_UserControl
+{
+    // the icon size dialog (IconSizeView.xaml), whose view model is IconSizeViewModel2
+    public partial class IconSizeView : UserControl
+    {
+        public IconSizeView()
+        {
+            InitializeComponent();
+        }
+    }
+}
