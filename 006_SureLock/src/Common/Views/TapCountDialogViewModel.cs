@@ -51,14 +51,22 @@ public sealed class TapCountDialogViewModel : ViewModelBase
     }
     private void OkButton()
     {
+        if (!ApplyTapCount())
+        {
+            System.Windows.MessageBox.Show(StringConstants.TapsErrorMessage, StringConstants.ErrorMessageHeader, MessageBoxButton.OK, MessageBoxImage.Error);
+        }
+    }
+
+    // Sets a tap count of 4 to 60 and closes (no WPF here); false when the text is no such number.
+    internal bool ApplyTapCount()
+    {
         int numOfTaps;
         try
         {
             numOfTaps = Int32.Parse(NumberOfTapsTextBox);
             if (numOfTaps < 4 || numOfTaps > 60)
             {
-                System.Windows.MessageBox.Show(StringConstants.TapsErrorMessage, StringConstants.ErrorMessageHeader, MessageBoxButton.OK, MessageBoxImage.Error);
-                return;
+                return false;
             }
             rootModel.ssModel.NumberOfTaps = numOfTaps;
             if (this.ClosingEvent != null)
@@ -66,10 +74,11 @@ public sealed class TapCountDialogViewModel : ViewModelBase
                 this.ClosingEvent(this, null);
                 WindowManager.HideTouchKeyboard();
             }
+            return true;
         }
         catch (Exception)
         {
-            System.Windows.MessageBox.Show(StringConstants.TapsErrorMessage, StringConstants.ErrorMessageHeader, MessageBoxButton.OK, MessageBoxImage.Error);
+            return false;
         }
     }
 

@@ -158,21 +158,28 @@ public sealed class WallpaperDialogViewModel : ViewModelBase, IViewModel
     }
     private void OkButton()
     {
+        string error = ApplyWallpaper();
+        if (error != null)
+        {
+            MessageBox.Show(error, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+        }
+    }
+
+    // Sets an existing image file as the wallpaper and closes (no WPF here); else gives the error to show.
+    internal string ApplyWallpaper()
+    {
         if (string.IsNullOrWhiteSpace(Wallpaper))
         {
-            MessageBox.Show("No image selected", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
-            return;
+            return "No image selected";
         }
         if (System.IO.File.Exists(Wallpaper))
         {
             rootModel.ssModel.Wallpaper = Wallpaper;
             rootModel.Refresh();
             CloseWindow();
+            return null;
         }
-        else
-        {
-            MessageBox.Show("Select a valid image file.", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
-        }
+        return "Select a valid image file.";
     }
 
     private RelayCommand cancel;

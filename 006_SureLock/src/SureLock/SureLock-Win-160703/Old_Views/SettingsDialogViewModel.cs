@@ -183,16 +183,8 @@ public sealed class SettingsDialogViewModel : ViewModelBase, IViewModel
             switch (ViewType)
             {
                 case Utility.Enum.ViewType.IconSize:
-                    Int32 iconValue = -1;
-                    var isInt = Int32.TryParse(CustomInputText, out iconValue);
                     int maxLimit = Convert.ToInt32(System.Windows.SystemParameters.PrimaryScreenWidth * .8);
-                    if (isInt && iconValue >= 12 && iconValue <= maxLimit)
-                    {
-                        rootModel.ssModel.IconSize = iconValue;
-                        SettingsLoader.PropagateIconSettings(ref rootModel);
-                        Close = true;  // close popup
-                    }
-                    else
+                    if (!SetIconSize(maxLimit))
                     {
                         System.Windows.MessageBox.Show(string.Format("Icon size should be number between 12 and {0}.", maxLimit),
                             "Surelock - error", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
@@ -282,6 +274,21 @@ public sealed class SettingsDialogViewModel : ViewModelBase, IViewModel
             AppHelpers.SaveModelToFile(rootModel, string.Empty, false);
             Done();
         }
+    }
+
+    // Sets an icon size of 12 to maxLimit (no WPF here); false when the text is no such number.
+    internal bool SetIconSize(int maxLimit)
+    {
+        Int32 iconValue = -1;
+        var isInt = Int32.TryParse(CustomInputText, out iconValue);
+        if (isInt && iconValue >= 12 && iconValue <= maxLimit)
+        {
+            rootModel.ssModel.IconSize = iconValue;
+            SettingsLoader.PropagateIconSettings(ref rootModel);
+            Close = true;  // close popup
+            return true;
+        }
+        return false;
     }
 
     private void cancelPressed(object obj)

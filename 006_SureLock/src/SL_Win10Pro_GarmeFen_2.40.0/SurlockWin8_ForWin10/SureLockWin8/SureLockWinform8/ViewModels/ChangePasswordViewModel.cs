@@ -96,8 +96,36 @@ public sealed class ChangePasswordViewModel : ViewModelBase, IViewModel
 
     private void ApplyPasswordChange()
     {
+        string error = this.CheckPasswords();
+        if (null == error)
+        {
+            Regex pwdPattern = new Regex(StringTable.rq(-586894431));
+            if (pwdPattern.IsMatch(this.NewPassword))
+            {
+                this.rootModel.ssModel.Password = MD5.EncryptString(this.NewPassword, StringTable.rq(-586882713));
+                MessageBox.Show(StringTable.rq(-586894836), StringTable.rq(-586894810), MessageBoxButton.OK, MessageBoxImage.Asterisk);
+            }
+            else
+            {
+                if (MessageBoxResult.Yes == MessageBox.Show(StringTable.rq(-586894800) + StringTable.rq(-586894606) + StringTable.rq(-586894997) + StringTable.rq(-586895005) + StringTable.rq(-586895287), StringTable.rq(-586894810), MessageBoxButton.YesNo, MessageBoxImage.Exclamation))
+                {
+                    this.rootModel.ssModel.Password = MD5.EncryptString(this.NewPassword, StringTable.rq(-586882713));
+                    MessageBox.Show(StringTable.rq(-586894836), StringTable.rq(-586894810), MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                }
+            }
+            this.RaiseSaved();
+        }
+        else
+        {
+            MessageBox.Show(error, StringTable.rq(-586882880), MessageBoxButton.OK, MessageBoxImage.Hand);
+        }
+        this.ClearFields();
+    }
+
+    // The checks of the entered passwords (no WPF here): the error to show, or null when the new password may be set.
+    internal string CheckPasswords()
+    {
         string oldPassword = null;
-        Regex pwdPattern = new Regex(StringTable.rq(-586894431));
         try
         {
             oldPassword = MD5.DecryptString(this.rootModel.ssModel.Password, StringTable.rq(-586882713));
@@ -112,40 +140,19 @@ public sealed class ChangePasswordViewModel : ViewModelBase, IViewModel
             this.OldPassword = string.Empty;
         }
 
-        if (this.OldPassword == oldPassword)
+        if (this.OldPassword != oldPassword)
         {
-            if (this.NewPassword == this.ConfirmationPassword)
-            {
-                if (null == this.NewPassword)
-                {
-                    this.NewPassword = string.Empty;
-                }
-
-                if (pwdPattern.IsMatch(this.NewPassword))
-                {
-                    this.rootModel.ssModel.Password = MD5.EncryptString(this.NewPassword, StringTable.rq(-586882713));
-                    MessageBox.Show(StringTable.rq(-586894836), StringTable.rq(-586894810), MessageBoxButton.OK, MessageBoxImage.Asterisk);
-                }
-                else
-                {
-                    if (MessageBoxResult.Yes == MessageBox.Show(StringTable.rq(-586894800) + StringTable.rq(-586894606) + StringTable.rq(-586894997) + StringTable.rq(-586895005) + StringTable.rq(-586895287), StringTable.rq(-586894810), MessageBoxButton.YesNo, MessageBoxImage.Exclamation))
-                    {
-                        this.rootModel.ssModel.Password = MD5.EncryptString(this.NewPassword, StringTable.rq(-586882713));
-                        MessageBox.Show(StringTable.rq(-586894836), StringTable.rq(-586894810), MessageBoxButton.OK, MessageBoxImage.Asterisk);
-                    }
-                }
-                this.RaiseSaved();
-            }
-            else
-            {
-                MessageBox.Show(StringTable.rq(-586895218), StringTable.rq(-586882880), MessageBoxButton.OK, MessageBoxImage.Hand);
-            }
+            return StringTable.rq(-586895214);
         }
-        else
+        if (this.NewPassword != this.ConfirmationPassword)
         {
-            MessageBox.Show(StringTable.rq(-586895214), StringTable.rq(-586882880), MessageBoxButton.OK, MessageBoxImage.Hand);
+            return StringTable.rq(-586895218);
         }
-        this.ClearFields();
+        if (null == this.NewPassword)
+        {
+            this.NewPassword = string.Empty;
+        }
+        return null;
     }
 
     public void ClearFields()
