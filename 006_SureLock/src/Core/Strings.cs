@@ -12,4 +12,5 @@ public static partial class Strings
     public static string EnterValidAutoImportFilePath { get { return "Please enter a valid file path or URL to import settings from."; } }
     public static string SpecifiedFileNotExists { get { return "The specified file does not exist."; } }
     public static string Error { get { return "Error"; } }
+    public const string kIconSizeStr = "Icon Size";
 }

@@ -380,7 +380,7 @@ public sealed class IconSizeViewModel2 : ViewModelBase
     /// </summary>
     private void showCustomIconSizeView()
     {
-        customIconSizeViewModel = new SettingsDialogViewModel(rootModel, Strings.kIconSizeStr, ViewType.Dashboard);
+        customIconSizeViewModel = new SettingsDialogViewModel(rootModel, Strings.kIconSizeStr, ViewType.IconSize);
         customIconSizeViewModel.Closed += OnCloseIconSizeClicked;
         customIconSizeViewVisible = Visibility.Visible;
         ParentEnabled = false;
@@ -440,4 +440,16 @@ public sealed class IconSizeViewModel2 : ViewModelBase
     }
 
     #endregion
+}
+
+namespace SureLockWin8.View_UserControl
+{
+    // the icon size dialog (IconSizeView.xaml), whose view model is IconSizeViewModel2
+    public partial class IconSizeView : UserControl
+    {
+        public IconSizeView()
+        {
+            InitializeComponent();
+        }
+    }
 }
