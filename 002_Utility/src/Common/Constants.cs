@@ -38,5 +38,14 @@ namespace Utility.Common
         public const string EXE_EXTENSION = ".exe";
         public const string ON_SCREEN_KEYBOARD_PATH = @"C:\Windows\System32\osk.exe";
         public const string TOUCH_KEYBOARD_PATH = @"C:\Program Files\Common Files\microsoft shared\ink\TabTip.exe";
+        // Screensaver media list (ScreensaverMediaPage)
+        public const string Duplicate_Media = "File already exists.";
+        public const string Msg_Title = "Error";
+        public const string Edit_Media_Error = "Please select a Media.";
+        public const string Edit_Selection_Error = "Please select only one Media.";
+        public const string Missing_Media = "Please add a Media.";
+        public const string RemoveSingle = "Do you want to delete the selected item?";
+        public const string RemovePlural = "Do you want to delete the selected items?";
+        public const string Confirm_Delete = "Confirmation";
     }
 }

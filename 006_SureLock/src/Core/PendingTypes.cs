@@ -1,6 +1,6 @@
 // Members that the built files call on classes whose files join the build with later jobs:
-// WindowManager is Core/ProductSettings/PowerSettingsHelper.cs (taskbar job), VersionInfo is in
-// Plugins/ScreensaverPlugin.cs (screensaver job). Each class here goes when its file is built.
+// WindowManager is Core/ProductSettings/PowerSettingsHelper.cs (taskbar job). Each class here goes when its
+// file is built.
 
 public sealed class WindowManager
 {
@@ -12,14 +12,6 @@ public sealed class WindowManager
     public static void HideTouchKeyboard()
     {
         Utility.Utils.HideKeyboard();
-    }
-}
-
-public sealed class VersionInfo
-{
-    public static string GetProductVersion()
-    {
-        return System.Windows.Forms.Application.ProductVersion;
     }
 }
 

@@ -65,6 +65,7 @@ namespace KioskShell
         {
             UpdateAppOnFirstStart();
             startLockDown(true);
+            SureLockWin8.View.ScreensaverTrigger.Start(rootModel);
         }
 
         public void LaunchPageNavigation(object sender, EventArgs e)
@@ -114,6 +115,7 @@ namespace KioskShell
             int index = Array.IndexOf(GetVisibleWebsites(), site);
             if (site != null && index >= 0)
             {
+                AnalyticsExporter.RecordLaunch(rootModel, site.Name, site.URL);
                 StartProcess(Path.Combine(ExeFolder(), SureLockConstants.SUREFOX_EXE), index + " 0", null);
             }
         }
@@ -125,6 +127,7 @@ namespace KioskShell
 
         private void StartApplication(ApplicationSettingsModel app)
         {
+            AnalyticsExporter.RecordLaunch(rootModel, app.Label, app.ExePath);
             StartProcess(app.ExePath, app.Parameter, app.WorkingDirectory, app.RunAsAdmin);
         }
 

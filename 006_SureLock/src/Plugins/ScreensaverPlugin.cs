@@ -529,6 +529,6 @@ public sealed class VersionInfo
 {
     public static string GetProductVersion()
     {
-        return global::System.Windows.Forms.Application.ProductVersion;
+        return System.Windows.Forms.Application.ProductVersion;
     }
 }

@@ -28,6 +28,11 @@ public sealed class ExportViewModel2 : ViewModelBase
         RefreshViewHeightWidth();
         Microsoft.Win32.SystemEvents.DisplaySettingsChanging += SystemEvents_DisplaySettingsChanging;
     }
+
+    public ExportViewModel2(RootModel model) : this()
+    {
+        rootModel = model;
+    }
     #endregion Constructor
 
     /// <summary>
@@ -288,7 +293,7 @@ public sealed class ExportViewModel2 : ViewModelBase
         set
         {
             messageBoxVisibility = value;
-            OnPropertyChanged("MessageBoxVisibility");
+            OnPropertyChanged("MessageBoxVisible");
         }
     }
 
@@ -368,7 +373,7 @@ public sealed class ExportViewModel2 : ViewModelBase
 
     #region Fields
 
-    public bool ParentEnabledFlag;
+    public bool ParentEnabledFlag = true;
     private ICommand ok;
     private ICommand browse;
     private ICommand cancel;

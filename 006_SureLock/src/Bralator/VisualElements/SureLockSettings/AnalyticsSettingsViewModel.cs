@@ -148,7 +148,8 @@ public sealed class AnalyticsSettingsViewModel : ViewModelBase
         UpdateSettingsListHeight();
         UpdateAnalyticsSection(sureLockAnalyticsCheckBox);
         UpdateScheduleExportSection(sureLockAnalyticsCheckBox && scheduleExportCheckBox);
-        ClearAndRefreshAnalytics();
+        AnalyticsExporter.RecordLaunch(this.rootModel, StringTable.GetString(-586910432), string.Empty);
+        UpdateClearAnalyticsSection();
         UpdateDaysofWeekSummary(this.rootModel.ssModel.AnalyticsModel.daysofWeek);
     }
 
@@ -329,8 +330,8 @@ public sealed class AnalyticsSettingsViewModel : ViewModelBase
     /// <param name="e">Empty Arguments</param>
     private void HandleMessageBoxViewCompleted(object sender, EventArgs e)
     {
-        //Refresh "Clear Analytics" section
-        UpdateClearAnalyticsSection();
+        //Clear the data and refresh "Clear Analytics" section
+        ClearAndRefreshAnalytics();
         //Handling Visibility of MessageBoxView
         this.MessageBoxVisible = Visibility.Collapsed;
         //Handling Parent window visibility

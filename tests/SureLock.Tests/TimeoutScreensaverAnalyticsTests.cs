@@ -1,0 +1,118 @@
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using SureLockWin8.Model;
+using SureLockWin8.View;
+using Utility.Model;
+using Xunit;
+
+namespace SureLock.Tests
+{
+    public class TimeoutScreensaverAnalyticsTests
+    {
+        // IdleTimeoutViewModel and ScreensaverMediaEditViewModel answer through WPF message boxes, which Mono lacks.
+        [Fact]
+        public void ScheduleTime_SavesTheTimeOfDayAsHourAndMinuteInTheFieldItWasOpenedFor()
+        {
+            var model = new RootModel();
+            var endAt = new ScheduleTimeViewModel(model, 1) { Time = new DateTime(2024, 5, 6, 7, 5, 59) };
+            endAt.Done.Execute(null);
+            var exportAt = new ScheduleTimeViewModel(model, 2) { Time = new DateTime(2024, 5, 6, 21, 30, 0) };
+            exportAt.Done.Execute(null);
+
+            Assert.Equal("07:05", model.ssModel.TimeoutSettingsModel.EndAt);
+            Assert.Null(model.ssModel.TimeoutSettingsModel.StartAt);
+            Assert.Equal("21:30", model.ssModel.AnalyticsModel.ExportAt);
+        }
+
+        [Fact]
+        public void IdleTimeout_OpensInSecondsUnlessWholeMinutes_AndSetsTheScreensaverTimeoutWhenScreensaverIsOff()
+        {
+            var model = new RootModel();
+            model.ssModel.TimeoutSettingsModel.idleTimeoutInterval = 90;
+            var viewModel = new ScreensaverTimeoutViewModel(model);
+            Assert.True(viewModel.secondCheckbox);
+            Assert.Equal(90, viewModel.Interval);
+
+            model.ssModel.ScreensaverSettingsModel.EnableScreenSaver = false;
+            viewModel.secondCheckbox = false;
+            viewModel.minuteCheckbox = true;
+            viewModel.Interval = 3;
+            viewModel.OK.Execute(null);
+
+            Assert.Equal(180, model.ssModel.TimeoutSettingsModel.idleTimeoutInterval);
+            Assert.Equal(180, model.ssModel.ScreensaverSettingsModel.ScreensaverTimeout);
+            Assert.True(new ScreensaverTimeoutViewModel(model).minuteCheckbox);
+        }
+
+        [Fact]
+        public void MediaList_SelectAllFollowsTheItemsTicked()
+        {
+            var model = new RootModel();
+            var list = model.ssModel.ScreensaverSettingsModel.ScreensaverMedia.screensaverMediaModel;
+            list.Add(new ScreensaverMediaModel { MediaPath = "a.jpg" });
+            list.Add(new ScreensaverMediaModel { MediaPath = "b.jpg" });
+            var page = new ScreensaverMediaPage(model);
+
+            page.SelectedMedia = list[0];
+            Assert.False(page.SelectAll);
+            page.SelectedMedia = list[1];
+            Assert.True(page.SelectAll);
+            page.SelectedMedia = list[1];
+            Assert.False(page.SelectAll);
+        }
+
+        [Fact]
+        public void Screensaver_StartsOnceIdleForItsTimeout_WhenEnabledWithSomethingToPlay()
+        {
+            var settings = new ScreensaverSettingsModel { EnableScreenSaver = true, ScreensaverTimeout = 60 };
+            settings.ScreensaverMedia.screensaverMediaModel.Add(new ScreensaverMediaModel { MediaPath = "a.jpg" });
+
+            Assert.False(ScreensaverTrigger.ShouldStart(settings, TimeSpan.FromSeconds(59), false));
+            Assert.True(ScreensaverTrigger.ShouldStart(settings, TimeSpan.FromSeconds(60), false));
+            Assert.False(ScreensaverTrigger.ShouldStart(settings, TimeSpan.FromSeconds(600), true));
+            settings.ScreensaverMedia.screensaverMediaModel.Clear();
+            Assert.False(ScreensaverTrigger.ShouldStart(settings, TimeSpan.FromSeconds(60), false));
+            settings.UseSystemWallpaper = true;
+            Assert.True(ScreensaverTrigger.ShouldStart(settings, TimeSpan.FromSeconds(60), false));
+            settings.EnableScreenSaver = false;
+            Assert.False(ScreensaverTrigger.ShouldStart(settings, TimeSpan.FromSeconds(60), false));
+        }
+
+        // SQLite's native library ships here for x64 Linux only (README).
+        [Fact]
+        public void Analytics_RecordsLaunchesOnlyWhileEnabled_AndExportsThemToAFile()
+        {
+            if (RuntimeInformation.OSArchitecture != Architecture.X64)
+                return;
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(folder);
+            string previous = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = folder;
+            try
+            {
+                var model = new RootModel();
+                AnalyticsExporter.RecordLaunch(model, "Notepad", @"C:\Windows\notepad.exe");
+                Assert.Equal(0, AnalyticsExporter.GetRecordCount());
+
+                model.ssModel.AnalyticsModel.EnableAnalytics = true;
+                AnalyticsExporter.RecordLaunch(model, "Notepad", @"C:\Windows\notepad.exe");
+                Assert.False(AnalyticsExporter.IsAnalyticsScreenOpened());
+                AnalyticsExporter.RecordLaunch(model, StringTable.GetString(-586910432), "");
+                Assert.True(AnalyticsExporter.IsAnalyticsScreenOpened());
+
+                string file = Path.Combine(folder, "analytics.txt");
+                Assert.True(AnalyticsExporter.ExportPasswordFile(model, file));
+                string[] lines = File.ReadAllLines(file);
+                Assert.Equal(3, lines.Length);
+                Assert.StartsWith("Notepad\tC:\\Windows\\notepad.exe\t", lines[1]);
+                Assert.Equal(2, AnalyticsExporter.GetRecordCount());
+                Assert.False(AnalyticsExporter.ExportPasswordFile(model, Path.Combine(folder, "missing", "a.txt")));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = previous;
+            }
+        }
+    }
+}
