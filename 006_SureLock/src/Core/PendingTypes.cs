@@ -1,6 +1,6 @@
 // Members that the built files call on classes whose files join the build with later jobs:
-// WindowManager is Core/ProductSettings/PowerSettingsHelper.cs (taskbar job), VersionInfo is in
-// Plugins/ScreensaverPlugin.cs (screensaver job). Each class here goes when its file is built.
+// WindowManager is Core/ProductSettings/PowerSettingsHelper.cs (taskbar job). Each class here goes when its
+// file is built.
 
 public sealed class WindowManager
 {
@@ -17,14 +17,6 @@ public sealed class WindowManager
     // The taskbar job applies the taskbar's visibilities and colour here.
     public static void HideAppsPanelAsync(SureLockWin8.Model.RootModel pRootModel)
     {
-    }
-}
-
-public sealed class VersionInfo
-{
-    public static string GetProductVersion()
-    {
-        return System.Windows.Forms.Application.ProductVersion;
     }
 }
 

@@ -13,4 +13,9 @@ public static partial class Strings
     public static string SpecifiedFileNotExists { get { return "The specified file does not exist."; } }
     public static string Error { get { return "Error"; } }
     public const string kIconSizeStr = "Icon Size";
+    public const string txt_TimeoutSettings = "Idle Timeout";
+    public const string txt_Error = "Error";
+    public const string txt_TimeoutsettingsError = "Timeout Settings Error";
+    public const string error_MessageBox_ValueIsInvalid = "Please enter a valid value of at least 10 seconds.";
+    public const string error_MessageBox_TimeoutCannotBeMoreThanScreensaverTimeout = "Idle timeout cannot be less than the screensaver timeout ({0}).";
 }
