@@ -17,5 +17,18 @@ namespace Utility.Common
         public const string CloudGetSettingsUrl = "http://localhost/surelock/cloud/getsettings";
         public static readonly string[] FileAssociationApp = { "rundll32.exe", "explorer.exe" };
         public const string MINIMIZE_PasswordKey = "sfsen";
+
+        // SureLock's application editor and app picker
+        public const string AppMessageError = "Please specify the path of the application.";
+        public const string AppMessageInvalidPath = "The application path is invalid.";
+        public const string MessageTitle = "SureLock Settings";
+        public const string LNK_EXT = ".lnk";
+        public static readonly string[] FileExtensions = { ".exe", ".msi", ".bat", ".cmd" };
+        public static readonly string[] SYSTEM_APPS =
+        {
+            @"C:\Windows\System32\notepad.exe", @"C:\Windows\System32\calc.exe", @"C:\Windows\System32\mspaint.exe",
+            @"C:\Windows\System32\osk.exe", @"C:\Program Files\Windows NT\Accessories\wordpad.exe"
+        };
+        public static readonly string[] AppsListExceptions = { @"C:\Windows\explorer.exe" };
     }
 }

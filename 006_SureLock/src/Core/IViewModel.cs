@@ -12,7 +12,7 @@ public interface IViewModel
 public static class ViewModelCloseEvents
 {
     // The names under which the view models raise "done, close me".
-    private static readonly string[] names = { "Completed", "RequestClose", "Closed", "Done", "Finished", "Confirmed", "CloseRequested" };
+    private static readonly string[] names = { "Completed", "RequestClose", "Closed", "Done", "Finished", "Confirmed", "CloseRequested", "Refreshed", "Change" };
 
     /// <summary>
     /// Calls handler when the view model reports that it is done (hosts such as Views.DialogWindowBase close then).

@@ -109,6 +109,21 @@ public static class StringTable
         { -586907039, "The password has been reset." },
         { -586906979, "Invalid passcode." },
         { -586882713, "sfsen" },
+        { -586899381, "Add" },
+        { -586899391, "Edit" },
+        { -586899372, "ButtonText" },
+        { -586899355, "URLType" },
+        { -586899337, "URL" },
+        { -586899315, "DisplayName" },
+        { -586883848, "File (*.*)|*.*" },
+        { -586898687, "C:\\" },
+        { -586899301, "Website URL cannot be left blank." },
+        { -586899295, "http://" },
+        { -586899276, "Website URL is invalid" },
+        { -586883935, "Specify a valid value" },
+        { -586912699, "BoundPassword" },
+        { -586912687, "BindPassword" },
+        { -586912644, "UpdatingPassword" },
     };
 
     public static string rq(int id) { return strings[id]; }

@@ -144,23 +144,21 @@ namespace KioskShell
         }
 
         /// <summary>
-        /// Asks a password in Views.PasswordWindow3; Enter with the right password runs onSuccess.
+        /// Asks a password in Views.PasswordWindow3 (ApplicationPasswordViewModel); OK or Enter with the right password runs onSuccess.
         /// </summary>
-        private static void AskPassword(string password, Action onSuccess)
+        private void AskPassword(string password, Action onSuccess)
         {
-            var window = new Views.PasswordWindow3();
+            var viewModel = new SureLockWin8.ViewModel.ApplicationPasswordViewModel(rootModel);
+            var window = new Views.PasswordWindow3 { DataContext = viewModel };
+            viewModel.OnOKClick += given =>
+            {
+                if ((given ?? string.Empty) == password) onSuccess(); else Toast.ShowToast(StringTable.rq(-586906979));
+            };
+            viewModel.RequestClose += (sender, e) => window.Close();
             window.PasswordInput.KeyDown += (sender, e) =>
             {
-                if (e.Key == Key.Enter)
-                {
-                    bool ok = window.PasswordInput.Password == password;
-                    window.Close();
-                    if (ok) onSuccess(); else Toast.ShowToast(StringTable.rq(-586906979));
-                }
-                else if (e.Key == Key.Escape)
-                {
-                    window.Close();
-                }
+                if (e.Key == Key.Enter) viewModel.OK.Execute(null);
+                else if (e.Key == Key.Escape) viewModel.Cancel.Execute(null);
             };
             window.Show();
             window.Activate();

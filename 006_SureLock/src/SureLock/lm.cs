@@ -25,6 +25,21 @@ internal sealed class ApplicationEditorViewModel : ViewModelBase, IViewModel
 
         _appitem = new s.ApplicationSettingsModel();
     }
+
+    // Edits a copy of an allowed application (ApplicationSettingsViewModel.EditClicked); the list keeps the original until Done.
+    public ApplicationEditorViewModel(s.RootModel rootModel, s.ApplicationSettingsModel app) : this(rootModel)
+    {
+        _appitem = new s.ApplicationSettingsModel { Label = app.Label, ExePath = app.ExePath, Parameter = app.Parameter, WorkingDirectory = app.WorkingDirectory,
+            IconPath = app.IconPath, RunAsAdmin = app.RunAsAdmin, LaunchAtStarup = app.LaunchAtStarup, HideIconOnHomeScreen = app.HideIconOnHomeScreen,
+            PinToTaskbar = app.PinToTaskbar, Minimized = app.Minimized, IsIdleTimeoutApp = app.IsIdleTimeoutApp, Position = app.Position };
+        if (!String.IsNullOrWhiteSpace(app.Password))
+            password = MD5.DecryptString(app.Password, ApplicationConstants.MINIMIZE_PasswordKey);
+    }
+
+    public s.ApplicationSettingsModel GetApplicationSettingsModelClone()
+    {
+        return _appitem;
+    }
     #region Events
     #region CloseWizard
     /// <summary>
@@ -311,7 +326,7 @@ internal sealed class ApplicationEditorViewModel : ViewModelBase, IViewModel
             }
             else
             {
-                dlg.InitialDirectory = Environment.SpecialFolder.ProgramFilesX86.ToString();
+                dlg.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86);
             }
 
             dlg.DereferenceLinks = false;

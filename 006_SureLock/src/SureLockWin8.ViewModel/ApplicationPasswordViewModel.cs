@@ -4,7 +4,6 @@ using SureLockWin8.Model;
 using SureLockWin8.Common;
 using System.Windows.Input;
 using Utility.Common;
-using SureLockWin8.Interfaces;
 
 namespace SureLockWin8.ViewModel
 {
@@ -12,7 +11,7 @@ namespace SureLockWin8.ViewModel
     {
         public ApplicationPasswordViewModel(RootModel rm)
         {
-            baseModel = rm;
+            rootModel = rm;
         }
         public string Password { get; set; }
        
@@ -80,7 +79,7 @@ namespace SureLockWin8.ViewModel
        
         private void Close()
         {
-            Taskbar.HideKeyboard();
+            WindowManager.HideTouchKeyboard();
             SureLockUtils.SetHomeScreen(true);
             if(RequestClose!=null)
                 RequestClose(this, null);

@@ -143,7 +143,7 @@ namespace Utility.Model
         [XmlIgnore]
         public string Background
         {
-            get { if (SelectedWebsiteProp) return "#REG"; else return "#FFFFFF"; }
+            get { if (SelectedWebsiteProp) return "#FF699100"; else return "#FFFFFF"; }
         }
 
         [XmlIgnore]

@@ -262,10 +262,10 @@ public sealed class AppPickerViewModel : ViewModelBase, IViewModel
     {
         ObservableCollection<InstalledApplicationModel> apps =
             new ObservableCollection<InstalledApplicationModel>();
-        var allfiles = Directory.GetFiles(@"C:\ProgramData\ZALTALIO USA\SureLock\Cached Applications.DAT",
-            ".CACHEDAPP*", SearchOption.AllDirectories);
         try
         {
+            var allfiles = Directory.GetFiles(@"C:\ProgramData\ZALTALIO USA\SureLock\Cached Applications.DAT",
+                ".CACHEDAPP*", SearchOption.AllDirectories);
             foreach (var eachfile in allfiles)
             {
                 if (!string.IsNullOrWhiteSpace(eachfile))

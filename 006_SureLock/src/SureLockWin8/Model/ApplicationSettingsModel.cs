@@ -66,5 +66,7 @@ namespace SureLockWin8.Model
         {
             get { return clickCommand ?? (clickCommand = new RelayCommand(param => Click?.Invoke(this, EventArgs.Empty))); }
         }
+
+        [XmlAttribute("Minimized")] public bool Minimized { get; set; }
     }
 }

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using Microsoft.Win32;
 using SureLockWin8.Model;
-using SureLockWin8.View;
 using Utility.Common;
 using Utility.Interfaces;
 using Utility.Model;
@@ -288,7 +287,7 @@ public sealed class WebsiteEditorViewModel : ViewModelBase, IViewModel
             {
                 URL = ofd.FileName;
                 DisplayName = ofd.SafeFileName;
-                URLType = (int)Utility.Model.URLType.LocalResourceFile;
+                URLType = (int)Utility.Model.URLType.FILE;
             }
         }
         catch (Exception ex)
@@ -327,7 +326,7 @@ public sealed class WebsiteEditorViewModel : ViewModelBase, IViewModel
             if (result.HasValue && result.Value == true)
             {
                 IconPath = ofd.FileName;
-                IconType = (int)Utility.Enum.IconType.CustomIcon;
+                IconType = (int)Utility.Enum.IconType.Custom;
             }
         }
         catch (Exception ex)
@@ -370,7 +369,7 @@ public sealed class WebsiteEditorViewModel : ViewModelBase, IViewModel
                 return;
             }
 
-            if (IconType == (int)Utility.Enum.IconType.CustomIcon)
+            if (IconType == (int)Utility.Enum.IconType.Custom)
             {
                 if (File.Exists(IconPath) == false)
                 {
