@@ -20,5 +20,18 @@ namespace Utility.Common
         // Licence and cloud settings servers: this machine (stubs/ serves them), or the address set here.
         public static string ServerUrl = "http://localhost";
         public static string CloudPutSettingsUrl { get { return ServerUrl + "/surelock/cloud/putsettings"; } }
+
+        // SureLock's application editor and app picker
+        public const string AppMessageError = "Please specify the path of the application.";
+        public const string AppMessageInvalidPath = "The application path is invalid.";
+        public const string MessageTitle = "SureLock Settings";
+        public const string LNK_EXT = ".lnk";
+        public static readonly string[] FileExtensions = { ".exe", ".msi", ".bat", ".cmd" };
+        public static readonly string[] SYSTEM_APPS =
+        {
+            @"C:\Windows\System32\notepad.exe", @"C:\Windows\System32\calc.exe", @"C:\Windows\System32\mspaint.exe",
+            @"C:\Windows\System32\osk.exe", @"C:\Program Files\Windows NT\Accessories\wordpad.exe"
+        };
+        public static readonly string[] AppsListExceptions = { @"C:\Windows\explorer.exe" };
     }
 }

@@ -184,7 +184,7 @@ public static class StringTable
         { -586911088, "Start the screensaver after {0} of inactivity" },
         { -586909837, "Play the media in random order" },
         { -586909787, "shufflePlaylistCheckBoxState" },
-        { -586899391, "Save" },
+        { -586899391, "Edit" },
         { -586899381, "Add" },
         { -586893752, "MediaPath" },
         { -586893736, "Media Files|*.bmp;*.jpg;*.jpeg;*.png;*.gif;*.wmv;*.mp4;*.avi;*.mpg;*.mpeg;*.mp3;*.wma" },
@@ -209,6 +209,19 @@ public static class StringTable
         { -586899173, "C:\\" },
         { -586910391, "DELETE FROM SureLockAnalytics" },
         { -586910432, "SureLock Analytics" },
+        { -586899372, "ButtonText" },
+        { -586899355, "URLType" },
+        { -586899337, "URL" },
+        { -586899315, "DisplayName" },
+        { -586883848, "File (*.*)|*.*" },
+        { -586898687, "C:\\" },
+        { -586899301, "Website URL cannot be left blank." },
+        { -586899295, "http://" },
+        { -586899276, "Website URL is invalid" },
+        { -586883935, "Specify a valid value" },
+        { -586912699, "BoundPassword" },
+        { -586912687, "BindPassword" },
+        { -586912644, "UpdatingPassword" },
     };
 
     public static string rq(int id) { return strings[id]; }
