@@ -17,5 +17,10 @@ namespace Utility.Common
         public const string CloudGetSettingsUrl = "http://localhost/surelock/cloud/getsettings";
         public static readonly string[] FileAssociationApp = { "rundll32.exe", "explorer.exe" };
         public const string MINIMIZE_PasswordKey = "sfsen";
+
+        // SureLock's mobile hotspot where the Wi-Fi hosted network is unavailable: PowerShell scripts beside SureLock.exe
+        public static readonly string HotspotStartScript = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "StartHotspot.ps1");
+        public static readonly string HotspotStopScript = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "StopHotspot.ps1");
+        public static readonly string HotspotConnectionStatus = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "HotspotStatus.ps1");
     }
 }

@@ -33,19 +33,3 @@ namespace SureLockWin8.SureLockApi
         }
     }
 }
-
-namespace SureLockWin8.ViewModel
-{
-    // The network settings window's view model comes with the network settings job; the home screen forwards USB
-    // modem arrival/removal to it.
-    public class NetworkSettingsViewModel
-    {
-        public void DeviceArrived()
-        {
-        }
-
-        public void deviceRemoved()
-        {
-        }
-    }
-}

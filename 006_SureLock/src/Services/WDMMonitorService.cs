@@ -18,7 +18,7 @@ public sealed class NetworkSharing
 
     public NetworkSharing()
     {
-        sharingManager = new NetSharingManagerClass();
+        sharingManager = (INetSharingManager)new NetSharingManagerClass();
     }
 
     #endregion

@@ -6,6 +6,20 @@ using System.Threading;
 using System.Xml;
 using Utility.Logger;
 using MbnApi;
+using IMbnSessionHost = MbnApi.IMbnInterfaceManager;
+using IMbnInterfaceList = MbnApi.IMbnInterfaceManager;
+using IMbnInterfaceItem = MbnApi.IMbnInterface;
+using IDeviceHandle = MbnApi.IMbnRadio;
+using IProfileManager = MbnApi.IMbnConnectionProfileManager;
+using IProfileXml = MbnApi.IMbnConnectionProfile;
+using IConnection = MbnApi.IMbnConnection;
+using ConnectionStatus = MbnApi.MBN_ACTIVATION_STATE;
+using IMbnEventSourceFactory = MbnApi.IConnectionPointContainer;
+using IConnectionPointSource = MbnApi.IConnectionPoint;
+using ISignalQuality = MbnApi.IMbnSignal;
+using IMbnPinHost = MbnApi.IMbnPinManager;
+using IPin = MbnApi.IMbnPin;
+using PinInfo = MbnApi.MBN_PIN_INFO;
 
 public sealed class MobileBroadbandMonitor : IMbnConnectionEvents, IMbnPinEvents
 {
@@ -29,7 +43,7 @@ public sealed class MobileBroadbandMonitor : IMbnConnectionEvents, IMbnPinEvents
     /// </summary>
     public MobileBroadbandMonitor()
     {
-        m_pMbnManager = (IMbnSessionHost)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("50D5EC20-7C8B-4558-9C17-B71777D6D290")));
+        m_pMbnManager = (IMbnSessionHost)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("BDFEE05B-4418-11DD-90ED-001C257CCFF1")));
         var pWorks = GetMbnInterfaceManager();
         ListenTo(pWorks);
     }
@@ -107,10 +121,10 @@ public sealed class MobileBroadbandMonitor : IMbnConnectionEvents, IMbnPinEvents
             IDeviceHandle device = GetDevice();
             if (device != null)
             {
-                DeviceState state = DeviceState.Off;
+                MBN_RADIO state = MBN_RADIO.MBN_RADIO_OFF;
                 if (bOn)
                 {
-                    state = DeviceState.On;
+                    state = MBN_RADIO.MBN_RADIO_ON;
                 }
 
                 uint uiRequestId;
@@ -143,7 +157,7 @@ public sealed class MobileBroadbandMonitor : IMbnConnectionEvents, IMbnPinEvents
                     {
                         if (pResultSub.GetSubscriberInformation() != null)
                         {
-                            IProfileManager pWork1 = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("CC2B25F3-9B16-4F1E-9129-83EC9EEC7D82"))) as IProfileManager;
+                            IProfileManager pWork1 = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("BDFEE05A-4418-11DD-90ED-001C257CCFF1"))) as IProfileManager;
                             if (pWork1 != null)
                             {
                                 string res = string.Empty;
@@ -158,19 +172,19 @@ public sealed class MobileBroadbandMonitor : IMbnConnectionEvents, IMbnPinEvents
                                             XmlDocument doc = new XmlDocument();
                                             doc.XmlResolver = null;
                                             doc.LoadXml(strInstance);
-                                            res = doc["INSTANCE"]["PROPERTY"].InnerText;
+                                            res = doc["MBNProfile"]["Name"].InnerText;
                                             bool bConnected = IsInterfaceConnected(pResultSub);
                                             profileEntries.Add(new WifiNetworkItem(res, bConnected, false));
                                         }
                                     }
-                                    else if (pResultSub.GetReadyState() == ProviderState.DeviceLocked)
+                                    else if (pResultSub.GetReadyState() == MBN_READY_STATE.MBN_READY_STATE_DEVICE_LOCKED)
                                     {
-                                        profileEntries.Add(new WifiNetworkItem("Operating System Drive", false, true));
+                                        profileEntries.Add(new WifiNetworkItem("Device Locked", false, true));
                                     }
                                 }
                                 catch (Exception e)
                                 {
-                                    if (!e.Message.Contains("Bitlocker feature requires 2 partitions"))
+                                    if (!e.Message.Contains("Element not found"))
                                     {
                                         Logger.LogException(e);
                                     }
@@ -203,7 +217,7 @@ public sealed class MobileBroadbandMonitor : IMbnConnectionEvents, IMbnPinEvents
                     string profileName = string.Empty;
                     connection.GetConnectionState(out state, out profileName);
 
-                    if (state == ConnectionStatus.Activated || state == ConnectionStatus.Activating)
+                    if (state == ConnectionStatus.MBN_ACTIVATION_STATE_ACTIVATED || state == ConnectionStatus.MBN_ACTIVATION_STATE_ACTIVATING)
                     {
                         uint requestId;
                         connection.Disconnect(out requestId);
@@ -233,7 +247,7 @@ public sealed class MobileBroadbandMonitor : IMbnConnectionEvents, IMbnPinEvents
                 {
                     if (program.Length > 0)
                     {
-                        IMbnEventSourceFactory pWork1 = (IMbnEventSourceFactory)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("CC2B25F3-9B16-4F1E-9129-83EC9EEC7D82")));
+                        IMbnEventSourceFactory pWork1 = (IMbnEventSourceFactory)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("BDFEE05C-4418-11DD-90ED-001C257CCFF1")));
                         Guid jj = typeof(IMbnConnectionEvents).GUID;
                         IConnectionPointSource connectionPoint;
                         pWork1.FindConnectionPoint(ref jj, out connectionPoint);
@@ -245,14 +259,14 @@ public sealed class MobileBroadbandMonitor : IMbnConnectionEvents, IMbnPinEvents
                             string profileName = string.Empty;
                             ConnectionStatus state;
                             connection.GetConnectionState(out state, out profileName);
-                            if (state != ConnectionStatus.Activated && state != ConnectionStatus.Activating)
+                            if (state != ConnectionStatus.MBN_ACTIVATION_STATE_ACTIVATED && state != ConnectionStatus.MBN_ACTIVATION_STATE_ACTIVATING)
                             {
                                 if (string.IsNullOrEmpty(profileName))
                                 {
                                     profileName = strProfile;
                                 }
                                 uint requestId;
-                                connection.Connect(PinOperation.Default, profileName, out requestId);
+                                connection.Connect(MBN_CONNECTION_MODE.MBN_CONNECTION_MODE_PROFILE, profileName, out requestId);
                             }
                             else if (connectionComplete != null)
                             {
@@ -282,7 +296,7 @@ public sealed class MobileBroadbandMonitor : IMbnConnectionEvents, IMbnPinEvents
                     ConnectionStatus state;
                     string profileName;
                     connection.GetConnectionState(out state, out profileName);
-                    bConnected = state == ConnectionStatus.Activated;
+                    bConnected = state == ConnectionStatus.MBN_ACTIVATION_STATE_ACTIVATED;
                 }
             }
         }
@@ -420,7 +434,7 @@ public sealed class MobileBroadbandMonitor : IMbnConnectionEvents, IMbnPinEvents
     #region MBN Pin callback
     private static void EnterPin(IMbnInterfaceItem mbnInterface, string pinValue)
     {
-        IPin pin = ((IMbnPinHost)mbnInterface).GetPin(PinFormat.Pin1);
+        IPin pin = ((IMbnPinHost)mbnInterface).GetPin(MBN_PIN_TYPE.MBN_PIN_TYPE_PIN1);
         uint requestId;
         pin.Enter(pinValue, out requestId);
     }
@@ -435,7 +449,7 @@ public sealed class MobileBroadbandMonitor : IMbnConnectionEvents, IMbnPinEvents
             }
             else
             {
-                m_pinCompeteHandler.Invoke(false, (int)pinInfo.AttemptsRemaining);
+                m_pinCompeteHandler.Invoke(false, (int)pinInfo.attemptsRemaining);
             }
         }
 
@@ -517,7 +531,7 @@ public sealed class MobileBroadbandMonitor : IMbnConnectionEvents, IMbnPinEvents
     public static bool IsDeviceReady()
     {
         IDeviceHandle device = GetDevice();
-        return device != null && device.GetSoftwareRadioState() == DeviceState.On;
+        return device != null && device.SoftwareRadioState == MBN_RADIO.MBN_RADIO_ON;
     }
 
     /// <summary>

@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using Utility.Common;
@@ -15,6 +16,14 @@ namespace SureLockWin8.View
         {
             InitializeComponent();
             MobilePin.Focus();
+            // PinDialogViewModel closes by its Cancelled event, raised on the PIN callback's thread
+            DataContextChanged += (sender, e) => (DataContext as PinDialogViewModel)?.AddCancelled((o, a) => Dispatcher.Invoke(new Action(Close)));
+        }
+
+        // PasswordBox.Password cannot be bound
+        private void MobilePin_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((PinDialogViewModel)DataContext).MobilePin = MobilePin.Password;
         }
     }
 }

@@ -41,6 +41,7 @@ namespace MbnApi
     ]
     public interface IConnectionPoint
     {
+        void _VtblGap1_2();
         [MethodImpl(MethodImplOptions.InternalCall)]
         void Advise([In, MarshalAs(UnmanagedType.IUnknown)] Object pUnkSink, out UInt32 pdwCookie);
     }
@@ -50,6 +51,7 @@ namespace MbnApi
     [Guid("B196B284-BAB4-101A-B69C-00AA00341D07"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown), TypeIdentifier]
     public interface IConnectionPointContainer
     {
+        void _VtblGap1_1();
         [MethodImpl(MethodImplOptions.InternalCall)]
         void FindConnectionPoint([In] ref Guid riid, [MarshalAs(UnmanagedType.Interface)]
             out IConnectionPoint ppCP);
@@ -61,6 +63,7 @@ namespace MbnApi
      InterfaceType(ComInterfaceType.InterfaceIsIUnknown), TypeIdentifier]
     public interface IMbnConnection
     {
+        void _VtblGap1_2();
         [MethodImpl(MethodImplOptions.InternalCall)]
         void Connect(
             [In] MBN_CONNECTION_MODE connectionMode,
@@ -94,11 +97,18 @@ namespace MbnApi
         System.Array GetConnectionProfiles([In, MarshalAs(UnmanagedType.Interface)] IMbnInterface mbnInterface);
     }
 
+    [ComImport, Guid("DCBBBAB6-2004-4BBB-AAEE-338E368AF6FA"),
+     InterfaceType(ComInterfaceType.InterfaceIsIUnknown), TypeIdentifier]
+    public interface IMbnSubscriberInformation
+    {
+    }
+
     //  Definition of the TYPE that needs to be embedded for Interop for all the information exposed by Windows Mobile Broadband via this interface
     [ComImport, Guid("DCBBBAB6-2001-4BBB-AAEE-338E368AF6FA"),
      InterfaceType(ComInterfaceType.InterfaceIsIUnknown), TypeIdentifier]
     public interface IMbnInterface
     {
+        void _VtblGap1_2();
         [MethodImpl(MethodImplOptions.InternalCall)]
         [return: MarshalAs(UnmanagedType.Interface)]
         IMbnSubscriberInformation GetSubscriberInformation();
@@ -106,6 +116,7 @@ namespace MbnApi
         [MethodImpl(MethodImplOptions.InternalCall)]
         MBN_READY_STATE GetReadyState();
 
+        void _VtblGap2_6();
         [MethodImpl(MethodImplOptions.InternalCall)]
         [return: MarshalAs(UnmanagedType.Interface)]
         IMbnConnection GetConnection();
@@ -116,6 +127,7 @@ namespace MbnApi
     public interface IMbnInterfaceManager
     {
 
+        void _VtblGap1_1();
         [MethodImpl(MethodImplOptions.InternalCall)]
         [return: MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_UNKNOWN,
                            SafeArrayUserDefinedSubType = typeof(IMbnInterface))]
@@ -135,6 +147,7 @@ namespace MbnApi
      InterfaceType(ComInterfaceType.InterfaceIsIUnknown), TypeIdentifier]
     public interface IMbnPinManager
     {
+        void _VtblGap1_1();
         [MethodImpl(MethodImplOptions.InternalCall)]
         [return: MarshalAs(UnmanagedType.Interface)]
         IMbnPin GetPin(
@@ -146,6 +159,7 @@ namespace MbnApi
      InterfaceType(ComInterfaceType.InterfaceIsIUnknown), TypeIdentifier]
     public interface IMbnPin
     {
+        void _VtblGap1_7();
         [MethodImpl(MethodImplOptions.InternalCall)]
         void Enter(
             [In, MarshalAs(UnmanagedType.LPWStr)] String pin,
@@ -163,6 +177,7 @@ namespace MbnApi
             [MethodImpl(MethodImplOptions.InternalCall)]
             get;
         }
+        void _VtblGap1_1();
         [MethodImpl(MethodImplOptions.InternalCall)]
         void SetSoftwareRadioState(
             [In] MBN_RADIO radioState,

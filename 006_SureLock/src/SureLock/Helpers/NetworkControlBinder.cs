@@ -18,14 +18,14 @@ sealed class NetworkToggleViewModel : ViewModelBase, IRefresh
 {
     #region Private members
     NetworkSettingsViewModel networkSettingsViewModel;
-    private Settings _settingsASavr;
+    private NetworkInfo _settingsASavr;
     bool airplaneModeIsChecked;
     bool wifiIsChecked;
     bool cellularIsChecked;
     #endregion
 
     #region Constructors
-    public NetworkToggleViewModel(RootModel rootModel, NetworkSettingsViewModel networkSettingsViewModel , Settings settingsASavr)
+    public NetworkToggleViewModel(RootModel rootModel, NetworkSettingsViewModel networkSettingsViewModel , NetworkInfo settingsASavr)
     {
         this.rootModel = rootModel;
         this.networkSettingsViewModel = networkSettingsViewModel;
@@ -220,7 +220,7 @@ sealed class NetworkToggleViewModel : ViewModelBase, IRefresh
     #region Get-Set for Wifi and Cellular
     private void InitializeWifiAndCellularState()
     {
-        if (_settingsASavr != null ? _settingsASavr.GetWlanState() : false )
+        if (_settingsASavr != null ? _settingsASavr.CheckWlanEnabled() : false )
             WifiIsChecked = true;
         else
             WifiIsChecked = false;

@@ -21,5 +21,11 @@ namespace SureLockWin8.View_UserControl
                 FocusManager.SetFocusedElement(FocusManager.GetFocusScope(txtPassword), txtPassword);
             }
         }
+
+        // PasswordBox.Password cannot be bound
+        void txtPassword_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((PasswordDialogViewModel)DataContext).Password = txtPassword.Password;
+        }
     }
 }

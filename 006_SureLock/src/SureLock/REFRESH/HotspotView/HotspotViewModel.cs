@@ -15,7 +15,7 @@ using Views;
 
 public sealed class HotspotViewModel : ViewModelBase, IRefresh
 {
-    private SurelockViewModel parentViewModel;
+    private NetworkSettingsViewModel parentViewModel;
     private NetworkSettingsViewModel networkSettingsViewModel;
     private HotspotManager hotspotModel;
     private TaskbarStrip networkSettingsView;
@@ -23,7 +23,7 @@ public sealed class HotspotViewModel : ViewModelBase, IRefresh
     /// <summary>
     /// Initialises an instance of the HotspotViewModel class.
     /// </summary>
-    public HotspotViewModel(RootModel rootModel, NetworkSettingsViewModel networkSettingsViewModel, SurelockViewModel parentViewModel, TaskbarStrip networkSettingsView)
+    public HotspotViewModel(RootModel rootModel, NetworkSettingsViewModel networkSettingsViewModel, NetworkSettingsViewModel parentViewModel, TaskbarStrip networkSettingsView)
     {
         this.rootModel = rootModel;
         this.parentViewModel = parentViewModel;
@@ -130,13 +130,13 @@ public sealed class HotspotViewModel : ViewModelBase, IRefresh
         {
             if (string.IsNullOrWhiteSpace(HotspotSSID) || string.IsNullOrWhiteSpace(HotspotPassword))
             {
-                MessageBox.Show("TXT_ERROR_EMPTY_HOTSPOT", "TXT_ERROR", MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(StringTable.rq(-586883935), StringTable.rq(-586882880), MessageBoxButton.OK, MessageBoxImage.Error);
                 HotspotIsChecked = false;
                 return;
             }
             if (HotspotPassword.Length < 8)
             {
-                MessageBox.Show("TXT_SHORT_PASSWORD", "TXT_ERROR", MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(StringTable.rq(-586892567), StringTable.rq(-586882880), MessageBoxButton.OK, MessageBoxImage.Error);
                 HotspotIsChecked = false;
                 return;
             }
@@ -184,14 +184,14 @@ public sealed class HotspotViewModel : ViewModelBase, IRefresh
                  if (success)
                  {
                      SaveHotspotDetails();
-                     ShowMeassage("HINT_SURELOCK_HOTSPOT",
-                                     "HINT_HOTSPOT_CREATED");
+                     ShowMeassage("SureLock Hotspot",
+                                     "The hotspot has been created.");
                  }
                  else
                  {
                      HotspotIsChecked = false;
-                     ShowMeassage("TXT_ERROR",
-                                     "ERROR_WHILE_HOTSPOT");
+                     ShowMeassage(StringTable.rq(-586882880),
+                                     "Error while creating the hotspot.");
                      Utility.Logger.Logger.LogMessage("ERROR_WHILE_HOTSPOT :" + output);
                  }
              }
@@ -442,7 +442,8 @@ public sealed class HotspotViewModel : ViewModelBase, IRefresh
     public void RefreshControl(bool checkHotspot, NetworkViewType viewType)
     {
         this.HotspotIsChecked = checkHotspot;
-        UncheckHotspot();
+        if (!checkHotspot)
+            UncheckHotspot();
         OnPropertyChanged("HotspotSwitchEnabled");
     }
 

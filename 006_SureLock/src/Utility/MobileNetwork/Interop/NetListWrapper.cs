@@ -15,14 +15,19 @@ namespace NETWORKLIST
 	public interface INetwork
 	{
 		// Methods:
+		void _VtblGap1_4();
 		[DispId(5)]
 		Guid GetNetworkId();
+		void _VtblGap2_1();
 		[DispId(7)]
 		[return: MarshalAs(UnmanagedType.Interface)]
 		IEnumNetworkConnections GetNetworkConnections();
 
+        void _VtblGap3_1();
         [DispId(9)]
         bool IsConnectedToInternet { [DispId(9)] get; }
+        [DispId(10)]
+        bool IsConnected { [DispId(10)] get; }
 	}
 
 	[TypeIdentifier("dcb00d01-570f-4a9b-8d69-199fdba5723b", "NETWORKLIST.NLM_ENUM_NETWORK")]
@@ -50,8 +55,34 @@ namespace NETWORKLIST
 	public interface INetworkConnection
 	{
 		// Methods:
+		void _VtblGap1_5();
 		[DispId(6)]
 		Guid GetAdapterId();
+	}
+
+	[TypeIdentifier()]
+	[Guid("DCB00000-570F-4A9B-8D69-199FDBA5723B")]
+	[ComImport()]
+	public interface INetworkListManager
+	{
+		// Methods:
+		[DispId(1)]
+		[return: MarshalAs(UnmanagedType.Interface)]
+		IEnumNetworks GetNetworks([In] NLM_ENUM_NETWORK Flags);
+		void _VtblGap1_4();
+		[DispId(6)]
+		bool IsConnected { [DispId(6)] get; }
+	}
+
+	[TypeIdentifier()]
+	[Guid("DCB00003-570F-4A9B-8D69-199FDBA5723B")]
+	[ComImport()]
+	public interface IEnumNetworks : IEnumerable
+	{
+		// Methods:
+		[DispId(-4)]
+		[return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalCookie = "", MarshalType = "System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
+		new IEnumerator GetEnumerator();
 	}
 
 	#endregion

@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Microsoft.Win32;
+using SureLockWin8.View;
 using SureLockWin8.ViewModel;
 using Utility.Common;
 using Utility.Enum;

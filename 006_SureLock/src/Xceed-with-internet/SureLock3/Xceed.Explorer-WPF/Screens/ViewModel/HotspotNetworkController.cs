@@ -8,12 +8,16 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using Utility.Common;
 using Utility.Logger;
+using IWlanHostedNetwork = NETWORKLIST.INetworkListManager;
+using WlanInterfaceInfo = NETWORKLIST.INetwork;
+using WlanNetworkEntry = NETWORKLIST.INetworkConnection;
+using InterfaceListFlag = NETWORKLIST.NLM_ENUM_NETWORK;
 
 public sealed class HotspotManager
 {
     #region Class members
 
-    private const string HostedNetworkClsid = "00000000-0000-0000-0000-000000000000";
+    private const string HostedNetworkClsid = "DCB00C01-570F-4A9B-8D69-199FDBA5723B";
 
     static IntPtr _clientHandle;
     static WlanAPI.WlanStatusCode _initFailReason;
@@ -157,7 +161,7 @@ public sealed class HotspotManager
     {
         if (this._networkList.IsConnected)
         {
-            foreach (WlanInterfaceInfo interfaceInfo in this._networkList.GetNetworks(InterfaceListFlag.Connected))
+            foreach (WlanInterfaceInfo interfaceInfo in this._networkList.GetNetworks(InterfaceListFlag.NLM_ENUM_NETWORK_CONNECTED))
             {
                 if (!interfaceInfo.IsConnected)
                 {

@@ -1,0 +1,11 @@
+namespace Views
+{
+    // a message with an OK button (MessageBoxViewModel)
+    public partial class MessageBoxWindow
+    {
+        public MessageBoxWindow()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Views
+{
+    // edits the hotspot's SSID and password (HotspotSettingsViewModel)
+    public partial class SettingsWindow
+    {
+        public SettingsWindow()
+        {
+            InitializeComponent();
+        }
+    }
+}
