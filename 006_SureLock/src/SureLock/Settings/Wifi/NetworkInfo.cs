@@ -97,7 +97,7 @@ public sealed class NetworkInfo
     /// <summary>
     /// One entry per SSID (the one with a profile first), hidden networks left out, strongest signal first.
     /// </summary>
-    internal static List<WifiNetwork> ToNetworks(string interfaceName, Guid interfaceId, IEnumerable<WlanAPI.WLAN_AVAILABLE_NETWORK> entries)
+    public static List<WifiNetwork> ToNetworks(string interfaceName, Guid interfaceId, IEnumerable<WlanAPI.WLAN_AVAILABLE_NETWORK> entries)
     {
         return entries.Where(n => n.dot11Ssid.uSSIDLength > 0)
             .GroupBy(n => Encoding.UTF8.GetString(n.dot11Ssid.ucSSID, 0, (int)n.dot11Ssid.uSSIDLength))
@@ -112,7 +112,7 @@ public sealed class NetworkInfo
     /// <summary>
     /// The WLAN profile that WlanSetProfile stores for a network joined with a password (none for an open network).
     /// </summary>
-    internal static string GetProfileXml(string ssid, Dot11.AuthAlgorithm auth, Dot11.CipherAlgorithm cipher, string password)
+    public static string GetProfileXml(string ssid, Dot11.AuthAlgorithm auth, Dot11.CipherAlgorithm cipher, string password)
     {
         bool wep = cipher == Dot11.CipherAlgorithm.WEP || cipher == Dot11.CipherAlgorithm.WEP40 || cipher == Dot11.CipherAlgorithm.WEP104;
         XNamespace ns = ProfileNamespace;
