@@ -33,5 +33,10 @@ namespace Utility.Common
             @"C:\Windows\System32\osk.exe", @"C:\Program Files\Windows NT\Accessories\wordpad.exe"
         };
         public static readonly string[] AppsListExceptions = { @"C:\Windows\explorer.exe" };
+
+        // SureLock's mobile hotspot where the Wi-Fi hosted network is unavailable: PowerShell scripts beside SureLock.exe
+        public static readonly string HotspotStartScript = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "StartHotspot.ps1");
+        public static readonly string HotspotStopScript = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "StopHotspot.ps1");
+        public static readonly string HotspotConnectionStatus = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "HotspotStatus.ps1");
     }
 }

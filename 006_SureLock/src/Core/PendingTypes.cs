@@ -31,21 +31,6 @@ namespace SureLockWin8.SureLockApi
     }
 }
 
-namespace SureLockWin8.ViewModel
-{
-    // The network settings window's view model comes with the network settings job; the home screen forwards USB
-    // modem arrival/removal to it.
-    public class NetworkSettingsViewModel
-    {
-        public void DeviceArrived()
-        {
-        }
-
-        public void deviceRemoved()
-        {
-        }
-    }
-}
 
 // Import and reset call these three settings pages (SettingsViewModel2 and SleepSettingsViewModel take
 // MainMenuViewModel; KeyboardSettingsViewModel comes with the peripherals job). Only what import/reset does with them.

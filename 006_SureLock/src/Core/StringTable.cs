@@ -222,6 +222,23 @@ public static class StringTable
         { -586912699, "BoundPassword" },
         { -586912687, "BindPassword" },
         { -586912644, "UpdatingPassword" },
+        { -586890383, "Connect" },
+        { -586890400, "Connected" },
+        { -586890365, "Connected to" },
+        { -586890420, "isConnected" },
+        { -586878642, "Password" },
+        { -586915984, "Please enter the password." },
+        { -586911816, "TriesLeft" },
+        { -586911800, "MobilePin" },
+        { -586911784, "Please enter the PIN." },
+        { -586892623, "HotspotSSID" },
+        { -586892577, "HotspotPassword" },
+        { -586892567, "Password must be at least 8 characters" },
+        { -586887761, "Internet Connection Sharing is not available on this computer." },
+        { -586882135, "SYSTEM\\CurrentControlSet\\Control\\RadioManagement\\SystemRadioState" },
+        { -586885096, "@%SystemRoot%\\system32\\drivers\\rfcomm.sys,-100000" },
+        { -586894552, "SelectedMobileNetworkIndex" },
+        { -586894519, "Could not connect to the mobile network." },
     };
 
     public static string rq(int id) { return strings[id]; }
