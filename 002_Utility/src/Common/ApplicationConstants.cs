@@ -17,5 +17,20 @@ namespace Utility.Common
         public const string CloudGetSettingsUrl = "http://localhost/surelock/cloud/getsettings";
         public static readonly string[] FileAssociationApp = { "rundll32.exe", "explorer.exe" };
         public const string MINIMIZE_PasswordKey = "sfsen";
+
+        // SureLock taskbar: its window title (SureLock's own window is APP_NAME), the windows it leaves out, power GUIDs
+        public const string SSWINDOWNAME = "SureLock Taskbar";
+        public const string APP_NAME = "SureLock";
+        public const int SW_SHOW = 5;
+        public const int SW_HIDE = 0;
+        public static System.Guid GUID_BATTERY_PERCENTAGE_REMAINING = new System.Guid("A7AD8041-B45A-4CAE-87A3-EECBB468A9E1");
+        public static readonly string[] WhiteListWindows = { "Program Manager", APP_NAME, SSWINDOWNAME, "Start", "Settings" };
+        public static readonly string[] BlackListApps = { "SureLock.exe", "explorer.exe", "TextInputHost.exe", "ShellExperienceHost.exe", "SearchUI.exe" };
+        public static readonly string[] ExcludeWindowClasses = { "Shell_TrayWnd", "Progman", "WorkerW", "Windows.UI.Core.CoreWindow" };
+        public static readonly System.Guid SUB_VIDEO = new System.Guid("7516B95F-F776-4464-8C53-06167F40CC99");
+        public static readonly System.Guid VIDEO_BRIGHTNESS = new System.Guid("ADED5E82-B909-4619-9949-F5D71DAC0BCB");
+        public const string READ_BRIGHTNESS_FAIL = "BrightnessViewModel - reading the display brightness failed";
+        public const string WRITE_BRIGHTNESS_FAIL = "BrightnessViewModel - writing the display brightness failed";
+        public const string PROPERTY_NAME = "Value";
     }
 }

@@ -67,11 +67,11 @@ public sealed class WindowManager
                     if (!IsSureLockRunning())
                     {
                         TaskbarViewModel lViewModel = new TaskbarViewModel(m_RootModel, flag);
-                        AppsWindow appsWindow = (AppsWindow)HwndSource.FromHwnd(appWindowHandle).RootVisual;
+                        KioskShell.MainWindow appsWindow = (KioskShell.MainWindow)HwndSource.FromHwnd(appWindowHandle).RootVisual;
 
-                        appsWindow.AddWindowCreatedHandler(new AppsWindow.ContextArgsOne(lViewModel.OnWindowCreated));
-                        appsWindow.AddTaskbarWindowChangedHandler(new AppsWindow.ContextArgsTwo(lViewModel.OnTaskbarWindowChanged));
-                        appsWindow.AddForegroundChangedHandler(new AppsWindow.ContextArgsThree(lViewModel.OnForegroundChanged));
+                        appsWindow.AddShellEventOneHandler(new KioskShell.MainWindow.ShellEventOneHandler(lViewModel.OnWindowCreated));
+                        appsWindow.AddShellEventTwoHandler(new KioskShell.MainWindow.ShellEventTwoHandler(lViewModel.OnTaskbarWindowChanged));
+                        appsWindow.AddShellEventCustomHandler(new KioskShell.MainWindow.ShellEventCustomHandler(lViewModel.OnForegroundChanged));
 
                         TaskbarWindow lView = new TaskbarWindow();
                         lView.DataContext = lViewModel;

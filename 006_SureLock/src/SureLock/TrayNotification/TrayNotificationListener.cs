@@ -19,6 +19,8 @@ public sealed class TrayIconHost : ViewModelBase
     private WindowProcDelegate listenerWndProc;
     IntPtr hWnd = IntPtr.Zero;
 
+    public static readonly TrayIconHost Instance = new TrayIconHost();
+
     public static ObservableCollection<NotifyIconWrapper> Icons = new ObservableCollection<NotifyIconWrapper>();
     public static ObservableCollection<NotifyIconWrapper> NotifiedIcons = new ObservableCollection<NotifyIconWrapper>();
 
@@ -76,7 +78,7 @@ public sealed class TrayIconHost : ViewModelBase
             Win32.DestroyWindow(hWnd);
             hWnd = IntPtr.Zero;
 
-            Win32.UnregisterClass("SL_T_N_WNDCLASS", Marshal.GetHINSTANCE(typeof(Views.AppsWindow).Module));
+            Win32.UnregisterClass("SL_T_N_WNDCLASS", Marshal.GetHINSTANCE(typeof(KioskShell.MainWindow).Module));
         }
     }
 
@@ -315,7 +317,7 @@ public sealed class TrayIconHost : ViewModelBase
         IntPtr hInstance;
         try
         {
-            hInstance = Marshal.GetHINSTANCE(typeof(Views.AppsWindow).Module);
+            hInstance = Marshal.GetHINSTANCE(typeof(KioskShell.MainWindow).Module);
 
             listenerWndProc = new WindowProcDelegate(this.ListenerWndProc);
             Win32.WNDCLASS wndClass = default(Win32.WNDCLASS);

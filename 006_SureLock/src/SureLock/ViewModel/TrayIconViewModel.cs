@@ -10,8 +10,8 @@ public sealed class TrayIconsViewModel : ViewModelBase
     {
         rootModel = model;
 
-        if (MonitorThread.Instance != null)
-            MonitorThread.Instance.AddChangeHandler(NotifyTrayChanged);
+        if (TrayIconHost.Instance != null)
+            TrayIconHost.Instance.AddChangeHandler(NotifyTrayChanged);
     }
 
     public ObservableCollection<NotifyIconWrapper> TrayIcons

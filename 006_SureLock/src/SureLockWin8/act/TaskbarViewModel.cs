@@ -372,9 +372,9 @@ public sealed class TaskbarViewModel : ViewModelBase
 
         if (currentInterface == null)
         {
-            WifiConnectedVisibility = System.Windows.Visibility.Visible;
+            WifiConnectedVisibility = System.Windows.Visibility.Hidden;
             LanConnectedVisibility = System.Windows.Visibility.Hidden;
-            WifiDisconnectedVisibilty = System.Windows.Visibility.Hidden;
+            WifiDisconnectedVisibilty = System.Windows.Visibility.Visible;
             LanDisconnectedVisibility = System.Windows.Visibility.Hidden;
             return;
         }
@@ -605,9 +605,10 @@ public sealed class TaskbarViewModel : ViewModelBase
 
     private void Init_MainListener()
     {
-        if (TrayHostWindow.Instance != null)
+        if (TrayIconHost.Instance != null)
         {
-            TrayHostWindow.Instance.AddChangeHandler(new TrayIconHost.ChangeHandler(Init_MethodInvoker));
+            TrayIconHost.Instance.BroadcastWindowMessage();
+            TrayIconHost.Instance.AddChangeHandler(new TrayIconHost.ChangeHandler(Init_MethodInvoker));
         }
     }
 
@@ -1067,7 +1068,7 @@ public sealed class TaskbarViewModel : ViewModelBase
     {
         get
         {
-            return rootModel.ssModel.TouchKeyboard != TouchKeyboardType.Windows8TouchKeyboard && File.Exists(StringTable.Get(-586920367)) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+            return rootModel.ssModel.TouchKeyboard != TouchKeyboardType.Default && File.Exists(StringTable.Get(-586920367)) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
         }
     }
 
@@ -1282,7 +1283,7 @@ public sealed class TaskbarViewModel : ViewModelBase
             tkp.Attr = 2;
             Win32.LookupPrivilegeValue(null, StringTable.Get(-586920642), ref tkp.Luid);
             Win32.AdjustTokenPrivileges(hToken, false, ref tkp, 0, IntPtr.Zero, IntPtr.Zero);
-            Win32.ExitWindowsEx(Win32.ExitWindows.ShutDown, Win32.ShutdownReason.MajorOther);
+            Win32.ExitWindowsEx((uint)Win32.ExitWindows.ShutDown, (uint)Win32.ShutdownReason.MajorOther);
         }
     }
 

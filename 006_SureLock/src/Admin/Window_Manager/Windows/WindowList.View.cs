@@ -4,48 +4,51 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32;
 using Utility.Common;
-using Utility.Common.Win32;
-using Utility.Linq;
+using static Utility.Common.Win32;
 using Utility.Logger;
 using Utility.Model;
-using Utility.UserManager;
 
-namespace App.Views
+namespace Views
 {
-    public sealed partial class PowerAwareWindow : Window
+    public sealed partial class TaskbarWindow : Window
     {
-        private PowerAwareWindow.PowerStateChangedHandler powerStateChanged;
+        private ContextArgs powerStateChanged;
 
-        public PowerAwareWindow()
+        public TaskbarWindow()
         {
             this.InitializeComponent();
             this.Loaded += OnLoaded;
         }
 
-        public void AddPowerStateHandler(PowerAwareWindow.PowerStateChangedHandler handler)
+        public void AddBatteryLevelHandler(ContextArgs handler)
         {
-            PowerStateChangedHandler current = this.powerStateChanged;
-            PowerStateChangedHandler previous;
+            ContextArgs current = this.powerStateChanged;
+            ContextArgs previous;
             do
             {
                 previous = current;
-                PowerStateChangedHandler value = (PowerStateChangedHandler)Delegate.Combine(previous, handler);
-                current = global::System.Threading.Interlocked.CompareExchange(ref this.powerStateChanged, value, previous);
+                ContextArgs value = (ContextArgs)Delegate.Combine(previous, handler);
+                current = System.Threading.Interlocked.CompareExchange(ref this.powerStateChanged, value, previous);
             }
             while(current != previous);
         }
 
-        public void RemovePowerStateHandler(PowerAwareWindow.PowerStateChangedHandler handler)
+        public void RemoveBatteryLevelHandler(ContextArgs handler)
         {
-            PowerStateChangedHandler current = this.powerStateChanged;
-            PowerStateChangedHandler previous;
+            ContextArgs current = this.powerStateChanged;
+            ContextArgs previous;
             do
             {
                 previous = current;
-                PowerStateChangedHandler value = (PowerStateChangedHandler)Delegate.Remove(previous, handler);
-                current = global::System.Threading.Interlocked.CompareExchange(ref this.powerStateChanged, value, previous);
+                ContextArgs value = (ContextArgs)Delegate.Remove(previous, handler);
+                current = System.Threading.Interlocked.CompareExchange(ref this.powerStateChanged, value, previous);
             }
             while(current != previous);
+        }
+
+        public void ActivateWindow()
+        {
+            Activate();
         }
 
         public void FitToPrimaryScreen()
@@ -61,14 +64,14 @@ namespace App.Views
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
             this.FitToPrimaryScreen();
-            global::System.Windows.Interop.HwndSource.FromHwnd(new global::System.Windows.Interop.WindowInteropHelper(this).Handle).AddHook(new global::System.Windows.Interop.HwndSourceHook(this.WndProc));
+            System.Windows.Interop.HwndSource.FromHwnd(new System.Windows.Interop.WindowInteropHelper(this).Handle).AddHook(new System.Windows.Interop.HwndSourceHook(this.WndProc));
         }
 
         private IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
         {
             if(msg == 536 && wParam.ToInt32() == 32787)
             {
-                POWERBROADCAST_SETTING powerSetting = (POWERBROADCAST_SETTING)global::System.Runtime.InteropServices.Marshal.PtrToStructure(lParam, typeof(POWERBROADCAST_SETTING));
+                POWERBROADCAST_SETTING powerSetting = (POWERBROADCAST_SETTING)System.Runtime.InteropServices.Marshal.PtrToStructure(lParam, typeof(POWERBROADCAST_SETTING));
                 double value = System.Convert.ToDouble(powerSetting.Data);
                 this.powerStateChanged?.Invoke(value);
             }
@@ -85,11 +88,21 @@ namespace App.Views
             e.Handled = true;
         }
 
+        private void OnAppLeftClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            ((sender as FrameworkElement).DataContext as PinnedAppEntry)?.LeftClick(sender, e);
+        }
+
+        private void OnAppRightClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            ((sender as FrameworkElement).DataContext as PinnedAppEntry)?.RightClick(sender, e);
+        }
+
         private void OnWindowClosing(object sender, CancelEventArgs e)
         {
             e.Cancel = true;
         }
 
-        public delegate void PowerStateChangedHandler(double value);
+        public delegate void ContextArgs(double value);
     }
 }

@@ -48,7 +48,7 @@ namespace SureLockWin8.Template_Selector
         {
             DataTemplate template = null;
             FrameworkElement feContainer = container as FrameworkElement;
-            View.TaskbarView taskbarView = Common.Taskbar.GetTaskbarView() as View.TaskbarView;
+            Views.TaskbarWindow taskbarView = Common.Taskbar.GetTaskbarView() as Views.TaskbarWindow;
 
             if (taskbarView != null)
             {
@@ -56,7 +56,7 @@ namespace SureLockWin8.Template_Selector
                 Utility.Model.SureLockSettingsModel tbSettings = null;
                 if (viewModel != null)
                 {
-                    tbSettings = viewModel.baseModel.ssModel as Utility.Model.SureLockSettingsModel;
+                    tbSettings = viewModel.rootModel.ssModel as Utility.Model.SureLockSettingsModel;
                 }                
                 string templateName = GetTemplate(item, tbSettings);
 

@@ -8,12 +8,8 @@ using System.Windows.Interop;
 using System.Windows.Markup;
 namespace Views
 {
-    public sealed class AttachedPanelWindow : Window, IComponentConnector
+    public sealed partial class AttachedPanelWindow : Window
 	{
-		internal Slider InputSlider;
-
-		private bool contentLoaded;
-
 		private bool isClosed = true;
 
 		public AttachedPanelWindow()
@@ -25,6 +21,7 @@ namespace Views
 		private void OnClosed(object _, System.EventArgs __)
 		{
 			this.isClosed = true;
+			(DataContext as BrightnessViewModel)?.Closing.Execute(null);
 		}
 
 		private void PositionWindow()
@@ -34,9 +31,9 @@ namespace Views
 				IntPtr intPtr = Utility.Common.Win32.FindWindow(null, StringTable.rq(-586878585));
 				if (intPtr != IntPtr.Zero)
 				{
-					dje_z7HMFW5EFFDDKCBZ5STBE6ZFK3KENAXHG9VPXY7TN_ejd panelWindow = (dje_z7HMFW5EFFDDKCBZ5STBE6ZFK3KENAXHG9VPXY7TN_ejd)HwndSource.FromHwnd(intPtr).RootVisual;
+					TaskbarWindow panelWindow = (TaskbarWindow)HwndSource.FromHwnd(intPtr).RootVisual;
 					base.Top = SystemParameters.PrimaryScreenHeight - base.Height - panelWindow.Height - 10.0;
-					base.Left = SystemParameters.PrimaryScreenWidth - base.Width - panelWindow.fsy.ActualWidth / 4.0 - 15.0;
+					base.Left = SystemParameters.PrimaryScreenWidth - base.Width - panelWindow.TrayPanel.ActualWidth / 4.0 - 15.0;
 				}
 			}
 			catch (System.Exception ex)
@@ -61,44 +58,20 @@ namespace Views
 			return IntPtr.Zero;
 		}
 
-		[DebuggerNonUserCode]
-		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		public void InitializeComponent()
+		private void OnLoaded(object _, RoutedEventArgs __)
 		{
-			if (this.contentLoaded)
-			{
-				return;
-			}
-			this.contentLoaded = true;
-			System.Uri resourceLocator = new System.Uri(StringTable.rq(-586886367), System.UriKind.Relative);
-			Application.LoadComponent(this, resourceLocator);
+			this.isClosed = false;
+			IntPtr handle = new WindowInteropHelper(this).Handle;
+			Utility.Common.Win32.SetToolWindow(handle);
+			HwndSource.FromHwnd(handle).AddHook(new HwndSourceHook(this.WndProc));
+			this.PositionWindow();
+			base.Activate();
+			this.InputSlider.Focus();
 		}
 
-		[DebuggerNonUserCode]
-		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		void IComponentConnector.Connect(int connectionId, object target)
+		private void OnValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
 		{
-			if (connectionId == 1)
-			{
-				((AttachedPanelWindow)target).Loaded += delegate(object _, RoutedEventArgs __)
-				{
-					this.isClosed = false;
-					IntPtr handle = new WindowInteropHelper(this).Handle;
-					Utility.Common.Win32.SetToolWindow(handle);
-					HwndSource.FromHwnd(handle).AddHook(new HwndSourceHook(this.WndProc));
-					this.PositionWindow();
-					base.Activate();
-					this.InputSlider.Focus();
-				};
-				return;
-			}
-			if (connectionId != 2)
-			{
-				this.contentLoaded = true;
-				return;
-			}
-			this.InputSlider = (Slider)target;
+			(DataContext as BrightnessViewModel)?.BrightnessChanged.Execute(null);
 		}
     }
 }

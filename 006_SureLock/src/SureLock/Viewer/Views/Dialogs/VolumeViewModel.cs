@@ -4,7 +4,6 @@ using System.Windows.Input;
 using SureLockWin8.Model;
 using System.Threading;
 using Utility.Common;
-using Utility.Service.UI;
 using System.Windows.Media;
 using Utility;
 using Utility.Logger;

@@ -59,10 +59,10 @@ namespace Views
                 var handle = Win32.FindWindow(null, StringTable.rq(-586878585));
                 if (handle != IntPtr.Zero)
                 {
-                    var window = (MainWindow)HwndSource.FromHwnd(handle).RootVisual;
+                    var window = (TaskbarWindow)HwndSource.FromHwnd(handle).RootVisual;
                     Top = SystemParameters.PrimaryScreenHeight - Height - window.Height - 10;
 
-                    Left = SystemParameters.PrimaryScreenWidth - Width - window.img.ActualWidth / 4 - 58;
+                    Left = SystemParameters.PrimaryScreenWidth - Width - window.TrayPanel.ActualWidth / 4 - 58;
                 }
             }
             catch (Exception ex)
