@@ -89,6 +89,11 @@ namespace KioskShell
             {
                 DisplayManager.byf();
             }
+            else if (start)
+            {
+                WindowManager.ShowRootWindowAsync(rootModel, true);
+                WindowManager.ShowAppsPanelAsync(rootModel);
+            }
             Watchdog.WatchdogInstance.StartWatchdog();
         }
 

@@ -223,7 +223,7 @@ public sealed class TaskbarViewModel : ViewModelBase
                 catch (Exception) { }
         }
 
-        if (load)
+        if (load && File.Exists(img))
         {
             BrightnessIcon = new BitmapImage(new Uri(img, UriKind.RelativeOrAbsolute));
         }
@@ -1627,7 +1627,7 @@ public sealed class TaskbarViewModel : ViewModelBase
             }
         }
 
-        if (isChanged)
+        if (isChanged && File.Exists(iconPath))
             Application.Current.Dispatcher.Invoke(new Action(() => { VolumeIcon = new BitmapImage(new Uri(iconPath, UriKind.RelativeOrAbsolute)); }));
     }
 

@@ -67,11 +67,11 @@ public struct VariantValue
                 case VarEnum.VT_I4:
                     return intValue;
                 case VarEnum.VT_I1:
-                    return byteValue;
+                    return sbyteValue;
                 case VarEnum.VT_I8:
                     return longValue;
                 case VarEnum.VT_INT:
-                    return shortValue;
+                    return intValue;
                 case VarEnum.VT_UI4:
                     return uintValue;
                 case VarEnum.VT_LPWSTR:

@@ -47,11 +47,11 @@ public sealed class VolumeViewModel : ViewModelBase
         string iconPath = null;
         if (DisplayBrightness.IsDimmed())
         {
-            iconPath = "";
+            iconPath = StringTable.Get(-586920769);
         }
         else
         {
-            iconPath = "";
+            iconPath = StringTable.Get(-586918961);
         }
 
         if (VolumeIcon != null)
@@ -73,7 +73,7 @@ public sealed class VolumeViewModel : ViewModelBase
             }
         }
 
-        if (needsIconUpdate)
+        if (needsIconUpdate && System.IO.File.Exists(iconPath))
         {
             System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(() =>
             {
