@@ -1,24 +1,5 @@
-// Members that the built files call on classes whose files join the build with later jobs:
-// WindowManager is Core/ProductSettings/PowerSettingsHelper.cs (taskbar job). Each class here goes when its
-// file is built.
-
-public sealed class WindowManager
-{
-    public static void LaunchTouchKeyboard(SureLockWin8.Model.RootModel rtSureLockModel)
-    {
-        Utility.Utils.LaunchKeyboard(rtSureLockModel.ssModel.TouchKeyboard);
-    }
-
-    public static void HideTouchKeyboard()
-    {
-        Utility.Utils.HideKeyboard();
-    }
-
-    // The taskbar job applies the taskbar's visibilities and colour here.
-    public static void HideAppsPanelAsync(SureLockWin8.Model.RootModel pRootModel)
-    {
-    }
-}
+// Members that the built files call on classes whose files join the build with later jobs.
+// Each class here goes when its file is built.
 
 namespace SureLockWin8.SureLockApi
 {
@@ -30,7 +11,6 @@ namespace SureLockWin8.SureLockApi
         }
     }
 }
-
 
 // Import and reset call these three settings pages (SettingsViewModel2 and SleepSettingsViewModel take
 // MainMenuViewModel; KeyboardSettingsViewModel comes with the peripherals job). Only what import/reset does with them.

@@ -223,7 +223,7 @@ public sealed class TaskbarViewModel : ViewModelBase
                 catch (Exception) { }
         }
 
-        if (load)
+        if (load && File.Exists(img))
         {
             BrightnessIcon = new BitmapImage(new Uri(img, UriKind.RelativeOrAbsolute));
         }
@@ -350,9 +350,9 @@ public sealed class TaskbarViewModel : ViewModelBase
                 var signalQuality = AppSettings.WifiManager.GetCurrentConnection().wlanAssociationAttributes.wlanSignalQuality;
                 SetSignalQuality(signalQuality);
             }
-            else if (AppSettings.HardwareManager.IsLanConnected())
+            else if (AppSettings.HardwareManager.IsConnected())
             {
-                SetSignalQuality(AppSettings.HardwareManager.GetLanSignalQuality());
+                SetSignalQuality(AppSettings.HardwareManager.GetSignalPercent());
             }
             else
             {
@@ -372,9 +372,9 @@ public sealed class TaskbarViewModel : ViewModelBase
 
         if (currentInterface == null)
         {
-            WifiConnectedVisibility = System.Windows.Visibility.Visible;
+            WifiConnectedVisibility = System.Windows.Visibility.Hidden;
             LanConnectedVisibility = System.Windows.Visibility.Hidden;
-            WifiDisconnectedVisibilty = System.Windows.Visibility.Hidden;
+            WifiDisconnectedVisibilty = System.Windows.Visibility.Visible;
             LanDisconnectedVisibility = System.Windows.Visibility.Hidden;
             return;
         }
@@ -605,9 +605,10 @@ public sealed class TaskbarViewModel : ViewModelBase
 
     private void Init_MainListener()
     {
-        if (TrayHostWindow.Instance != null)
+        if (TrayIconHost.Instance != null)
         {
-            TrayHostWindow.Instance.AddChangeHandler(new TrayIconHost.ChangeHandler(Init_MethodInvoker));
+            TrayIconHost.Instance.BroadcastWindowMessage();
+            TrayIconHost.Instance.AddChangeHandler(new TrayIconHost.ChangeHandler(Init_MethodInvoker));
         }
     }
 
@@ -634,8 +635,8 @@ public sealed class TaskbarViewModel : ViewModelBase
         try
         {
             AppSettings.WifiManager.AddNotificationCallback(new WlanClient.WlanNotificationCallback(OnWlanNotification));
-            AppSettings.HardwareManager.AddNetworkChanged(new EventHandler<EventArgs>(Network_PropertyChanged));
-            AppSettings.HardwareManager.AddDisconnected(new EventHandler<EventArgs>((sender, e) =>
+            AppSettings.HardwareManager.AddConnectedHandler(new EventHandler<EventArgs>(Network_PropertyChanged));
+            AppSettings.HardwareManager.AddDisconnectedHandler(new EventHandler<EventArgs>((sender, e) =>
             {
                 SetSignalQuality(0);
             }));
@@ -667,9 +668,9 @@ public sealed class TaskbarViewModel : ViewModelBase
 
     private void Network_PropertyChanged(object sender, EventArgs e)
     {
-        if (AppSettings.HardwareManager.IsLanConnected())
+        if (AppSettings.HardwareManager.IsConnected())
         {
-            SetSignalQuality(AppSettings.HardwareManager.GetLanSignalQuality());
+            SetSignalQuality(AppSettings.HardwareManager.GetSignalPercent());
         }
         else
         {
@@ -1067,7 +1068,7 @@ public sealed class TaskbarViewModel : ViewModelBase
     {
         get
         {
-            return rootModel.ssModel.TouchKeyboard != TouchKeyboardType.Windows8TouchKeyboard && File.Exists(StringTable.Get(-586920367)) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+            return rootModel.ssModel.TouchKeyboard != TouchKeyboardType.Default && File.Exists(StringTable.Get(-586920367)) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
         }
     }
 
@@ -1282,7 +1283,7 @@ public sealed class TaskbarViewModel : ViewModelBase
             tkp.Attr = 2;
             Win32.LookupPrivilegeValue(null, StringTable.Get(-586920642), ref tkp.Luid);
             Win32.AdjustTokenPrivileges(hToken, false, ref tkp, 0, IntPtr.Zero, IntPtr.Zero);
-            Win32.ExitWindowsEx(Win32.ExitWindows.ShutDown, Win32.ShutdownReason.MajorOther);
+            Win32.ExitWindowsEx((uint)Win32.ExitWindows.ShutDown, (uint)Win32.ShutdownReason.MajorOther);
         }
     }
 
@@ -1626,7 +1627,7 @@ public sealed class TaskbarViewModel : ViewModelBase
             }
         }
 
-        if (isChanged)
+        if (isChanged && File.Exists(iconPath))
             Application.Current.Dispatcher.Invoke(new Action(() => { VolumeIcon = new BitmapImage(new Uri(iconPath, UriKind.RelativeOrAbsolute)); }));
     }
 

@@ -16,6 +16,8 @@ public sealed class NetworkInfo
 {
     private static readonly XNamespace ProfileNamespace = "http://www.microsoft.com/networking/WLAN/profile/v1";
     private IntPtr clientHandle;
+    private readonly List<WlanClient.WlanNotificationCallback> callbacks = new List<WlanClient.WlanNotificationCallback>();
+    private WlanClient.WlanNotificationCallback nativeCallback;
 
     public NetworkInfo()
     {
@@ -176,6 +178,66 @@ public sealed class NetworkInfo
             }
         }
         return false;
+    }
+
+    public bool IsConnected()
+    {
+        return GetInterfaces().Any(i => i.isState == WlanAPI.WlanInterfaceState.Connected);
+    }
+
+    public WlanClient.WlanConnectionAttributes GetCurrentConnection()
+    {
+        var attributes = new WlanClient.WlanConnectionAttributes();
+        foreach (WlanAPI.WLAN_INTERFACE_INFO wlanInterface in GetInterfaces().Where(i => i.isState == WlanAPI.WlanInterfaceState.Connected))
+        {
+            Guid id = wlanInterface.InterfaceGuid;
+            int size;
+            IntPtr data;
+            if (WlanAPI.WlanQueryInterface(clientHandle, ref id, WlanAPI.WlanIntfOpcode.CurrentConnection, IntPtr.Zero, out size, out data, IntPtr.Zero) == 0)
+            {
+                // WLAN_CONNECTION_ATTRIBUTES: the signal quality of its association attributes is at byte 576
+                attributes.wlanAssociationAttributes.wlanSignalQuality = Marshal.ReadInt32(data, 576);
+                WlanAPI.WlanFreeMemory(data);
+                break;
+            }
+        }
+        return attributes;
+    }
+
+    public void AddNotificationCallback(WlanClient.WlanNotificationCallback callback)
+    {
+        lock (callbacks)
+        {
+            if (nativeCallback == null && clientHandle != IntPtr.Zero)
+            {
+                uint previousSource;
+                nativeCallback = OnNotification;
+                WlanAPI.WlanRegisterNotification(clientHandle, 0x08, false, nativeCallback, IntPtr.Zero, IntPtr.Zero, out previousSource);
+            }
+            callbacks.Add(callback);
+        }
+    }
+
+    public void RemoveNotificationCallback(WlanClient.WlanNotificationCallback callback)
+    {
+        lock (callbacks)
+        {
+            callbacks.Remove(callback);
+        }
+    }
+
+    // ACM notifications (source 0x08) go to every callback the taskbar and the network window added
+    private void OnNotification(ref WlanClient.WlanNotificationData notificationData, IntPtr context)
+    {
+        WlanClient.WlanNotificationCallback[] current;
+        lock (callbacks)
+        {
+            current = callbacks.ToArray();
+        }
+        foreach (WlanClient.WlanNotificationCallback callback in current)
+        {
+            callback(ref notificationData, context);
+        }
     }
 
     private WlanAPI.Dot11RadioState GetRadioState(Guid id)

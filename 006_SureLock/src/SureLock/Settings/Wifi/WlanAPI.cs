@@ -197,4 +197,7 @@ public static class WlanAPI
 
     [DllImport("wlanapi.dll")]
     public static extern int WlanHostedNetworkSetSecondaryKey(IntPtr hClientHandle, uint dwKeyLength, string pucKeyData, bool bIsPassPhrase, bool bPersistent, out WlanStatusCode pFailReason, IntPtr pvReserved);
+
+    [DllImport("wlanapi.dll")]
+    public static extern int WlanRegisterNotification(IntPtr hClientHandle, uint dwNotifSource, bool bIgnoreDuplicate, WlanClient.WlanNotificationCallback funcCallback, IntPtr pCallbackContext, IntPtr pReserved, out uint pdwPrevNotifSource);
 }

@@ -4,7 +4,6 @@ using System.Windows.Input;
 using SureLockWin8.Model;
 using System.Threading;
 using Utility.Common;
-using Utility.Service.UI;
 using System.Windows.Media;
 using Utility;
 using Utility.Logger;
@@ -48,11 +47,11 @@ public sealed class VolumeViewModel : ViewModelBase
         string iconPath = null;
         if (DisplayBrightness.IsDimmed())
         {
-            iconPath = "";
+            iconPath = StringTable.Get(-586920769);
         }
         else
         {
-            iconPath = "";
+            iconPath = StringTable.Get(-586918961);
         }
 
         if (VolumeIcon != null)
@@ -74,7 +73,7 @@ public sealed class VolumeViewModel : ViewModelBase
             }
         }
 
-        if (needsIconUpdate)
+        if (needsIconUpdate && System.IO.File.Exists(iconPath))
         {
             System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(() =>
             {
