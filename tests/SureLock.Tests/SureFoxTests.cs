@@ -9,6 +9,7 @@ using Xunit;
 namespace SureLock.Tests
 {
     // Settings.SettingsPath is static: xunit runs the tests of one class one after the other.
+    [Collection("SureLock.settings")]
     public class SureFoxTests
     {
         private static void WriteSettings(string allowed, string extra = "")

@@ -13,6 +13,15 @@ public sealed class WindowManager
     {
         Utility.Utils.HideKeyboard();
     }
+
+    // the SureLock taskbar window comes with the taskbar job (MouseHook: auto-hide)
+    public static void ShowSureLockWindow()
+    {
+    }
+
+    public static void HideSureLockWindow()
+    {
+    }
 }
 
 public sealed class VersionInfo
@@ -47,5 +56,14 @@ namespace SureLockWin8.ViewModel
         public void deviceRemoved()
         {
         }
+    }
+}
+
+// The timeout and power page (Views/TimeoutSettings/SleepSettingsViewModel.cs) takes MainMenuViewModel and comes with
+// the settings menu; the exit calls its ResetPowerPolicies (power, sleep and lid buttons back to Windows' defaults).
+public sealed class SleepSettingsViewModel
+{
+    public void ResetPowerPolicies()
+    {
     }
 }

@@ -444,6 +444,7 @@ public sealed partial class MainWindow : Window
 			{
 				ShowCustomPage(true);
 				viewModel.OnMainWindowLoaded();
+				MouseHook.InstallMouseHook(viewModel.bll);
 			}
 			SureLockApiListener.InitListener();
 		}

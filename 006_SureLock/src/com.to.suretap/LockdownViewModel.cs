@@ -339,4 +339,19 @@ public sealed class LockdownViewModel : ViewModelBase, IViewModel
     {
         ShutDownSystem(false);
     }
+
+    /// <summary>
+    /// ISureLock.Exit: with the admin password, the prompt's exit (a restart for RebootType.Reboot instead of the
+    /// log off); a wrong or empty password changes nothing.
+    /// </summary>
+    public bool Exit(string password, Utility.Enum.RebootType rebootType)
+    {
+        if (string.IsNullOrEmpty(password) || password != MD5.DecryptString(rootModel.ssModel.Password, StringTable.rq(-586882713)))
+        {
+            Logger.LogMessage(StringTable.rq(-586906979));
+            return false;
+        }
+        ShutDownSystem(rebootType == Utility.Enum.RebootType.Reboot);
+        return true;
+    }
 }

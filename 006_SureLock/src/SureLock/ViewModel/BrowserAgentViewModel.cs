@@ -411,7 +411,7 @@ public sealed class BrowserAgentViewModel : ViewModelBase, IViewModel
     private void ShowCustomInput()
     {
         Enable = false;
-        customInputViewModel = new SettingsDialogViewModel(rootModel, StringTable.rq(-586896446), Utility.Enum.ViewType.CustomInput);
+        customInputViewModel = new SettingsDialogViewModel(rootModel, StringTable.rq(-586896446), Utility.Enum.ViewType.UserAgent);
         CustomInputVisible = true;
         Others = true;
         WindowManager.LaunchTouchKeyboard(rootModel);

@@ -96,6 +96,9 @@ namespace SureLockWin8.Model
                 key?.SetValue(StringTable.rq(-586881373), id, RegistryValueKind.DWord);
             }
         }
+
+        [XmlElement("KeyboardFilteringSettings")]
+        public KeyboardFiltering keyboardFiltering = new KeyboardFiltering();
     }
 
     [Serializable]

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using SureLockWin8.Model;
 using Utility.Common;
-using Utility.Service.UI;
 using System.Windows.Media;
 using Utility;
 using Utility.Logger;

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using Microsoft.Win32;
 using SureLockWin8.Model;
 using Utility.Common;
-using Utility.Service.UI;
 
 
 public sealed class IconSizeViewModel : ViewModelBase
@@ -411,7 +410,7 @@ public sealed class IconSizeViewModel : ViewModelBase
         set
         {
             parentEnabled = value;
-            OnPropertyChanged("parentEnabled");
+            OnPropertyChanged("ParentEnabled");
         }
 
     }
