@@ -30,6 +30,10 @@ public sealed class SettingsViewModel2 : ViewModelBase
 
 public sealed class SleepSettingsViewModel : ViewModelBase
 {
+    public SleepSettingsViewModel()
+    {
+    }
+
     public SleepSettingsViewModel(SureLockWin8.Model.RootModel model)
     {
         rootModel = model;

@@ -9,6 +9,7 @@ public static partial class Res
     {
         { "SLP_DLG_ERROR", "Error" },
         { "SLP_DLG_Select_License_Key", "Please enter the license key." },
+        { "SLP_DLG_Enter_Valid_Hexadecimal_Number", "Please enter a valid hexadecimal number." },
     };
 
     public static string getAppResString(string key)

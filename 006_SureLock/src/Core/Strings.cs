@@ -18,4 +18,11 @@ public static partial class Strings
     public const string txt_TimeoutsettingsError = "Timeout Settings Error";
     public const string error_MessageBox_ValueIsInvalid = "Please enter a valid value of at least 10 seconds.";
     public const string error_MessageBox_TimeoutCannotBeMoreThanScreensaverTimeout = "Idle timeout cannot be less than the screensaver timeout ({0}).";
+
+    // keyboard shortcut editor (KeyboardShortcutEditViewModel)
+    public const string kAllFieldsRequiredStr = "Please fill in all the fields.";
+    public const string kInvalidHexCodeForScanCodeStr = "Please enter a valid hexadecimal scan code.";
+    public const string kSureLockErrorTitleStr = "SureLock - Error";
+    public const string kAddBtn = "Add";
+    public const string kSaveBtn = "Save";
 }

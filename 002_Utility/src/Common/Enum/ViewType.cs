@@ -1,14 +1,13 @@
 namespace Utility.Enum
 {
-    /// <summary>
-    /// The setting that SureLock's text input dialog (SettingsDialogViewModel) edits.
-    /// </summary>
+    // what SureLock's one-line input dialog (SettingsDialogViewModel) edits
     public enum ViewType
     {
         IconSize,
         UserAgent,
         LoadingMessage,
         MinVolume,
-        MaxVolume
+        MaxVolume,
+        Dashboard
     }
 }

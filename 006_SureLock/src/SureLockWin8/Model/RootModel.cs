@@ -97,7 +97,8 @@ namespace SureLockWin8.Model
             }
         }
 
-        public KeyboardFilteringSettings keyboardFiltering = new KeyboardFilteringSettings();
+        [XmlElement("KeyboardFilteringSettings")]
+        public KeyboardFiltering keyboardFiltering = new KeyboardFiltering();
     }
 
     [Serializable]

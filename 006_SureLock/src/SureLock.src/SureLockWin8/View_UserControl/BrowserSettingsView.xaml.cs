@@ -19,7 +19,7 @@ namespace SureLockWin8.View_UserControl
        void BrowserSettingsView_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
        {
           if(this.IsVisible && BrowserSettingsList.ActualHeight != 0){
-              this.Margin = new Thickness(0,0,0,Utils.GetTaskbarHeight());
+              this.Margin = new Thickness(0,0,0,Utility.Utils.GetTaskbarHeight());
           }
        }
 

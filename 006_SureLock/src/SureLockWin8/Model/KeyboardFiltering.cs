@@ -1,18 +1,16 @@
+using System;
 using System.Collections.ObjectModel;
 
 namespace SureLockWin8.Model
 {
     /// <summary>
-    /// Keyboard filtering part of the settings file (the export trims its combinations when unlicensed).
-    /// The peripherals job adds the members of the combinations and the shortcuts.
+    /// Keyboard filtering settings of the settings file: blocked key combinations and keyboard shortcuts.
     /// </summary>
-    public class KeyboardFilteringSettings
+    [Serializable]
+    public class KeyboardFiltering
     {
         public bool enableKeyboardFiltering;
         public ObservableCollection<KeyboardFilteringModel> keyboardCombinations = new ObservableCollection<KeyboardFilteringModel>();
-    }
-
-    public class KeyboardFilteringModel
-    {
+        public KeyboardShortcutSettings Shortcuts = new KeyboardShortcutSettings();
     }
 }
