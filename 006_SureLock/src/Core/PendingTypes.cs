@@ -61,3 +61,10 @@ public sealed class KeyboardSettingsViewModel : ViewModelBase
         AppHelpers.SaveModelToFile(rootModel, string.Empty, false);
     }
 }
+
+// The settings menu (App/View/MainWindow/MainWindowViewModel.cs) creates the settings pages, which take it: it comes
+// with the settings menu job, after the pages; they only set its TitleText.
+public sealed class MainMenuViewModel : ViewModelBase
+{
+    public string TitleText { get; set; }
+}
