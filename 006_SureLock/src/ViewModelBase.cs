@@ -247,7 +247,7 @@ public abstract class ViewModelBase : IChangeTracking, INotifyPropertyChanged, I
 		}
 	}
 
-	protected void OnPropertyChanged(string propertyName)
+	protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
 	{
 		this.OnPropertyChanged(new PropertyChangedEventArgs(propertyName));
 	}

@@ -40,4 +40,6 @@ public class MessageBoxViewModel : ViewModelBase, IViewModel
     {
         get { return okCommand ?? (okCommand = new RelayCommand(param => closed?.Invoke(this, EventArgs.Empty))); }
     }
+
+    public event EventHandler<EventArgs> IsEditMessageBoxVisible { add { closed += value; } remove { closed -= value; } }
 }

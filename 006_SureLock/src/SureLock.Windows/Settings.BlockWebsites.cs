@@ -407,7 +407,7 @@ public sealed class BlockedWebsitesViewModel : ViewModelBase, IViewModel
 
     private void AddWebsite()
     {
-        if (CanAddWebsite)
+        if (rootModel.isLicensed || BlockedWebsites.Count < 2)
         {
             if (SingleAppMode)
             {

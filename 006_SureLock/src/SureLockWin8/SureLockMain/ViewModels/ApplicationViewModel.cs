@@ -707,7 +707,7 @@ public sealed class ApplicationSettingsViewModel : ViewModelBase, IViewModel
     {
         this.applicationSettingsWindow = new ApplicationSettingsWindow();
         this.applicationEditorViewModel = new ApplicationEditorViewModel(this.rootModel);
-        this.applicationEditorViewModel.add_PickerClosed(this.ApplicationSettingsView_EditButtonPressed);
+        this.applicationEditorViewModel.PickerClosed += this.ApplicationSettingsView_EditButtonPressed;
         this.applicationSettingsWindow.DataContext = this.applicationEditorViewModel;
         this.applicationSettingsWindow.Closed += this.ApplicationSettingsView_Closed;
 
@@ -725,7 +725,7 @@ public sealed class ApplicationSettingsViewModel : ViewModelBase, IViewModel
     /// <param name="e">Determines event data</param>
     private void ApplicationSettingsView_EditButtonPressed(object sender, EventArgs e)
     {
-        this.applicationEditorViewModel.remove_PickerClosed(this.ApplicationSettingsView_EditButtonPressed);
+        this.applicationEditorViewModel.PickerClosed -= this.ApplicationSettingsView_EditButtonPressed;
         this.ShowAllAppParams();
     }
     #endregion
@@ -804,7 +804,7 @@ public sealed class ApplicationSettingsViewModel : ViewModelBase, IViewModel
                 this.Enable = false;
                 EditApplicationWindow appWindow = new EditApplicationWindow();
                 ApplicationSettingsModel selectedAppToDisplay = this.AllowedApplication[index];
-                EditApplicationViewModel editApplicationViewModel = new EditApplicationViewModel(this.rootModel, selectedAppToDisplay);
+                ApplicationEditorViewModel editApplicationViewModel = new ApplicationEditorViewModel(this.rootModel, selectedAppToDisplay);
                 appWindow.DataContext = editApplicationViewModel;
                 appWindow.Closed += this.ApplicationSettingsEditWindow_Closed;
                 appWindow.Show();
@@ -861,6 +861,8 @@ public sealed class ApplicationSettingsViewModel : ViewModelBase, IViewModel
                             {
                                 keyboardSHortcuts.ForEach(x => this.DeleteKeyboardShortcut(x));
                             }
+
+                            this.rootModel.keyboardFiltering.Shortcuts.KeyboardShortcuts.Where(n => n.Application > appIndex).ToList().ForEach(x => x.Application--);
                         }
                     }
                 }
@@ -983,7 +985,7 @@ public sealed class ApplicationSettingsViewModel : ViewModelBase, IViewModel
     /// </summary>
     private void ApplicationSettingsEditWindow_Closed(object sender, EventArgs e)
     {
-        EditApplicationViewModel appVM = (EditApplicationViewModel)(sender as EditApplicationWindow).DataContext;
+        ApplicationEditorViewModel appVM = (ApplicationEditorViewModel)(sender as EditApplicationWindow).DataContext;
         if (appVM.IsValid)
         {
             this.editModel = appVM.GetApplicationSettingsModelClone();
