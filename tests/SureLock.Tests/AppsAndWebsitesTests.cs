@@ -45,6 +45,23 @@ namespace SureLock.Tests
             Assert.Equal("Add", new BlockedUrlViewModel(new RootModel(true)).ButtonText);
         }
 
+        // The pages' own classes (ApplicationSettingsViewModel, WebsiteSettingsViewModel) hold WPF fields and do not load
+        // under Mono: their Add commands ask the rule of ViewModelBase, seen here through the app editor they open.
+        [Fact]
+        public void UnlicensedSureLock_AddsUpToTwoApplicationsAndTwoWebsites()
+        {
+            var model = new RootModel();
+            var page = new ApplicationEditorViewModel(model);
+            model.allowedAppsModel.allowedapps.Add(new ApplicationSettingsModel { ExePath = @"C:.exe" });
+            model.allowedWebsitesModel.allowedWebsites.Add(new WebsiteSettingsModel { URL = "a.com" });
+            Assert.True(page.CanAddApplication && page.CanAddWebsite);
+
+            model.allowedAppsModel.allowedapps.Add(new ApplicationSettingsModel { ExePath = @"C:.exe" });
+            model.allowedWebsitesModel.allowedWebsites.Add(new WebsiteSettingsModel { URL = "b.com" });
+            Assert.False(page.CanAddApplication);
+            Assert.False(page.CanAddWebsite);
+        }
+
         [Fact]
         public void ApplicationPassword_OkHandsOverThePassword_CancelOnlyCloses()
         {
