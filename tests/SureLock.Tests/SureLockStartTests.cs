@@ -68,5 +68,40 @@ namespace SureLock.Tests
             Assert.Equal(ApplicationConstants.LicenseKey, ResourceKeys.rl(2096601721));
             Assert.Equal("\\SureLock.settings", StringTable.rq(-586888419));
         }
+
+        [Fact]
+        public void HomeScreen_ShowsTwoAppsAndTwoSitesWithoutLicence_AllWithOne()
+        {
+            RootModel model = ModelWithSettings();
+            for (int i = 0; i < 3; i++)
+            {
+                model.allowedAppsModel.allowedapps.Add(new ApplicationSettingsModel { Label = "App" + i });
+                model.allowedWebsitesModel.allowedWebsites.Add(new WebsiteSettingsModel { Name = "Site" + i });
+            }
+            Assert.Equal(4, new KioskShell.ShellViewModel(model).HomeScreenItems.Count);
+            model.isLicensed = true;
+            Assert.Equal(6, new KioskShell.ShellViewModel(model).HomeScreenItems.Count);
+        }
+
+        [Fact]
+        public void VolumeKeys_StayWithinTheSettingsLimits()
+        {
+            RootModel model = ModelWithSettings();
+            model.ssModel.VolumeSettingsModel.MinVolumeLevel = 10;
+            model.ssModel.VolumeSettingsModel.MaxVolumeLevel = 90;
+            var shell = new KioskShell.ShellViewModel(model);
+
+            Assert.Equal(90, shell.StepVolume(89, 2));
+            Assert.Equal(10, shell.StepVolume(11, -2));
+        }
+
+        [Fact]
+        public void LicenceAtStart_WithoutStoredKey_IsUnlicensed()
+        {
+            RootModel model = ModelWithSettings();
+            model.isLicensed = true;
+            new ActivationService(model).CheckStoredLicense();
+            Assert.False(model.isLicensed);
+        }
     }
 }

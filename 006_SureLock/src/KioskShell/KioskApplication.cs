@@ -104,6 +104,7 @@ namespace KioskShell {
 
                     Current.Dispatcher.UnhandledException += new System.Windows.Threading.DispatcherUnhandledExceptionEventHandler(this.HandleDispatcherUnhandledException);
 
+                    new ActivationService(this.rootModel).CheckStoredLicense();
                     var viewModel = new ShellViewModel(this.rootModel);
 
                     var mainWindow = new MainWindow { DataContext = viewModel };

@@ -34,6 +34,11 @@ namespace KioskShell
 
         public ObservableCollection<object> HomeScreenItems { get; private set; }
 
+        public string Wallpaper { get { return rootModel.ssModel.Wallpaper; } }
+
+        // WallpaperSize's names are those of System.Windows.Media.Stretch.
+        public string WallpaperStretch { get { return rootModel.ssModel.wallSize.ToString(); } }
+
         private ApplicationSettingsModel[] GetVisibleApps()
         {
             var apps = rootModel.allowedAppsModel.allowedapps.Take(GetAllowedAppCount());
@@ -104,7 +109,8 @@ namespace KioskShell
         public void LaunchAppsFromWebPage(object item)
         {
             var app = item as ApplicationSettingsModel;
-            if (app != null)
+            // the custom home page counts in all the allowed apps: without a licence only the first ones run
+            if (app != null && rootModel.allowedAppsModel.allowedapps.IndexOf(app) < GetAllowedAppCount())
             {
                 if (string.IsNullOrEmpty(app.Password))
                 {
@@ -212,16 +218,20 @@ namespace KioskShell
             window.Activate();
         }
 
-        // SureFox (WM_COPYDATA 42) asks for the home screen.
+        // SureFox (WM_COPYDATA 42) was tapped N times: the admin password, as for N taps on the home screen.
         public void launcherPageNotification(object sender, EventArgs e)
         {
-            showMainWindow();
+            enterSetting();
         }
 
-        // WM_COPYDATA 43: the network returned; the network window comes with the network settings job.
+        // WM_COPYDATA 43, sent when SureFox starts: without a network the network settings window opens (when the
+        // Wi-Fi center is allowed); show opens it in any case.
         public void launchNetwork(bool show)
         {
-            Logger.LogMessage("ShellViewModel - network state changed");
+            if (rootModel.ssModel.WifiSettingsModel.WifiCenter && (show || !NetworkInterface.GetIsNetworkAvailable()))
+            {
+                NetworkSettingsLauncher.ShowSettings(rootModel);
+            }
         }
 
         // Shell hook HSHELL_WINDOWCREATED: the Task Manager is closed.
@@ -257,12 +267,24 @@ namespace KioskShell
         {
         }
 
-        // APPCOMMAND volume up / down / mute (volume control comes with the taskbar's audio job).
-        public void minimizeMainWindow() { Logger.LogMessage("ShellViewModel - volume key"); }
+        // APPCOMMAND volume up / down / mute: SureLock as the shell sets the master volume itself, within the settings' limits.
+        public void minimizeMainWindow() { DisplayBrightness.SetBrightnessPercent(StepVolume(DisplayBrightness.GetBrightnessPercent(), VolumeStep)); }
 
-        public void restoreMainWindow() { Logger.LogMessage("ShellViewModel - volume key"); }
+        public void restoreMainWindow() { DisplayBrightness.SetBrightnessPercent(StepVolume(DisplayBrightness.GetBrightnessPercent(), -VolumeStep)); }
 
-        public void rotateMainWindow() { Logger.LogMessage("ShellViewModel - volume key"); }
+        public void rotateMainWindow()
+        {
+            if (rootModel.ssModel.VolumeSettingsModel.MuteButton) DisplayBrightness.ToggleDimming();
+        }
+
+        // Windows' own step for a volume key, in percent.
+        private const int VolumeStep = 2;
+
+        internal int StepVolume(int current, int step)
+        {
+            VolumeSettingsModel limits = rootModel.ssModel.VolumeSettingsModel;
+            return Math.Max(limits.MinVolumeLevel, Math.Min(limits.MaxVolumeLevel, current + step));
+        }
 
         // A USB volume arrived (drive mask).
         public void newDeviceAttached(int mask)
@@ -270,9 +292,14 @@ namespace KioskShell
             Logger.LogMessage(string.Format("ShellViewModel - USB volume arrived, mask {0}", mask));
         }
 
+        // The network returned: the custom home page (a URL) is loaded again.
         public void updateNetworkStatus(object sender, NetworkAvailabilityEventArgs e)
         {
-            Logger.LogMessage("ShellViewModel - network state changed");
+            Logger.LogMessage("ShellViewModel - network available: " + e.IsAvailable);
+            if (e.IsAvailable && customViewChanged != null)
+            {
+                Application.Current.Dispatcher.BeginInvoke(new Action(() => { customViewChanged(false); customViewChanged(true); }));
+            }
         }
     }
 }

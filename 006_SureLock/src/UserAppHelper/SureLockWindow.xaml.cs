@@ -394,11 +394,14 @@ public sealed partial class MainWindow : Window
 					img.VerticalAlignment = VerticalAlignment.Top;
 					img.Opacity = 0.35;
 					var image = new System.Windows.Media.Imaging.BitmapImage();
-					image.BeginInit();
 					string imagePath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), @"Resources\Air Watch Logo.png");
-					image.UriSource = new Uri(imagePath, UriKind.RelativeOrAbsolute);
-					image.EndInit();
-					img.Source = image;
+					if (System.IO.File.Exists(imagePath)) // a blank watermark while the image is not shipped
+					{
+						image.BeginInit();
+						image.UriSource = new Uri(imagePath, UriKind.RelativeOrAbsolute);
+						image.EndInit();
+						img.Source = image;
+					}
 					System.Windows.Controls.Grid container = new System.Windows.Controls.Grid();
 					container.Width = 500;
 					container.Height = 230;
@@ -419,6 +422,8 @@ public sealed partial class MainWindow : Window
 			}
 			else
 			{
+				foreach (var popup in overlayGrid.Children.OfType<System.Windows.Controls.Primitives.Popup>())
+					popup.IsOpen = false;
 				overlayGrid.Children.Clear();
 			}
 		}
@@ -690,10 +695,12 @@ public sealed partial class MainWindow : Window
 		{
 			Logger.LogMessage("SureLockMainWindow - Enter MainAppScreenActionHandler.Dispatcher");
 			Watchdog.WatchdogInstance.StartWatchdog();
+			SettingsLoader.PropagateIconSettings(ref dataInstance);
 			viewModel = new ShellViewModel(dataInstance);
 			viewModel.MainWindowCallbackCall(MainAppScreenActionHandler);
 			AttachFrameworkEventListeners();
 			DataContext = viewModel;
+			ShowCustomPage(false);
 			ShowCustomPage(true);
 			viewModel.UpdateAppOnFirstStart();
 			viewModel.startLockDown(true);

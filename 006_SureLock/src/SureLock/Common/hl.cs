@@ -589,4 +589,40 @@ public sealed class ActivationService : ViewModelBase
         }
     }
 
+    /// <summary>
+    /// At start: the licence key stored at activation is checked again (ActivateLicense, through Verifier) against
+    /// this device's IDs, as SureFox's DeviceLicense does; isLicensed follows the result.
+    /// </summary>
+    public void CheckStoredLicense()
+    {
+        object licKey = null, renewKey = null, guid = null;
+        using (RegistryKey regkey = Registry.LocalMachine.OpenSubKey(ApplicationConstants.RegKey))
+        {
+            if (regkey != null)
+            {
+                licKey = regkey.GetValue(ApplicationConstants.LicenseKey);
+                renewKey = regkey.GetValue(ApplicationConstants.RenewKey);
+                guid = regkey.GetValue(WebConstants.KeyAppID);
+            }
+        }
+        rootModel.isLicensed = false;
+        if (licKey == null || licKey.ToString() == string.Empty) return;
+        rootModel.LicKey = licKey.ToString();
+        rootModel.GUID = guid == null ? string.Empty : guid.ToString();
+        var nics = System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces();
+        var wifi = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(nics, n => n.NetworkInterfaceType == System.Net.NetworkInformation.NetworkInterfaceType.Wireless80211));
+        var other = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(nics, n => !wifi.Contains(n) && n.NetworkInterfaceType != System.Net.NetworkInformation.NetworkInterfaceType.Loopback && n.NetworkInterfaceType != System.Net.NetworkInformation.NetworkInterfaceType.Tunnel));
+        var wifiMacs = Utility.Utils.GetMacAddress(wifi);
+        var otherMacs = Utility.Utils.GetMacAddress(other);
+        StatusChangedHandler onStatus = (sender, ok) => rootModel.isLicensed = ok;
+        AddStatusListener(onStatus);
+        for (int i = 0; !rootModel.isLicensed && i < Math.Max(1, Math.Max(wifiMacs.Count, otherMacs.Count)); i++)
+        {
+            rootModel.MacWifi = i < wifiMacs.Count ? wifiMacs[i] : string.Empty;
+            rootModel.MacBluetooth = i < otherMacs.Count ? otherMacs[i] : string.Empty;
+            ActivateLicense(rootModel.LicKey, renewKey == null ? string.Empty : renewKey.ToString());
+        }
+        RemoveStatusListener(onStatus);
+        if (rootModel.isLicensed) rootModel.licensedTo = rootModel.LicKeyInfo.licensedTo;
+    }
 }
