@@ -12,8 +12,8 @@ namespace SureLockWin8.SureLockApi
     }
 }
 
-// Import and reset call these three settings pages (SettingsViewModel2 and SleepSettingsViewModel take
-// MainMenuViewModel; KeyboardSettingsViewModel comes with the peripherals job). Only what import/reset does with them.
+// Import and reset call these two settings pages (SettingsViewModel2 and SleepSettingsViewModel take
+// MainMenuViewModel). Only what import/reset does with them.
 public sealed class SettingsViewModel2 : ViewModelBase
 {
     public SettingsViewModel2(SureLockWin8.Model.RootModel e)
@@ -45,20 +45,6 @@ public sealed class SleepSettingsViewModel : ViewModelBase
 
     public void ResetPowerPolicies()
     {
-    }
-}
-
-public sealed class KeyboardSettingsViewModel : ViewModelBase
-{
-    public KeyboardSettingsViewModel(SureLockWin8.Model.RootModel _settings)
-    {
-        rootModel = _settings;
-    }
-
-    // The real one also applies the keyboard filter driver; this saves the settings file as it does.
-    public void SaveKeyboardSettings()
-    {
-        AppHelpers.SaveModelToFile(rootModel, string.Empty, false);
     }
 }
 

@@ -6,7 +6,6 @@ using System.Windows;
 using Utility;
 using Utility.Common;
 using SureLockWin8.Model;
-using SureLockWin8.Utility;
 using System.Windows.Input;
 using Views;
 
