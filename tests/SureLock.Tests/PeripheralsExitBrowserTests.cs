@@ -11,7 +11,8 @@ using Xunit;
 namespace SureLock.Tests
 {
     // Shares SureFox's static Settings.SettingsPath with SureFoxTests. The dialogs' OK paths call WPF's MessageBox,
-    // which Mono lacks: the range checks of the tabs and zoom dialogs cannot run here.
+    // which Mono lacks: the range checks of the tabs and zoom dialogs cannot run here, nor the shortcut list (its
+    // fields are of WPF types) and the remove paths.
     [Collection("SureLock.settings")]
     public class PeripheralsExitBrowserTests
     {
@@ -76,6 +77,22 @@ namespace SureLock.Tests
         }
 
         [Fact]
+        public void KeyFilters_CarryEachCombinationsModifiers_UnlicensedKeepsTwoUntilRestored()
+        {
+            var model = new RootModel();
+            var combinations = model.keyboardFiltering.keyboardCombinations;
+            combinations.Add(new KeyboardFilteringModel { Key = "Tab", scanCode = 15, Alt = true });
+            combinations.Add(new KeyboardFilteringModel { Key = "Tab", scanCode = 15, Win = true, Shift = true });
+            combinations.Add(new KeyboardFilteringModel { Key = "F4", scanCode = 62, Ctrl = true });
+            var filtering = new KeyboardFilteringViewModel(model);
+            Assert.Equal(new[] { "1000015", "0011015" }, filtering.KeyFilters.Select(f => "" + f.altKey + f.ctrlKey + f.shiftKey + f.windowsKey + f.scanCode.ToString("000")));
+            Assert.Equal(2, combinations.Count);
+            Assert.Equal("F4", filtering.HiddenCombinations.Single().Key);
+            filtering.RestoreHiddenCombinations();
+            Assert.Equal(3, combinations.Count);
+        }
+
+        [Fact]
         public void BrowserSettings_SavedBySureLockAreReadBySureFox()
         {
             var model = new RootModel();
@@ -86,7 +103,9 @@ namespace SureLock.Tests
             display.EnableTabBrowsing = true;
             display.NumberOfTabs = 5;
             display.DefaultZoomLevel = 150;
-            display.ContextMenuSettings.Back = false;
+            var contextMenu = new BrowserContextMenuViewModel(model, null);
+            contextMenu.ListView_Back.Execute(null);
+            contextMenu.ListView_Stop.Execute(null);
 
             var path = Path.Combine(Path.GetTempPath(), "PeripheralsExitBrowserTests", "SureLock.settings");
             Directory.CreateDirectory(Path.GetDirectoryName(path));
@@ -101,6 +120,7 @@ namespace SureLock.Tests
             Assert.Equal(5, read.DisplaySettingsModel.NumberOfTabs);
             Assert.Equal(150, read.DisplaySettingsModel.DefaultZoomLevel);
             Assert.False(read.DisplaySettingsModel.ContextMenuSettings.Back);
+            Assert.False(read.DisplaySettingsModel.ContextMenuSettings.Stop);
             Assert.True(read.DisplaySettingsModel.ContextMenuSettings.Home);
         }
     }

@@ -42,5 +42,12 @@ namespace SureLockWin8.Model
         {
             get { return click ?? (click = new RelayCommand(param => { if (Click != null) Click(this, null); })); }
         }
+
+        // The fields for the combinations list's bindings (read-only: the serializer skips them)
+        public string KeyName { get { return Key; } }
+        public bool CtrlKey { get { return Ctrl; } }
+        public bool AltKey { get { return Alt; } }
+        public bool ShiftKey { get { return Shift; } }
+        public bool WinKey { get { return Win; } }
     }
 }

@@ -422,7 +422,7 @@ public sealed class KeyboardSettingsViewModel : ViewModelBase, IViewModel
             _keyboardConfigurationView = value;
             _keyboardConfigurationView.Completed +=
                 new EventHandler<EventArgs>(HideConfigurationViews);
-            OnPropertyChanged("KeyboardConfigurationViewModel");
+            OnPropertyChanged("keyboardConfigurationViewModel");
         }
     }
 
