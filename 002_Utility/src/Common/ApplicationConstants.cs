@@ -80,5 +80,9 @@ namespace Utility.Common
         public const string ENABLE_LOCKDOWN_MESSAGE = "SureLock is restoring the Windows settings.";
         // title of the wait dialog (Views.DialogWindow), which FindWindow looks for
         public const string MSWINDOWS_MOUDLE_INSTALLER = "SureLockWin8 Loading";
+        // BitLocker unlock dialog (BitlockerUnlockViewModel): Bitlocker.UnlockDrive/AutoUnlockDrive gave 0, or 2 (the
+        // drive unlocked but automatic unlocking could not be turned on)
+        public const string BITLOCKER_FAILED = "The drive could not be unlocked. Check the password and try again.";
+        public const string BITLOCKER_ALREADY_UNLOCKED = "The drive is unlocked, but it could not be set to unlock automatically.";
     }
 }

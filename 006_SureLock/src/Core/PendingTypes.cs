@@ -1,17 +1,6 @@
 // Members that the built files call on classes whose files join the build with later jobs.
 // Each class here goes when its file is built.
 
-namespace SureLockWin8.SureLockApi
-{
-    // The ISureLock host (net.pipe://localhost/selriren/surelockapi) is the job of the SureLockAPI host.
-    public static class SureLockApiListener
-    {
-        public static void InitListener()
-        {
-        }
-    }
-}
-
 // Import and reset call these three settings pages (SettingsViewModel2 and SleepSettingsViewModel take
 // MainMenuViewModel; KeyboardSettingsViewModel comes with the peripherals job). Only what import/reset does with them.
 public sealed class SettingsViewModel2 : ViewModelBase
