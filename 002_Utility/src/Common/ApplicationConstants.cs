@@ -80,5 +80,10 @@ namespace Utility.Common
         public const string ENABLE_LOCKDOWN_MESSAGE = "SureLock is restoring the Windows settings.";
         // title of the wait dialog (Views.DialogWindow), which FindWindow looks for
         public const string MSWINDOWS_MOUDLE_INSTALLER = "SureLockWin8 Loading";
+        // power scheme settings of the power, sleep and lid buttons (winnt.h)
+        public static readonly System.Guid GUID_SYSTEM_BUTTON_SUBGROUP = new System.Guid("4f971e89-eebd-4455-a8de-9e59040e7347");
+        public static readonly System.Guid PBUTTONACTION = new System.Guid("7648efa3-dd9c-4e3e-b566-50f929386280");
+        public static readonly System.Guid GUID_SLEEPBUTTON_ACTION = new System.Guid("96996bc0-ad50-47ec-923b-6f41874dd9eb");
+        public static readonly System.Guid GUID_LIDCLOSE_ACTION = new System.Guid("5ca83367-6e45-459f-a27b-476b1d01c936");
     }
 }

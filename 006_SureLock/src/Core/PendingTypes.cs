@@ -12,42 +12,8 @@ namespace SureLockWin8.SureLockApi
     }
 }
 
-// Import and reset call these three settings pages (SettingsViewModel2 and SleepSettingsViewModel take
-// MainMenuViewModel; KeyboardSettingsViewModel comes with the peripherals job). Only what import/reset does with them.
-public sealed class SettingsViewModel2 : ViewModelBase
-{
-    public SettingsViewModel2(SureLockWin8.Model.RootModel e)
-    {
-        rootModel = e;
-    }
-
-    public bool CheckBoxState
-    {
-        get { return rootModel.ssModel.EnableTaskbar; }
-        set { rootModel.ssModel.EnableTaskbar = value; }
-    }
-}
-
-public sealed class SleepSettingsViewModel : ViewModelBase
-{
-    public SleepSettingsViewModel()
-    {
-    }
-
-    public SleepSettingsViewModel(SureLockWin8.Model.RootModel model)
-    {
-        rootModel = model;
-    }
-
-    public void UpdateSystemRequiredState()
-    {
-    }
-
-    public void ResetPowerPolicies()
-    {
-    }
-}
-
+// Import and reset call this settings page (KeyboardSettingsViewModel comes with the peripherals job). Only what
+// import/reset does with it.
 public sealed class KeyboardSettingsViewModel : ViewModelBase
 {
     public KeyboardSettingsViewModel(SureLockWin8.Model.RootModel _settings)

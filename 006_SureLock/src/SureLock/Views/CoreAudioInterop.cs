@@ -16,6 +16,19 @@ public sealed class ComInterfaceFactory
         ISessionHandle device;
         return enumerator.GetDefaultAudioEndpoint(target, kind, out device) == 0 ? new NativeComProvider(device) : null;
     }
+
+    // whether the machine has a default audio output whose volume can be set
+    public static bool IsSupported()
+    {
+        try
+        {
+            return new ComInterfaceFactory().TryCreateSession(DisplayTarget.Primary, DisplayKind.Internal) != null;
+        }
+        catch (Exception)
+        {
+            return false;
+        }
+    }
 }
 
 /// <summary>

@@ -8,6 +8,7 @@ using Utility;
 using Utility.Common;
 using Utility.Enum;
 using Utility.Model;
+using SureLockWin8.ViewModel;
 using Views;
 
 public sealed class SettingsViewModel2 : ViewModelBase, IViewModel
@@ -793,7 +794,7 @@ public sealed class SettingsViewModel2 : ViewModelBase, IViewModel
 		if (base.rootModel.isLicensed)
 		{
 			SettingsDialogViewModel loadingMessageModel = new SettingsDialogViewModel(base.rootModel, "LoadingScreenMessage", ViewType.LoadingMessage);
-			loadingMessageModel.add_Closed(OnDialogClosed);
+			loadingMessageModel.Closed += OnDialogClosed;
 			customLoadingMessageModel = loadingMessageModel;
 			CustomInputVisible = true;
 		}
@@ -812,7 +813,7 @@ public sealed class SettingsViewModel2 : ViewModelBase, IViewModel
 		set
 		{
 			iconSizePanel = value;
-			iconSizePanel.add_Closed(OnDialogClosed);
+			iconSizePanel.Closed += OnDialogClosed;
 			OnPropertyChanged("iconSizeViewModel");
 		}
 	}
@@ -881,7 +882,7 @@ public sealed class SettingsViewModel2 : ViewModelBase, IViewModel
 			{
 				configureFontListCommand = new RelayCommand(delegate
 				{
-					ShowIconSize();
+					ShowConfigureFont();
 				});
 			}
 			return configureFontListCommand;
@@ -1966,7 +1967,7 @@ public sealed class SettingsViewModel2 : ViewModelBase, IViewModel
 		set
 		{
 			volumeSettingsModel = value;
-			volumeSettingsModel.add_StateChanged(OnDialogClosed);
+			volumeSettingsModel.StateChanged += OnDialogClosed;
 			OnPropertyChanged("VolumeSettingsViewModel");
 		}
 	}
@@ -2055,7 +2056,7 @@ public sealed class SettingsViewModel2 : ViewModelBase, IViewModel
 	{
 		if (mouseSettingsViewModel != null)
 		{
-			mouseSettingsViewModel.remove_Closed(OnDialogClosed);
+			mouseSettingsViewModel.Closed -= OnDialogClosed;
 		}
 		if (touchKeyboardViewModel != null)
 		{
@@ -2075,7 +2076,7 @@ public sealed class SettingsViewModel2 : ViewModelBase, IViewModel
 		}
 		if (iconSizeViewModel != null)
 		{
-			iconSizeViewModel.remove_Closed(OnDialogClosed);
+			iconSizeViewModel.Closed -= OnDialogClosed;
 		}
 		if (wallpaperSizeViewModel != null)
 		{
@@ -2349,10 +2350,10 @@ public sealed class SettingsViewModel2 : ViewModelBase, IViewModel
 		set
 		{
 			screensaverModel = value;
-			screensaverModel.add_Closed(delegate
+			screensaverModel.Closed += delegate
 			{
 				ScreenSaverSettingsVisibility = false;
-			});
+			};
 			OnPropertyChanged("screensaverSettingsViewModel");
 		}
 	}
@@ -2414,7 +2415,7 @@ public sealed class SettingsViewModel2 : ViewModelBase, IViewModel
 		set
 		{
 			mouseSettingsModel = value;
-			mouseSettingsModel.add_Closed(OnDialogClosed);
+			mouseSettingsModel.Closed += OnDialogClosed;
 			OnPropertyChanged("mouseSettingsViewModel");
 		}
 	}
