@@ -66,6 +66,7 @@ namespace KioskShell
             UpdateAppOnFirstStart();
             startLockDown(true);
             SureLockWin8.View.ScreensaverTrigger.Start(rootModel);
+            AnalyticsSchedule.Start(rootModel);
         }
 
         public void LaunchPageNavigation(object sender, EventArgs e)

@@ -964,7 +964,7 @@ public sealed class AnalyticsSettingsViewModel : ViewModelBase
         }
 
         //Show confirmation message on Clear Analytics Click
-        this.messageBoxViewModel.Message += StringTable.GetString(-586894997);
+        this.messageBoxViewModel.Message += StringTable.GetString(-586907860);
 
         //Set Parent window Enabled to false
         this.ParentEnabled = false;
