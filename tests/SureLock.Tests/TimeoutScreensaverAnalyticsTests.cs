@@ -114,5 +114,47 @@ namespace SureLock.Tests
                 Environment.CurrentDirectory = previous;
             }
         }
+
+        // pages whose constructor reads the screen size (WPF); SettingsViewModel2 and AnalyticsSettingsViewModel hold WPF-typed
+        // fields, which Mono cannot load, so their toggles and the confirmed clearing are not tested here
+        private static T WithoutScreen<T>(RootModel model) where T : ViewModelBase
+        {
+            var viewModel = (T)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(T));
+            viewModel.rootModel = model;
+            return viewModel;
+        }
+
+        [Fact]
+        public void Days_EditTheAnalyticsScheduleOrTheTimeoutSchedule()
+        {
+            var model = new RootModel();
+            var days = WithoutScreen<DaysSettingsViewModel>(model);
+            days.UseAnalytics = true;
+            days.ListView_Monday.Execute(null);
+            days.UseAnalytics = false;
+            days.ListView_Friday.Execute(null);
+
+            Assert.True(model.ssModel.AnalyticsModel.daysofWeek.Monday);
+            Assert.False(model.ssModel.TimeoutSettingsModel.daysofWeek.Monday);
+            Assert.True(model.ssModel.TimeoutSettingsModel.daysofWeek.Friday);
+            Assert.False(model.ssModel.AnalyticsModel.daysofWeek.Friday);
+        }
+
+        [Fact]
+        public void AnalyticsSchedule_ExportsOnceAfterTheSetTime_OnTheSetDaysOnly()
+        {
+            var analytics = new RootModel().ssModel.AnalyticsModel;
+            analytics.EnableAnalytics = analytics.ScheduleExport = true;
+            analytics.ExportAt = "21:30";
+            analytics.daysofWeek.Monday = true;
+            var monday = new DateTime(2024, 5, 6);
+
+            Assert.False(AnalyticsSchedule.IsDue(analytics, monday.AddHours(21), monday));
+            Assert.True(AnalyticsSchedule.IsDue(analytics, monday.AddHours(21.5), monday));
+            Assert.False(AnalyticsSchedule.IsDue(analytics, monday.AddHours(22), monday.AddHours(21.6)));
+            Assert.False(AnalyticsSchedule.IsDue(analytics, monday.AddDays(1).AddHours(22), monday));
+            analytics.ScheduleExport = false;
+            Assert.False(AnalyticsSchedule.IsDue(analytics, monday.AddHours(21.5), monday));
+        }
     }
 }
