@@ -89,7 +89,7 @@ public sealed class SettingsViewModel : ViewModelBase, IViewModel
     
     private ConfirmationDialogViewModel _warningMessageViewModel;
     
-    private CloudImportViewModel _cloudImportViewModel;
+    private SureLockWin8.ViewModel.ImportCloudSettingsViewModel _cloudImportViewModel;
     
     private CloudSettingsViewModel _cloudExportViewModel;
     
@@ -715,7 +715,7 @@ public sealed class SettingsViewModel : ViewModelBase, IViewModel
         }
         set {
             this._exportAdvancedSettings = value;
-            this._exportAdvancedSettings.add_Finished(new EventHandler<EventArgs>(this.ExportAdvancedSettings_Done));
+            this._exportAdvancedSettings.Finished += new EventHandler<EventArgs>(this.ExportAdvancedSettings_Done);
             this.OnPropertyChanged(StringTable.rq(-586906511));
         }
     }
@@ -824,7 +824,7 @@ public sealed class SettingsViewModel : ViewModelBase, IViewModel
         }
         set {
             this.importSettingsViewModel23 = value;
-            this.importSettingsViewModel23.add_Closed(new EventHandler<EventArgs>(delegate(object sender, EventArgs e)
+            this.importSettingsViewModel23.Closed += (new EventHandler<EventArgs>(delegate(object sender, EventArgs e)
                         {
                             this.ImportSettingsVisible = false;
                             if ((e != null))
@@ -832,14 +832,14 @@ public sealed class SettingsViewModel : ViewModelBase, IViewModel
                                 this.ParentEnabled = true;
                             }
                         }));
-            this.importSettingsViewModel23.add_BeforeImport(this.SavedEventHandler);
-            this.importSettingsViewModel23.add_AfterImport(new ViewModelBase.RootModelHandler(this.DoneEventArgsHandler));
-            this.importSettingsViewModel23.add_ImportStarting(new EventHandler<EventArgs>(this.ImportSettingsViewModel_ThrowExceptionEventHandler));
-            this.importSettingsViewModel23.add_ImportFinished(new EventHandler<EventArgs>(delegate(object sender, EventArgs e)
+            this.importSettingsViewModel23.BeforeImport += this.SavedEventHandler;
+            this.importSettingsViewModel23.AfterImport += new ViewModelBase.RootModelHandler(this.DoneEventArgsHandler);
+            this.importSettingsViewModel23.ImportStarting += new EventHandler<EventArgs>(this.ImportSettingsViewModel_ThrowExceptionEventHandler);
+            this.importSettingsViewModel23.ImportFinished += (new EventHandler<EventArgs>(delegate(object sender, EventArgs e)
                         {
                             SetLoadingScreen(false, null, null);
                         }));
-            this.importSettingsViewModel23.add_StatusChanged(new ViewModelBase.StringPairHandler(this.ThrowGridMessage));
+            this.importSettingsViewModel23.StatusChanged += new ViewModelBase.StringPairHandler(this.ThrowGridMessage);
             this.OnPropertyChanged(StringTable.rq(-586904791));
         }
     }
@@ -880,7 +880,7 @@ public sealed class SettingsViewModel : ViewModelBase, IViewModel
         }
         set {
             this._autoImportIntervalViewModel = value;
-            this._autoImportIntervalViewModel.add_Confirmed(new EventHandler<EventArgs>(this.AutoImportIntervalViewModel_Done));
+            this._autoImportIntervalViewModel.Confirmed += new EventHandler<EventArgs>(this.AutoImportIntervalViewModel_Done);
             this._autoImportIntervalViewModel.AddCancelled(new ViewModelBase.StringPairHandler(this.ThrowGridMessage));
             this.OnPropertyChanged(StringTable.rq(-586904723));
         }
@@ -940,7 +940,7 @@ public sealed class SettingsViewModel : ViewModelBase, IViewModel
         }
         set {
             this._messageBoxViewModel = value;
-            this._messageBoxViewModel.__nd5f6aa53a089f6a4f1d76851(new EventHandler<EventArgs>(this.messageBoxViewModel_Done));
+            this._messageBoxViewModel.RequestClose += new EventHandler<EventArgs>(this.messageBoxViewModel_Done);
             this.OnPropertyChanged(StringTable.rq(-586884938));
         }
     }
@@ -963,15 +963,15 @@ public sealed class SettingsViewModel : ViewModelBase, IViewModel
         }
     }
     
-    public CloudImportViewModel cloudImportViewModel {
+    public SureLockWin8.ViewModel.ImportCloudSettingsViewModel cloudImportViewModel {
         get {
             return this._cloudImportViewModel;
         }
         set {
             this._cloudImportViewModel = value;
-            this._cloudImportViewModel.dop(new ViewModelBase.RootModelHandler(this.refreshAutoImportCloudIdLabelInExportView));
-            this._cloudImportViewModel.dor(new ViewModelBase.RootModelHandler(this.DoneEventArgsHandler));
-            this._cloudImportViewModel.__nd5f6aa53a089f6a4f1d76851(new EventHandler<EventArgs>(this.CloudImportViewModel_DoneClick));
+            this._cloudImportViewModel.RefreshImportExportView += new ViewModelBase.RootModelHandler(this.refreshAutoImportCloudIdLabelInExportView);
+            this._cloudImportViewModel.Refresh += new ViewModelBase.RootModelHandler(this.DoneEventArgsHandler);
+            this._cloudImportViewModel.RequestClose += new EventHandler<EventArgs>(this.CloudImportViewModel_DoneClick);
             this.OnPropertyChanged(StringTable.rq(-586904977));
         }
     }
@@ -1102,7 +1102,7 @@ public sealed class SettingsViewModel : ViewModelBase, IViewModel
     
     private void CloudImport_Execute()
     {
-        CloudImportViewModel cloudImportViewModel = new CloudImportViewModel(rootModel, _mainMenuViewModel);
+        SureLockWin8.ViewModel.ImportCloudSettingsViewModel cloudImportViewModel = new SureLockWin8.ViewModel.ImportCloudSettingsViewModel(rootModel, _mainMenuViewModel);
         this.cloudImportViewModel = cloudImportViewModel;
         CloudImportViewVisible = System.Windows.Visibility.Visible;            
         ParentEnabled = false;

@@ -16,6 +16,8 @@ namespace Utility.ModelObjects
             { "Menu_SureLockSettingsFile", "SureLock Settings (.settings)|*.settings" },
             { "Menu_File", "File " },
             { "Menu_WarningOverwriteSettingsFile", " already exists. Do you want to overwrite it?" },
+            { "AdvancedSettings_SureLockImport", "Auto Import Cloud ID" },
+            { "AdvancedSettings_EnterCloudID", "Please enter a Cloud ID." },
         };
 
         public static string __GetString(string key)

@@ -63,7 +63,7 @@ public sealed class ActivationViewModel : ViewModelBase, IViewModel
 
     private MessageViewModel t_LoadingScreenViewModel;
 
-    private ServerResponseModel t_ServerResponseViewModel;
+    private MessageBoxViewModel t_ServerResponseViewModel;
 
     public ActivationViewModel(RootModel rootModel, MainMenuViewModel notify)
     {
@@ -277,7 +277,7 @@ public sealed class ActivationViewModel : ViewModelBase, IViewModel
     {
         if (this.rootModel.isLicensed && this.rootModel.LicKeyInfo != null)
         {
-            return this.rootModel.LicKeyInfo.license_Type == LicenseType.Activation;
+            return this.rootModel.LicKeyInfo.license_Type == LicenseType.SUBSCRIPTION;
         }
         return false;
     }
@@ -436,11 +436,11 @@ public sealed class ActivationViewModel : ViewModelBase, IViewModel
             {
                 if(rootModel.LicKeyInfo != null)
                 {
-                    if (rootModel.LicKeyInfo.license_Type == LicenseType.Normal)
+                    if (rootModel.LicKeyInfo.license_Type == LicenseType.PERPETUAL)
                     {
                         temp = "Buy now to get product updates free of cost until your next license expiration.";
                     }
-                    else if (rootModel.LicKeyInfo.license_Type == LicenseType.Activation)
+                    else if (rootModel.LicKeyInfo.license_Type == LicenseType.SUBSCRIPTION)
                     {
                         temp = "Subscribe now to get product updates free of cost until your next service expiration.";
                     }
@@ -623,20 +623,20 @@ public sealed class ActivationViewModel : ViewModelBase, IViewModel
     {
         try
         {
-            using (RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(@"Software\selriRen\SureLock"))
+            using (RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(ApplicationConstants.RegKey))
             {
                 if (registryKey != null)
                 {
-                    object name = registryKey.GetValue("SureLock_v2_Kickstart_105");
-                    object licKey = registryKey.GetValue("SureLock_v2_Kickstart_111");
-                    object deviceValue = registryKey.GetValue("DEACTIVATION_VALUE_NAME");
+                    object name = registryKey.GetValue(ApplicationConstants.Name);
+                    object licKey = registryKey.GetValue(ApplicationConstants.LicenseKey);
+                    object deviceValue = registryKey.GetValue(WebConstants.KeyRenewKey);
 
                     registryKey.Close();
 
                     if (name != null && name.ToString() != string.Empty && License != null)
                     {
                         SetLoadingScreenView(false);
-                        License.Deactivate(name.ToString(), licKey.ToString(), deviceValue.ToString(), false);
+                        License.Deactivate(deviceValue.ToString(), name.ToString(), licKey.ToString(), false);
                     }
                 }
             }
@@ -758,9 +758,9 @@ public sealed class ActivationViewModel : ViewModelBase, IViewModel
     {
         LoadingScreenVisible = Visibility.Hidden;
         
-        ServerResponseModel temp = new ServerResponseModel();
+        MessageBoxViewModel temp = new MessageBoxViewModel();
         
-        temp.Close += new EventHandler<EventArgs>(Server_Close);
+        temp.RequestClose += new EventHandler<EventArgs>(Server_Close);
         
         temp.Title = Title;
         temp.Message = Msg;
@@ -853,7 +853,7 @@ public sealed class ActivationViewModel : ViewModelBase, IViewModel
         {
             t_ActivationKeyViewModel = value;
             
-            OnPropertyChanged ("ActivationKeyViewModel");
+            OnPropertyChanged ("activationKeyViewModel");
         }
     }
     
@@ -872,7 +872,7 @@ public sealed class ActivationViewModel : ViewModelBase, IViewModel
         }
     }
     
-    public ServerResponseModel serverResponseViewModel
+    public MessageBoxViewModel serverResponseViewModel
     {
         get
         {
@@ -883,7 +883,7 @@ public sealed class ActivationViewModel : ViewModelBase, IViewModel
         {
             t_ServerResponseViewModel = value;
             
-            OnPropertyChanged ("ServerResponseViewModel");
+            OnPropertyChanged ("serverResponseViewModel");
         }
     }
     #endregion

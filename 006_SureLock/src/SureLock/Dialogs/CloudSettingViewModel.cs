@@ -269,7 +269,7 @@ public sealed class CloudSettingsViewModel : ViewModelBase, IViewModel
     public static void ActivateExistingWindow()
     {
         Logger.LogMessage("Closing the wait dialog");
-        IntPtr handle = Win32.FindWindow(null, "Please Wait");
+        IntPtr handle = Win32.FindWindow(null, "SureLockWin8 Loading");
         if (handle != IntPtr.Zero)
         {
             ((MessageViewModel)((DialogWindow)HwndSource.FromHwnd(handle).RootVisual).DataContext).RaiseCloseAsync();

@@ -94,7 +94,7 @@ static class AppHelpers
     /// <returns>Serialized data in Raw XML format</returns>
     public static string BuildSettingsXml(RootModel settingsModel, string a_FilePath, bool isVerified)
     {
-        string xml = ObjectXMLSerializer<RootModel>.Save(settingsModel, null, SerializedFormat.XML, isVerified);
+        string xml = AddLicenceAttributes(ObjectXMLSerializer<RootModel>.Save(settingsModel, null, SerializedFormat.XML, isVerified), settingsModel, isVerified);
         return (BuildSettingsPayloadXml(settingsModel, a_FilePath.Trim(), xml));
     }
 
@@ -571,7 +571,7 @@ static class AppHelpers
             var productVersion = VersionInfo.GetProductVersion();
             xmlSettingsModel.ProductVersion = productVersion;
 
-            var settingsModelString = ObjectXMLSerializer<RootModel>.Save(settingsModel, null, SerializedFormat.XML, isVerified);
+            var settingsModelString = AddLicenceAttributes(ObjectXMLSerializer<RootModel>.Save(settingsModel, null, SerializedFormat.XML, isVerified), settingsModel, isVerified);
             xmlData = settingsModelString;
             fileStream = new FileStream(xmlFilePath, FileMode.Create, FileAccess.Write, FileShare.None, 1024, FileOptions.WriteThrough);
 
@@ -1032,4 +1032,17 @@ static class AppHelpers
         }
 
     }
+
+    // Settings that carry the licence (isVerified: licensed, export of the activation code chosen, code present) hold the
+    // licence status and the encrypted activation code as root attributes, where SettingsImporter reads them.
+    private static string AddLicenceAttributes(string xml, RootModel settingsModel, bool isVerified)
+    {
+        if (!isVerified)
+            return xml;
+        XDocument doc = XDocument.Parse(xml);
+        doc.Root.SetAttributeValue(StringTable.rq(-586881381), true);
+        doc.Root.SetAttributeValue(StringTable.rq(-586882427), MD5.EncryptString(settingsModel.ActivationCode, StringTable.rq(-586881337)));
+        return doc.ToString();
+    }
+
 }

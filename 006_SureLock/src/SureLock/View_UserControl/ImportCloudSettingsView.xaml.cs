@@ -4,7 +4,6 @@ using System.Windows.Input;
 using SureLockWin8.ViewModel;
 using System.Windows.Controls.Primitives;
 using System.Data.SQLite;
-using SureLockWin8.ApplicationSettings;
 using System.Security.Cryptography;
 using System.Windows.Threading;
 namespace SureLockWin8.View_UserControl

@@ -1,6 +1,4 @@
-using SureLockWin8.Classes;
 using SureLockWin8.Common;
-using SureLockWin8.Interfaces;
 using SureLockWin8.Model;
 using SureLockWin8.Utils;
 using SureLockWin8.View;
@@ -19,8 +17,8 @@ namespace SureLockWin8.ViewModel
     public class ImportCloudSettingsViewModel : ViewModelBase, IClosable
     {
         public event EventHandler<EventArgs> RequestClose;
-        public event MyEventHandler Refresh;
-        public event MyEventHandler RefreshImportExportView;
+        public event RootModelHandler Refresh;
+        public event RootModelHandler RefreshImportExportView;
         private string _prevTitle;
         private MainMenuViewModel _mainMenuViewModel;
         private double _buttonWidth;
@@ -32,13 +30,13 @@ namespace SureLockWin8.ViewModel
         private int _selectedIndex;
 
 
-        private ObservableCollection<DBEntry> _dbEntries = new ObservableCollection<DBEntry>();        
+        private ObservableCollection<NotificationItem> _dbEntries = new ObservableCollection<NotificationItem>();        
 
         public ImportCloudSettingsViewModel(RootModel rm, MainMenuViewModel mainMenuViewModel)
         {
             _prevTitle = mainMenuViewModel.TitleText;
             _mainMenuViewModel = mainMenuViewModel;
-            baseModel = rm;
+            rootModel = rm;
             InitView();
             SystemEvents.DisplaySettingsChanging += new EventHandler(SystemEvents_DisplaySettingsChanging);
         }
@@ -66,11 +64,11 @@ namespace SureLockWin8.ViewModel
 
         public ImportCloudSettingsViewModel(RootModel rm)
         {
-            baseModel = rm;
+            rootModel = rm;
             InitView();
         }
 
-        public ObservableCollection<DBEntry> DBEntries
+        public ObservableCollection<NotificationItem> DBEntries
         {
             get
             {
@@ -141,22 +139,22 @@ namespace SureLockWin8.ViewModel
 
         private void OnClearHistory()
         {
-            DBEntry dbEntry = new DBEntry();
-            DBEntries = dbEntry.ClearEntriesInDB();        
+            NotificationItem dbEntry = new NotificationItem();
+            DBEntries = dbEntry.LoadItems();        
         }
 
         public void RefreshDB()
         {
-            DBEntry dbEntry = new DBEntry();
-            DBEntries = dbEntry.GetEntriesInDB();
+            NotificationItem dbEntry = new NotificationItem();
+            DBEntries = dbEntry.ReadItemsFromDatabase();
         }
 
         public void ShowLoadingScreen()
         {
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
-                LoadingView view = new LoadingView();
-                LoadingViewModel viewModel = new LoadingViewModel();
+                Views.DialogWindow view = new Views.DialogWindow();
+                MessageViewModel viewModel = new MessageViewModel();
                 viewModel.Title = "Import to Cloud";
                 viewModel.waitMessage = "Please wait...";
                 viewModel.Text = "Importing your device settings";
@@ -172,12 +170,12 @@ namespace SureLockWin8.ViewModel
             Application.Current.Dispatcher.Invoke(new Action(() =>
             {
                 Logger.LogMessage("++CloseLoadingView()");
-                IntPtr loadingView = Win32.FindWindow(null, "LoadingView");
+                IntPtr loadingView = Win32.FindWindow(null, "SureLockWin8 Loading");
                 if (loadingView != IntPtr.Zero)
                 {
-                    LoadingView view = (LoadingView)(HwndSource.FromHwnd(loadingView).RootVisual);
-                    LoadingViewModel viewModel = (LoadingViewModel)view.DataContext;
-                    viewModel.Close();
+                    Views.DialogWindow view = (Views.DialogWindow)(HwndSource.FromHwnd(loadingView).RootVisual);
+                    MessageViewModel viewModel = (MessageViewModel)view.DataContext;
+                    viewModel.RaiseCloseAsync();
                 }
                 Logger.LogMessage("--CloseLoadingView()");
             }));            
@@ -190,9 +188,9 @@ namespace SureLockWin8.ViewModel
                 MessageBox.Show("Invalid Cloud ID", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
-            SureLockWin8.Common.Import t_Import = new SureLockWin8.Common.Import(baseModel, true, false);
-            t_Import.Completed += Import_Completed;
-            t_Import.ImportCloud(CloudId);
+            SettingsImporter t_Import = new SettingsImporter(rootModel, true, false);
+            t_Import.AddImportCompleted(Import_Completed);
+            t_Import.LoadFromCloud(CloudId);
             ShowLoadingScreen();            
         }
 
@@ -201,20 +199,20 @@ namespace SureLockWin8.ViewModel
             CloseLoadingView();
             if (result)
             {
-                baseModel = rm;
+                rootModel = rm;
                 if (Refresh != null)
-                     Refresh(baseModel);
+                     Refresh(rootModel);
                 if(RefreshImportExportView != null)
-                    RefreshImportExportView(baseModel);
+                    RefreshImportExportView(rootModel);
                 MessageBox.Show("Imported successfully", "Import Settings from Cloud", MessageBoxButton.OK, MessageBoxImage.Information);
                 DBUtils.UpdateDB(1, CloudId);
                 RefreshDB();
             }
             else
                 MessageBox.Show(reason, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
-            if(sender is SureLockWin8.Common.Import)
-                (sender as SureLockWin8.Common.Import).Completed -= Import_Completed;
-            Taskbar.HideKeyboard();
+            if(sender is SettingsImporter)
+                (sender as SettingsImporter).RemoveImportCompleted(Import_Completed);
+            WindowManager.HideTouchKeyboard();
         }
         
         public ICommand Cancel
@@ -231,7 +229,7 @@ namespace SureLockWin8.ViewModel
             if (RequestClose != null)
             {
                 this.RequestClose(this, null);
-                Taskbar.HideKeyboard();                                                                
+                WindowManager.HideTouchKeyboard();                                                                
             }
             SystemEvents.DisplaySettingsChanging -= new EventHandler(SystemEvents_DisplaySettingsChanging);
         }
