@@ -67,6 +67,61 @@ namespace SureLock.Tests
             }
         }
 
+        // ExportViewModel3 holds WPF fields and a successful import ends in NormalizeSettings (WPF): the round trip is
+        // taken at the export's writer and the settings loader's reader, with the advanced export page's choice.
+        [Fact]
+        public void Export_CarriesTheActivationCodeOnlyWhenLicensedAndChosen_AndImportReadsItBack()
+        {
+            var model = new RootModel { ExportActivationCode = true, ActivationCode = "CODE", PreferredActivationID = 2 };
+            model.ssModel.NumberOfTaps = 7;
+            var advanced = new ExportViewModel4(model, null);
+            string plain = TempFile(".settings"), licensed = TempFile(".settings");
+            AppHelpers.SaveModelToFile(model, plain, advanced.HasActivationCode());
+            model.isLicensed = true;
+            AppHelpers.SaveModelToFile(model, licensed, advanced.HasActivationCode());
+
+            XElement root = XDocument.Load(licensed).Root;
+            Assert.Null(XDocument.Load(plain).Root.Attribute("ActivationCode"));
+            Assert.Equal("true", root.Attribute("IsLicensed").Value);
+            Assert.Equal("CODE", MD5.DecryptString(root.Attribute("ActivationCode").Value, StringTable.rq(-586881337)));
+            RootModel imported = Utility.ObjectXMLSerializer<RootModel>.Load(plain);
+            Assert.Equal(7, imported.ssModel.NumberOfTaps);
+            Assert.Equal(2, imported.PreferredActivationID);
+        }
+
+        // The Cloud ID history (table CloudAccess in SureLock.sqlite in the working folder): an export records the new
+        // ID, an import of that ID turns its row into an import, another ID gets its own row.
+        [Fact]
+        public void CloudIdHistory_RecordsExportsAndImportsInSQLite()
+        {
+            if (System.Runtime.InteropServices.RuntimeInformation.OSArchitecture != System.Runtime.InteropServices.Architecture.X64)
+                return;
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(folder);
+            string previous = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = folder;
+            try
+            {
+                // the table as the Import/Export page creates it (SettingsViewModel.EnsureDatabase, a WPF page)
+                using (var connection = new System.Data.SQLite.SQLiteConnection(StringTable.rq(-586879579)))
+                {
+                    connection.Open();
+                    new System.Data.SQLite.SQLiteCommand(StringTable.rq(-586906052), connection).ExecuteNonQuery();
+                }
+                SqliteEventLog.WriteLogEntry("ID1", 0, DateTime.Now);
+                SureLockWin8.Utils.DBUtils.UpdateDB(1, "ID1");
+                SureLockWin8.Utils.DBUtils.UpdateDB(1, "ID2");
+
+                var entries = new NotificationItem().ReadItemsFromDatabase();
+                Assert.Equal(new[] { "ID1", "ID2" }, entries.Select(e => e.CloudIDProp).OrderBy(id => id));
+                Assert.All(entries, e => Assert.StartsWith("Imported ", e.SummaryProp));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = previous;
+            }
+        }
+
         private static List<string> Messages(Action<ActivationService> act)
         {
             var messages = new List<string>();

@@ -1041,7 +1041,7 @@ static class AppHelpers
             return xml;
         XDocument doc = XDocument.Parse(xml);
         doc.Root.SetAttributeValue(StringTable.rq(-586881381), true);
-        doc.Root.SetAttributeValue(StringTable.rq(-586882427), MD5.EncryptString(settingsModel.ActivationCode, StringTable.rq(-586881337)));
+        doc.Root.SetAttributeValue(StringTable.rq(-586882427), Utility.Common.MD5.EncryptString(settingsModel.ActivationCode, StringTable.rq(-586881337)));
         return doc.ToString();
     }
 
