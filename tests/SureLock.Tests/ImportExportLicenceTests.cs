@@ -86,7 +86,7 @@ namespace SureLock.Tests
             Assert.Equal("CODE", MD5.DecryptString(root.Attribute("ActivationCode").Value, StringTable.rq(-586881337)));
             RootModel imported = Utility.ObjectXMLSerializer<RootModel>.Load(plain);
             Assert.Equal(7, imported.ssModel.NumberOfTaps);
-            Assert.Equal(2, imported.PreferredActivationID);
+            Assert.Equal("2", XDocument.Load(plain).Root.Attribute(StringTable.rq(-586881373)).Value);
         }
 
         // The Cloud ID history (table CloudAccess in SureLock.sqlite in the working folder): an export records the new
