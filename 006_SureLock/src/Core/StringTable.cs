@@ -423,8 +423,6 @@ public static class StringTable
         { -586907860, " Press OK to delete them." },
         { -586884571, "LoadingScreenVisible" },
         { -586884793, "LoadingScreenViewModel" },
-        { -586884938, "messageBoxViewModel" },
-        { -586885008, "MessageBoxVisible" },
         { -586904693, "exportSettingsViewModel" },
         { -586904723, "autoImportIntervalViewModel" },
         { -586904757, "autoImportFileViewModel" },
