@@ -156,5 +156,50 @@ namespace SureLock.Tests
             analytics.ScheduleExport = false;
             Assert.False(AnalyticsSchedule.IsDue(analytics, monday.AddHours(21.5), monday));
         }
+
+        [Fact]
+        public void IdleTimeout_FiresOnceAfterTheInterval_ClosesWhatSureLockLaunched_AndBringsUpTheChosenSite()
+        {
+            var model = new RootModel();
+            var settings = model.ssModel.TimeoutSettingsModel;
+            settings.IdleTimeout = true;
+            settings.idleTimeoutInterval = 120;
+            Assert.False(TimeoutTrigger.ShouldFire(settings, TimeSpan.FromSeconds(119), false));
+            Assert.True(TimeoutTrigger.ShouldFire(settings, TimeSpan.FromSeconds(120), false));
+            Assert.False(TimeoutTrigger.ShouldFire(settings, TimeSpan.FromSeconds(600), true));
+
+            model.allowedAppsModel.allowedapps.Add(new ApplicationSettingsModel { ExePath = @"C:\Apps\kiosk.exe" });
+            Assert.True(TimeoutTrigger.IsLaunchedBySureLock(model, @"c:\apps\KIOSK.exe"));
+            Assert.True(TimeoutTrigger.IsLaunchedBySureLock(model, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SureFox.exe")));
+            Assert.False(TimeoutTrigger.IsLaunchedBySureLock(model, @"C:\Windows\explorer.exe"));
+
+            Assert.Null(TimeoutTrigger.GetIdleTimeoutItem(model));
+            var site = new WebsiteSettingsModel { Name = "Home", URL = "http://localhost/", IsIdleTimeoutWebsite = true };
+            model.allowedWebsitesModel.allowedWebsites.Add(site);
+            Assert.Same(site, TimeoutTrigger.GetIdleTimeoutItem(model));
+        }
+
+        [Fact]
+        public void PreventSleep_InsideTheScheduleOnTheSelectedDays_OrOnACPowerWhenSoSet()
+        {
+            var settings = new RootModel().ssModel.TimeoutSettingsModel;
+            var monday = new DateTime(2024, 5, 6);
+            Assert.False(TimeoutTrigger.PreventsSleep(settings, monday, true));
+            settings.PreventSuspend = true;
+            Assert.True(TimeoutTrigger.PreventsSleep(settings, monday, false));
+
+            settings.SchedulePreventSuspend = true;
+            settings.StartAt = "22:00";
+            settings.EndAt = "06:00";
+            settings.daysofWeek.Monday = true;
+            Assert.True(TimeoutTrigger.PreventsSleep(settings, monday.AddHours(23), true));
+            Assert.True(TimeoutTrigger.PreventsSleep(settings, monday.AddHours(29), true));
+            Assert.False(TimeoutTrigger.PreventsSleep(settings, monday.AddHours(21), true));
+            Assert.False(TimeoutTrigger.PreventsSleep(settings, monday.AddHours(5), true));
+            Assert.False(TimeoutTrigger.PreventsSleep(settings, monday.AddHours(47), true));
+
+            settings.ACPreventSuspend = true;
+            Assert.False(TimeoutTrigger.PreventsSleep(settings, monday.AddHours(23), false));
+        }
     }
 }

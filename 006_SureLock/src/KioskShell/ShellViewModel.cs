@@ -72,6 +72,7 @@ namespace KioskShell
             startLockDown(true);
             SureLockWin8.View.ScreensaverTrigger.Start(rootModel);
             AnalyticsSchedule.Start(rootModel);
+            TimeoutTrigger.Start(rootModel, LaunchAppsFromWebPage, showMainWindow);
         }
 
         public void LaunchPageNavigation(object sender, EventArgs e)
