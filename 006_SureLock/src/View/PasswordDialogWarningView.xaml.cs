@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using Utility.Common;
 using Utility.Logger;
 using System.Data.SQLite;
-using PowerManagementAPI;
 using Microsoft;
 using SureLockWin8.ViewModel;
 using Utility;
