@@ -26,4 +26,8 @@ public static class SureLockConstants
     public const string STRING_RELEASE_ALL_PATH_FORMAT = "certutil -hashfile \"{0}\" {1} >nul && \"{0}\" \"%~1\"\r\n";
     public const string STRING_ROD_CMD = "endlocal\r\n";
     public const string STRING_DELETE_COMMAND_TO_DELETE_RELEASEALLDIR = "/c rd /s /q \"{0}\"";
+
+    // browsers that ProcessKiller closes (process names without ".exe")
+    public const string PROCESS_NAME_CHROME = "chrome";
+    public const string PROCESS_NAME_FIREFOX = "firefox";
 }

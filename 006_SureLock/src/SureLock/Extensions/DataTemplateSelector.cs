@@ -31,10 +31,10 @@ namespace KioskShell
 
             var dataTemplate = default(DataTemplate);
 
-            ShellRoot window = DisplayManager.GetShellRoot();
+            MainWindow window = DisplayManager.GetShellRoot();
             if (window != null)
             {
-                RootViewModel bllRoot = window.DataContext as RootViewModel;
+                ShellViewModel bllRoot = window.DataContext as ShellViewModel;
                 SureLockSettingsModel settings = null;
                 if (bllRoot != null)
                 {

@@ -4,7 +4,7 @@ using Microsoft.Win32;
 
 namespace KioskShell
 {
-    public sealed partial class DisplaySettingsWatcher : DialogBase
+    public sealed partial class DisplaySettingsWatcher : App.Views.CenteredWindowBase
     {
         public DisplaySettingsWatcher()
         {
@@ -14,7 +14,7 @@ namespace KioskShell
 
         private void OnDisplaySettingsChanging(object e, EventArgs x)
         {
-            RefreshBackground();
+            CenterOnScreen();
         }      
 
         private void VirtualKeyboardWindow_Closing(object e, CancelEventArgs x)

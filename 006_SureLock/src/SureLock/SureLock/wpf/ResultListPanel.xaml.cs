@@ -20,7 +20,7 @@ namespace App.Views
             RowDefinition nameRow = new RowDefinition();
             rootGrid.RowDefinitions.Clear();
 
-            if (AppSettings.IsLargeDisplay()) {
+            if (AppHelpers.IsLandscapeScreen()) {
                 dataRow.Height = new GridLength(83, GridUnitType.Star);
                 typeRow.Height = new GridLength(9, GridUnitType.Star);
                 nameRow.Height = new GridLength(8, GridUnitType.Star);
