@@ -474,6 +474,9 @@ public static class StringTable
         { -586904935, "Resetting settings, please wait..." },
         { -586904890, "Error while exporting the settings: " },
         { -586904860, "Error while importing the settings: " },
+        { -586876687, "Disabled" },
+        { -586875135, "Enabled" },
+        { -586891116, "SureLock.Properties.Resources" },
     };
 
     public static string rq(int id) { return strings[id]; }

@@ -9,9 +9,7 @@ using System.Diagnostics;
 using System.ComponentModel;
 
 namespace KioskShell {
-    public sealed class InputFocusView : UserControl, IComponentConnector {
-        internal TextBox InputBox;
-        private bool contentLoaded;
+    public sealed partial class InputFocusView : UserControl {
 
         public InputFocusView() {
             this.InitializeComponent();
@@ -21,28 +19,6 @@ namespace KioskShell {
                     this.InputBox.CaretIndex = this.InputBox.Text.Length;
                 }
             };
-        }
-
-        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [DebuggerNonUserCode]
-        public void InitializeComponent() {
-            if (this.contentLoaded) {
-                return;
-            }
-            this.contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri((string)ResourceKeys.rl(2096570709), System.UriKind.Relative);
-            System.Windows.Application.LoadComponent((object)this, resourceLocater);
-        }
-
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [DebuggerNonUserCode]
-        void IComponentConnector.Connect(int connectionId, object target) {
-            if (connectionId == 1) {
-                this.InputBox = (TextBox)target;
-            } else {
-                this.contentLoaded = true;
-            }
         }
     }
 }

@@ -10,7 +10,7 @@ internal sealed class PipeServer
     /// <summary>
     /// Message received event handlers
     /// </summary>
-    private MessageHandler messageReceived;
+    private SureLockWin8.Pipe.DelegateMessage messageReceived;
 
     /// <summary>
     /// Name of the pipe
@@ -20,7 +20,7 @@ internal sealed class PipeServer
     /// <summary>
     /// Adds a message received event handler
     /// </summary>
-    public void AddMessageReceived(MessageHandler handler)
+    public void AddMessageReceived(SureLockWin8.Pipe.DelegateMessage handler)
     {
         this.messageReceived += handler;
     }
@@ -28,7 +28,7 @@ internal sealed class PipeServer
     /// <summary>
     /// Removes a message received event handler
     /// </summary>
-    public void RemoveMessageReceived(MessageHandler handler)
+    public void RemoveMessageReceived(SureLockWin8.Pipe.DelegateMessage handler)
     {
         this.messageReceived -= handler;
     }

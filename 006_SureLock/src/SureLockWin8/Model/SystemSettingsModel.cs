@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using SureLockUtility.Common;
 using Microsoft.Win32;
 
 namespace SureLockWin8.Model

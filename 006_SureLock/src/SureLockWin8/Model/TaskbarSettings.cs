@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Xml.Schema;
-using SureLockUtility.Common;
 
 namespace SureLockWin8.Model
 {

@@ -24,7 +24,7 @@ namespace App.Views
 
             LayoutGrid.RowDefinitions.Clear();
 
-            if (AppSettings.fjq())
+            if (AppHelpers.IsLandscapeScreen())
             {
                 row2.Height = new GridLength((Double)83, GridUnitType.Star);
                 row3.Height = new GridLength((Double)9, GridUnitType.Star);
