@@ -18,6 +18,8 @@ public static class ResourceLoader
         { "ApplicationName", "SureLock" },
         { "SingleAppMessage", "Single application mode is on: SureLock starts the only application of the home screen, and starts it again when it closes." },
         { "BrowserSettingMessage", "Single application mode needs exactly one application or website on the home screen." },
+        { "DefaultProductName", "SureLock" },
+        { "LicensedTo", "Licensed to: " },
     };
 
     public static string GetString(string key)

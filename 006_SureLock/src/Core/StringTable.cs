@@ -474,6 +474,19 @@ public static class StringTable
         { -586904935, "Resetting settings, please wait..." },
         { -586904890, "Error while exporting the settings: " },
         { -586904860, "Error while importing the settings: " },
+        { -586902799, "allowedApplicationViewModel" },
+        { -586903249, "allowedWebsiteViewModel" },
+        { -586903247, "blockedWebsiteViewModel" },
+        { -586903213, "surelockSettingsViewModel" },
+        { -586903181, "importExportSettingsViewModel" },
+        { -586903121, "browserSettingsViewModel" },
+        { -586903090, "peripheralSettingsViewModel" },
+        { -586903060, "MainMenuListEnable" },
+        { -586903414, "aboutViewModel" },
+        { -586884423, "LicenseText" },
+        { -586907082, "ReceivedPasscode" },
+        { -586881247, "SureLockpassword" },
+        { -586881270, "PasscodeViewModel - admin password reset to the default with a passcode" },
     };
 
     public static string rq(int id) { return strings[id]; }

@@ -181,19 +181,42 @@ namespace KioskShell
         }
 
         /// <summary>
-        /// N taps: the admin password, then the settings (their window comes with the settings job).
+        /// N taps: the admin password (PasswordViewModel2 in Views.PasswordWindow3), then the settings.
         /// </summary>
         public void enterSetting()
         {
-            AskPassword(MD5.DecryptString(rootModel.ssModel.Password, StringTable.rq(-586882713)), () =>
+            var viewModel = new PasswordViewModel2(rootModel);
+            var window = new Views.PasswordWindow3 { DataContext = viewModel };
+            viewModel.AddCompleted((sender, e) => OnAdminPasswordChecked());
+            // five quick taps on the key open the passcode reset (App.Views.LockWindow), which closes when it is done
+            viewModel.AddDismissed((sender, e) => viewModel.Window.Close());
+            window.PasswordInput.KeyDown += (sender, e) =>
+            {
+                if (e.Key == Key.Enter) viewModel.OK.Execute(null);
+                else if (e.Key == Key.Escape) viewModel.Cancel.Execute(null);
+            };
+            window.Show();
+            window.Activate();
+            window.PasswordInput.Focus();
+        }
+
+        // PasswordViewModel2 marks a right password with licenseCheckBypassed and a wrong one with purchaseFlowActive.
+        private void OnAdminPasswordChecked()
+        {
+            if (licenseCheckBypassed)
             {
                 Logger.LogMessage("ShellViewModel - admin password given");
                 OpenSettings?.Invoke(this, EventArgs.Empty);
-            });
+            }
+            else if (purchaseFlowActive)
+            {
+                Toast.ShowToast(StringTable.rq(-586906979));
+            }
+            licenseCheckBypassed = purchaseFlowActive = false;
         }
 
         /// <summary>
-        /// Raised when the admin password was given; the settings window's job handles it.
+        /// Raised when the admin password was given: KioskShell.MainWindow opens the settings window.
         /// </summary>
         public static event EventHandler OpenSettings;
 

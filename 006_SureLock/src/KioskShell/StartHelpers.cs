@@ -127,7 +127,7 @@ public static class DisplayManager
 public static class al
 {
     /// <summary>
-    /// GetPasscode: the passcode that resets the admin password, for the code the device shows.
+    /// GetPasscode: the passcode that resets the admin password, for the code the device shows (PasscodeHelper.egy).
     /// </summary>
     public static string zk(RootModel rootModel, string code)
     {
@@ -143,15 +143,8 @@ public static class al
     /// </summary>
     public static string zj(RootModel rootModel, string passcode, string newPassword)
     {
-        string code = null;
-        try
-        {
-            code = MD5.DecryptString(passcode, SureLockConstants.PASSCODE_KEY);
-        }
-        catch (Exception ex)
-        {
-            Logger.LogException(ex);
-        }
+        // the passcode is read back as on the device's passcode reset (PasscodeHelper.egx)
+        string code = new PasscodeHelper().egx(passcode);
         if (string.IsNullOrWhiteSpace(code) || string.IsNullOrEmpty(newPassword))
         {
             return StringTable.rq(-586906979);

@@ -68,6 +68,7 @@ public sealed partial class MainWindow : Window
 			setSize();
 			SystemEvents.DisplaySettingsChanging += SystemEvents_DisplaySettingsChanging;
 			NetworkChange.NetworkAvailabilityChanged += NetworkChange_NetworkAvailabilityChanged;
+			ShellViewModel.OpenSettings += ShowSettingsWindow;
 		}
 		catch (Exception ex)
 		{
@@ -684,6 +685,19 @@ public sealed partial class MainWindow : Window
 				}), new object[0]);
 			}
 		}
+	}
+
+	// The admin password was given: the settings window on the running settings, one at a time; its Done refreshes the home screen.
+	private void ShowSettingsWindow(object sender, EventArgs e)
+	{
+		if (AppHelpers.WindowExists<SureLockWin8.View.SureLockSettingsView>(null))
+		{
+			AppHelpers.ActivateExistingWindow();
+			return;
+		}
+		var menu = new MainMenuViewModel(viewModel.bll);
+		menu.AddFinishedHandler((s, x) => MainAppScreenActionHandler(menu.rootModel));
+		new SureLockWin8.View.SureLockSettingsView { DataContext = menu }.Show();
 	}
 
 	public void MainAppScreenActionHandler(RootModel dataInstance)

@@ -165,7 +165,7 @@ namespace App.Views
             // タスクバー情報取得
             Utility.Common.Win32.MinimizedMetrics metrix = default(Utility.Common.Win32.MinimizedMetrics);
             metrix.cbSize = (uint)System.Runtime.InteropServices.Marshal.SizeOf(metrix);
-            Utility.Common.Win32.SystemParametersInfo(Utility.Common.Win32.SPI.GetMinimizedMetrics, metrix.cbSize, ref metrix, 0);
+            Utility.Common.Win32.SystemParametersInfo(Utility.Common.Win32.SPI.SPI_GETMINIMIZEDMETRICS, metrix.cbSize, ref metrix, 0);
 
             // 高さ、幅を変更する
             this.Height = metrix.iVertGap;
@@ -384,7 +384,7 @@ namespace App.Views
         /// <param name="rootModel">ルートビューモデル</param>
         public AutoImportViewModel(SureLockWin8.Model.RootModel rootModel)
         {
-            this.RootModel = rootModel;
+            this.rootModel = rootModel;
             this.Initialize();
             Microsoft.Win32.SystemEvents.DisplaySettingsChanging += this.OnDisplaySettingsChanging; // 画面解像度が変更された
         }
@@ -437,7 +437,7 @@ namespace App.Views
         private void Initialize()
         {
             // レジストリから項目を読み込み
-            this.SetImportSource(this.RootModel.AutoImportSource);
+            this.SetImportSource(this.rootModel.AutoImportSource);
             this.AdjustLayout();
         }
 
@@ -450,7 +450,7 @@ namespace App.Views
             double screenHeight = System.Windows.SystemParameters.PrimaryScreenHeight;
             double screenWidth = System.Windows.SystemParameters.PrimaryScreenWidth;
 
-            if (AppSettings.IsLandscape())
+            if (AppHelpers.IsLandscapeScreen())
             {
                 // 横向き
                 this.ViewWidth = screenWidth * 900 / 1366; // 900
@@ -484,7 +484,7 @@ namespace App.Views
             set
             {
                 this.buttonMargin = value;
-                this.RaisePropertyChanged("ButtonMargin");
+                this.OnPropertyChanged("ButtonMargin");
             }
         }
 
@@ -501,7 +501,7 @@ namespace App.Views
             set
             {
                 this.buttonHeight = value;
-                this.RaisePropertyChanged("ButtonHeight");
+                this.OnPropertyChanged("ButtonHeight");
             }
         }
 
@@ -518,7 +518,7 @@ namespace App.Views
             set
             {
                 this.buttonWidth = value;
-                this.RaisePropertyChanged("ButtonWidth");
+                this.OnPropertyChanged("ButtonWidth");
             }
         }
 
@@ -535,7 +535,7 @@ namespace App.Views
             set
             {
                 this.viewWidth = value;
-                this.RaisePropertyChanged("ViewWidth");
+                this.OnPropertyChanged("ViewWidth");
             }
         }
 
@@ -552,7 +552,7 @@ namespace App.Views
             set
             {
                 this.listHeight = value;
-                this.RaisePropertyChanged("ListHeight");
+                this.OnPropertyChanged("ListHeight");
             }
         }
 
@@ -569,7 +569,7 @@ namespace App.Views
             set
             {
                 this.viewHeight = value;
-                this.RaisePropertyChanged("ViewHeight");
+                this.OnPropertyChanged("ViewHeight");
             }
         }
 
@@ -587,7 +587,7 @@ namespace App.Views
             {
                 this.selectedRadioButton = value;
 
-                this.RaisePropertyChanged("SelectedRadioButton");
+                this.OnPropertyChanged("SelectedRadioButton");
             }
         }
 
@@ -657,7 +657,7 @@ namespace App.Views
                 this.selectedIndex = value;
 
                 this.SetImportSource(value);
-                this.RaisePropertyChanged("SelectedIndex");
+                this.OnPropertyChanged("SelectedIndex");
             }
         }
 
@@ -680,7 +680,7 @@ namespace App.Views
             }
 
             // 値を保存
-            this.RootModel.AutoImportSource = x;
+            this.rootModel.AutoImportSource = x;
             this.CloseView();
         }
 
@@ -690,7 +690,7 @@ namespace App.Views
         private void CloseView()
         {
             // 表示時間を延長する
-            AppSettings.ExtendDisplayTime(this.RootModel, string.Empty, false);
+            AppHelpers.SaveModelToFile(this.rootModel, string.Empty, false);
 
             // ソフトウエアキーボードを閉じる。
             if (this.closeEvent != null)

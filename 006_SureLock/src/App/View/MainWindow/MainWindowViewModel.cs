@@ -4,7 +4,6 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using Microsoft.Win32;
-using SureLockCommon.Util;
 using SureLockWin8.Model;
 using Utility;
 using Utility.Common;
@@ -19,7 +18,7 @@ public sealed class MainMenuViewModel : ViewModelBase, IViewModel
     private EventHandler<EventArgs> _closed;
     private EventHandler<EventArgs> _finished;
     private double _settingsListHeight;
-    private string _titleText = ResourceUtil.GetString("DefaultProductName");
+    private string _titleText = ResourceLoader.GetString("DefaultProductName");
 
     public MainMenuViewModel(RootModel sgModel)
     {
@@ -258,7 +257,7 @@ public sealed class MainMenuViewModel : ViewModelBase, IViewModel
 
     public string LicenseText
     {
-        get { return rootModel.isLicensed ? ResourceUtil.GetString("LicensedTo") + rootModel.licensedTo : ""; }
+        get { return rootModel.isLicensed ? ResourceLoader.GetString("LicensedTo") + rootModel.licensedTo : ""; }
     }
 
     private void InitializeDataModels()

@@ -48,12 +48,17 @@ public sealed class PasswordViewModel2 : ViewModelBase, IViewModel
     /// </summary>
     private String _password;
 
+    /// <summary>
+    /// Factory admin password (SureLockSettingsModel.Password); without a licence it is the admin password
+    /// </summary>
+    private static readonly String DEFAULT_PASSWORD = StringTable.rq(-586881247);
+
     #endregion
 
     /// <summary>
     /// Unlock window
     /// </summary>
-    public Views.LockWindow Window;
+    public App.Views.LockWindow Window;
 
     #region properties
 
@@ -156,7 +161,7 @@ public sealed class PasswordViewModel2 : ViewModelBase, IViewModel
     {
         get
         {
-            if (MD5.DecryptString(rootModel.ssModel.Password, DEFAULT_PASSWORD) == DEFAULT_PASSWORD)
+            if (MD5.DecryptString(rootModel.ssModel.Password, StringTable.rq(-586882713)) == DEFAULT_PASSWORD)
             {
                 return Visibility.Visible;
             }
@@ -231,7 +236,7 @@ public sealed class PasswordViewModel2 : ViewModelBase, IViewModel
             if (rootModel.isLicensed)
             {
                 RaiseCompletedEvents();
-                Window = new Views.LockWindow();
+                Window = new App.Views.LockWindow();
                 PasscodeViewModel _passcodeViewModel = new PasscodeViewModel(rootModel);
                 _passcodeViewModel.AddReset((Object, EventArgs) =>
                 {
@@ -303,7 +308,7 @@ public sealed class PasswordViewModel2 : ViewModelBase, IViewModel
         try
         {
             if(rootModel.isLicensed)
-                dpw = MD5.DecryptString(rootModel.ssModel.Password, DEFAULT_PASSWORD);
+                dpw = MD5.DecryptString(rootModel.ssModel.Password, StringTable.rq(-586882713));
             else
                 dpw = DEFAULT_PASSWORD;
         }
