@@ -1,21 +1,13 @@
 namespace Views
 {
     /// <summary>
-    /// Adds a key combination (DataContext KeyboardFilterViewModel2, which reports its end through AddChanged).
+    /// Adds a key combination (DataContext KeyboardFilterViewModel2, which reports its end through AddChanged; DialogWindowBase closes it then).
     /// </summary>
     public partial class KeyboardAddWindow
     {
         public KeyboardAddWindow()
         {
             InitializeComponent();
-            DataContextChanged += (sender, e) =>
-            {
-                var viewModel = e.NewValue as KeyboardFilterViewModel2;
-                if (viewModel != null)
-                {
-                    viewModel.AddChanged((s, a) => Close());
-                }
-            };
         }
     }
 }
