@@ -14,8 +14,9 @@ namespace Views
         private const int WM_RBUTTONDOWN = 0x0204;
         private const int WM_RBUTTONUP = 0x0205;
 
-        private RoutedEventHandler leftButtonHandler;
-        private RoutedEventHandler rightButtonHandler;
+        // class handlers stay registered for the process: registered once, not at every opening of the popup
+        private static RoutedEventHandler leftButtonHandler;
+        private static RoutedEventHandler rightButtonHandler;
 
         public WindowActivator()
         {
@@ -97,10 +98,13 @@ namespace Views
         {
             Win32.SetToolWindow(new WindowInteropHelper(this).Handle);
             PositionNearTaskbar();
-            leftButtonHandler = OnItemLeftButtonDown;
-            rightButtonHandler = OnItemRightButtonDown;
-            EventManager.RegisterClassHandler(typeof(ListBoxItem), MouseLeftButtonDownEvent, leftButtonHandler);
-            EventManager.RegisterClassHandler(typeof(ListBoxItem), MouseRightButtonDownEvent, rightButtonHandler);
+            if (leftButtonHandler == null)
+            {
+                leftButtonHandler = OnItemLeftButtonDown;
+                rightButtonHandler = OnItemRightButtonDown;
+                EventManager.RegisterClassHandler(typeof(ListBoxItem), MouseLeftButtonDownEvent, leftButtonHandler);
+                EventManager.RegisterClassHandler(typeof(ListBoxItem), MouseRightButtonDownEvent, rightButtonHandler);
+            }
             Activate();
         }
 
