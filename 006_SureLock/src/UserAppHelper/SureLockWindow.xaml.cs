@@ -712,6 +712,7 @@ public sealed partial class MainWindow : Window
 			SettingsLoader.PropagateIconSettings(ref dataInstance);
 			viewModel = new ShellViewModel(dataInstance);
 			viewModel.MainWindowCallbackCall(MainAppScreenActionHandler);
+			MouseHook.InstallMouseHook(dataInstance);
 			AttachFrameworkEventListeners();
 			DataContext = viewModel;
 			ShowCustomPage(false);
