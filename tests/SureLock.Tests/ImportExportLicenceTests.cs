@@ -163,5 +163,20 @@ namespace SureLock.Tests
                 Assert.False(model.isLicensed);
             }
         }
+
+        [Fact]
+        public void AutoImport_IsDueEveryIntervalFromTheChosenSource()
+        {
+            var model = new RootModel { enableAutoImport = true, AutoImportInterval = 10, AutoImportFileName = "a.settings" };
+            var last = new DateTime(2024, 1, 1, 12, 0, 0);
+            Assert.Null(AutoImportSchedule.DueSource(model, last.AddMinutes(9), last));
+            Assert.Equal("a.settings", AutoImportSchedule.DueSource(model, last.AddMinutes(10), last));
+            model.AutoImportSource = 1;
+            Assert.Null(AutoImportSchedule.DueSource(model, last.AddMinutes(10), last));
+            model.AutoImportCloudId = "ID1";
+            Assert.Equal("ID1", AutoImportSchedule.DueSource(model, last.AddMinutes(10), last));
+            model.enableAutoImport = false;
+            Assert.Null(AutoImportSchedule.DueSource(model, last.AddMinutes(10), last));
+        }
     }
 }

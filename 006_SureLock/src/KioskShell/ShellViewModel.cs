@@ -72,6 +72,7 @@ namespace KioskShell
             startLockDown(true);
             SureLockWin8.View.ScreensaverTrigger.Start(rootModel);
             AnalyticsSchedule.Start(rootModel);
+            AutoImportSchedule.Start();
             TimeoutTrigger.Start(rootModel, LaunchAppsFromWebPage, showMainWindow);
         }
 
