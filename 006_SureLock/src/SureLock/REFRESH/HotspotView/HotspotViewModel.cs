@@ -242,6 +242,7 @@ public sealed class HotspotViewModel : ViewModelBase, IRefresh
         {
             if (networkSettingsView.IsVisible)
             {
+                confirmationMessageBoxViewModel = null; // a view model per window: the window closes on its own view model's OK
                 this.messageBoxViewModel.Title = title;
                 this.messageBoxViewModel.Message = message;
                 Application.Current.Dispatcher.Invoke((Action)delegate
