@@ -172,14 +172,7 @@ namespace KioskShell
                 if ((given ?? string.Empty) == password) onSuccess(); else Toast.ShowToast(StringTable.rq(-586906979));
             };
             viewModel.RequestClose += (sender, e) => window.Close();
-            window.PasswordInput.KeyDown += (sender, e) =>
-            {
-                if (e.Key == Key.Enter) viewModel.OK.Execute(null);
-                else if (e.Key == Key.Escape) viewModel.Cancel.Execute(null);
-            };
-            window.Show();
-            window.Activate();
-            window.PasswordInput.Focus();
+            ShowPasswordWindow(window, viewModel.OK, viewModel.Cancel);
         }
 
         /// <summary>
@@ -192,10 +185,16 @@ namespace KioskShell
             viewModel.AddCompleted((sender, e) => OnAdminPasswordChecked());
             // five quick taps on the key open the passcode reset (App.Views.LockWindow), which closes when it is done
             viewModel.AddDismissed((sender, e) => viewModel.Window.Close());
+            ShowPasswordWindow(window, viewModel.OK, viewModel.Cancel);
+        }
+
+        // Shows a password prompt whose Enter and Escape run its view model's OK and Cancel.
+        private static void ShowPasswordWindow(Views.PasswordWindow3 window, ICommand ok, ICommand cancel)
+        {
             window.PasswordInput.KeyDown += (sender, e) =>
             {
-                if (e.Key == Key.Enter) viewModel.OK.Execute(null);
-                else if (e.Key == Key.Escape) viewModel.Cancel.Execute(null);
+                if (e.Key == Key.Enter) ok.Execute(null);
+                else if (e.Key == Key.Escape) cancel.Execute(null);
             };
             window.Show();
             window.Activate();
