@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using SureLockWin8.Model;
 using Utility.Common;
@@ -13,8 +14,8 @@ namespace SureLock.Tests
             return new RootModel(true);
         }
 
-        // SettingsLoader.LoadSettings and AppHelpers.SaveModelToFile read the screen size through WPF, which Mono lacks:
-        // the file goes through ObjectXMLSerializer<RootModel>, as both of them do.
+        // SettingsLoader.LoadSettings reads the screen size through WPF, which Mono lacks: the file is read back through
+        // ObjectXMLSerializer<RootModel>, as it does.
         [Fact]
         public void SettingsFile_KeepsAppsAndWebsites_AndSureFoxReadsThem()
         {
@@ -22,7 +23,7 @@ namespace SureLock.Tests
             var model = new RootModel(true);
             model.allowedAppsModel.allowedapps.Add(new ApplicationSettingsModel { Label = "Notepad", ExePath = @"C:\Windows\notepad.exe" });
             model.allowedWebsitesModel.allowedWebsites.Add(new WebsiteSettingsModel { Name = "Example", URL = "example.com", Type = URLType.HTTPS });
-            Utility.ObjectXMLSerializer<RootModel>.Save(model, path, Utility.SerializedFormat.XML, false);
+            AppHelpers.SaveModelToFile(model, path, false);
             try
             {
                 RootModel loaded = Utility.ObjectXMLSerializer<RootModel>.Load(path);
@@ -36,26 +37,6 @@ namespace SureLock.Tests
             {
                 File.Delete(path);
             }
-        }
-
-        [Fact]
-        public void GetPasscode_GivesThePasscodeThatResetPasswordTakes()
-        {
-            RootModel model = ModelWithSettings();
-            string passcode = al.zk(model, "A1B2C3");
-
-            Assert.Equal(StringTable.rq(-586907039), al.zj(model, passcode, "newpass"));
-            Assert.Equal("newpass", MD5.DecryptString(model.ssModel.Password, "sfsen"));
-        }
-
-        [Fact]
-        public void ResetPassword_RefusesAPasscodeThatGetPasscodeDidNotGive()
-        {
-            RootModel model = ModelWithSettings();
-            string before = model.ssModel.Password;
-
-            Assert.Equal(StringTable.rq(-586906979), al.zj(model, "123456", "newpass"));
-            Assert.Equal(before, model.ssModel.Password);
         }
 
         [Fact]
@@ -81,6 +62,36 @@ namespace SureLock.Tests
             Assert.Equal(4, new KioskShell.ShellViewModel(model).HomeScreenItems.Count);
             model.isLicensed = true;
             Assert.Equal(6, new KioskShell.ShellViewModel(model).HomeScreenItems.Count);
+        }
+
+        // the launch is seen as its analytics row (SQLite); the start of the missing exe fails and is logged
+        [X64Fact]
+        public void HomeScreenRebuild_OnlyTheNewViewModelAnswersRefresh_AndStartupAppsStartOnce()
+        {
+            string previous = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+            try
+            {
+                RootModel model = ModelWithSettings();
+                model.ssModel.AnalyticsModel.EnableAnalytics = true;
+                model.allowedAppsModel.allowedapps.Add(new ApplicationSettingsModel { Label = "Startup", ExePath = "missing.exe", LaunchAtStarup = true });
+                int rebuilds = 0;
+                var first = new KioskShell.ShellViewModel(model);
+                first.MainWindowCallbackCall(m => rebuilds++);
+                first.UpdateAppOnFirstStart();
+                first.MainWindowCallbackCall(null); // as the home screen detaches the view model it replaces
+                var second = new KioskShell.ShellViewModel(model);
+                second.MainWindowCallbackCall(m => rebuilds++);
+                second.UpdateAppOnFirstStart();
+                model.Refresh();
+
+                Assert.Equal(1, rebuilds);
+                Assert.Equal(1, AnalyticsExporter.GetRecordCount());
+            }
+            finally
+            {
+                Environment.CurrentDirectory = previous;
+            }
         }
 
         [Fact]

@@ -70,10 +70,10 @@ namespace KioskShell
         {
             UpdateAppOnFirstStart();
             startLockDown(true);
-            SureLockWin8.View.ScreensaverTrigger.Start(rootModel);
-            AnalyticsSchedule.Start(rootModel);
+            SureLockWin8.View.ScreensaverTrigger.Start();
+            AnalyticsSchedule.Start();
             AutoImportSchedule.Start();
-            TimeoutTrigger.Start(rootModel, LaunchAppsFromWebPage, showMainWindow);
+            TimeoutTrigger.Start();
         }
 
         public void LaunchPageNavigation(object sender, EventArgs e)
@@ -81,11 +81,15 @@ namespace KioskShell
             OnPropertyChanged("HomeScreenItems");
         }
 
+        private static bool startupAppsStarted;
+
         /// <summary>
-        /// Starts the applications marked "launch at startup".
+        /// Starts the applications marked "launch at startup", on SureLock's first start only (not at each rebuild).
         /// </summary>
         public void UpdateAppOnFirstStart()
         {
+            if (startupAppsStarted) return;
+            startupAppsStarted = true;
             foreach (ApplicationSettingsModel app in GetVisibleApps().Where(app => app.LaunchAtStarup))
             {
                 StartApplication(app);

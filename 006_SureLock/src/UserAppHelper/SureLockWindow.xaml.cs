@@ -518,6 +518,7 @@ public sealed partial class MainWindow : Window
 		this.RemoveVolumeMaskHandler(viewModel.newDeviceAttached);
 		this.RemoveNetworkChangedHandler(viewModel.updateNetworkStatus);
 		viewModel.removeCustomViewStateChange(showCustomView);
+		viewModel.MainWindowCallbackCall(null); // the replaced view model no longer answers its RootModel's Refreshed
 		Logger.LogMessage("SureLockMainWindow - Exit removeViewModelEventListners");
 	}
 

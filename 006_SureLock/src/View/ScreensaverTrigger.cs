@@ -16,14 +16,14 @@ namespace SureLockWin8.View
                 && (settings.UseSystemWallpaper || settings.ScreensaverMedia.screensaverMediaModel.Count > 0);
         }
 
-        public static void Start(RootModel rootModel)
+        public static void Start()
         {
             if (Running.timer != null)
                 return;
             Running.timer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(1) };
             Running.timer.Tick += (sender, e) =>
             {
-                ScreensaverSettingsModel settings = rootModel.ssModel.ScreensaverSettingsModel;
+                ScreensaverSettingsModel settings = SureLockApi.SureLockApiListener.RunningModel().ssModel.ScreensaverSettingsModel;
                 if (ShouldStart(settings, IdleTime.GetIdleTime(), Running.window != null))
                 {
                     Running.window = new ScreensaverWindow(settings);

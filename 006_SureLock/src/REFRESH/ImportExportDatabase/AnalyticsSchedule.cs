@@ -23,7 +23,7 @@ public static class AnalyticsSchedule
         return day && now >= today && lastExport < today;
     }
 
-    public static void Start(RootModel rootModel)
+    public static void Start()
     {
         if (Running.timer != null)
             return;
@@ -32,6 +32,7 @@ public static class AnalyticsSchedule
         Running.timer.Tick += (sender, e) =>
         {
             DateTime now = DateTime.Now;
+            RootModel rootModel = SureLockWin8.SureLockApi.SureLockApiListener.RunningModel();
             SureLockAnalyticsModel analytics = rootModel.ssModel.AnalyticsModel;
             if (!IsDue(analytics, now, Running.lastExport))
                 return;

@@ -49,6 +49,7 @@ public static class AutoImportSchedule
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     AppHelpers.SaveModelToFile(settings, string.Empty, false);
+                    new ActivationService(settings).CheckStoredLicense(); // the licence is not in the file: checked as at start
                     SureLockApiListener.HomeScreen.MainAppScreenActionHandler(settings);
                     WindowManager.UpdateRootAsync(settings);
                 }));

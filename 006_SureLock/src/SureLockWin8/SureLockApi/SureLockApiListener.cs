@@ -42,7 +42,7 @@ namespace SureLockWin8.SureLockApi
             get { return Application.Current.Windows.OfType<MainWindow>().First(); }
         }
 
-        private static RootModel RunningModel()
+        internal static RootModel RunningModel()
         {
             return ((ShellViewModel)HomeScreen.DataContext).bll;
         }

@@ -51,7 +51,9 @@ namespace SureLockWin8.SureLockApi
         {
             OnUiThread(model =>
             {
-                SureLockApiListener.HomeScreen.MainAppScreenActionHandler(SettingsLoader.LoadSettings(AppHelpers.ResolveSettingsPath(settingsPath)));
+                RootModel loaded = SettingsLoader.LoadSettings(AppHelpers.ResolveSettingsPath(settingsPath));
+                new ActivationService(loaded).CheckStoredLicense(); // the licence is not in the file: checked as at start
+                SureLockApiListener.HomeScreen.MainAppScreenActionHandler(loaded);
                 return true;
             });
         }

@@ -50,13 +50,16 @@ public static class TimeoutTrigger
         return inWindow && (bool)typeof(DaysofWeekModel).GetProperty(day.DayOfWeek.ToString()).GetValue(settings.daysofWeek, null);
     }
 
-    public static void Start(RootModel rootModel, Action<object> launch, Action showHomeScreen)
+    public static void Start()
     {
         if (Running.timer != null)
             return;
         Running.timer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(1) };
         Running.timer.Tick += (sender, e) =>
         {
+            // the home screen's current view model (it is rebuilt after the settings change)
+            var shell = (KioskShell.ShellViewModel)SureLockWin8.SureLockApi.SureLockApiListener.HomeScreen.DataContext;
+            RootModel rootModel = shell.bll;
             TimeoutSettingsModel settings = rootModel.ssModel.TimeoutSettingsModel;
             NativeMethods.PlainSetSuspendState(PreventsSleep(settings, DateTime.Now, SystemParameters.PowerLineStatus == PowerLineStatus.Online)
                 ? NativeMethods.EXECUTION_STATE.ES_CONTINUOUS | NativeMethods.EXECUTION_STATE.ES_SYSTEM_REQUIRED | NativeMethods.EXECUTION_STATE.ES_DISPLAY_REQUIRED
@@ -67,7 +70,7 @@ public static class TimeoutTrigger
                 if (settings.CloseOpenApplications)
                     CloseOpenApplications(rootModel);
                 object item = GetIdleTimeoutItem(rootModel);
-                if (item != null) launch(item); else showHomeScreen();
+                if (item != null) shell.LaunchAppsFromWebPage(item); else shell.showMainWindow();
             }
             Running.fired = idle.TotalSeconds >= settings.idleTimeoutInterval;
         };
