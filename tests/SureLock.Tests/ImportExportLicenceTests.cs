@@ -91,11 +91,9 @@ namespace SureLock.Tests
 
         // The Cloud ID history (table CloudAccess in SureLock.sqlite in the working folder): an export records the new
         // ID, an import of that ID turns its row into an import, another ID gets its own row.
-        [Fact]
+        [X64Fact]
         public void CloudIdHistory_RecordsExportsAndImportsInSQLite()
         {
-            if (System.Runtime.InteropServices.RuntimeInformation.OSArchitecture != System.Runtime.InteropServices.Architecture.X64)
-                return;
             string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             Directory.CreateDirectory(folder);
             string previous = Environment.CurrentDirectory;

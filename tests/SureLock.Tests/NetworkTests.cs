@@ -50,7 +50,7 @@ namespace SureLock.Tests
         }
 
         [Fact]
-        public void ProfileXml_ForAPasswordNetwork_HoldsItsSecurityAndKey()
+        public void ProfileXml_HoldsTheSecurityAndKeyOfPasswordWepAndOpenNetworks()
         {
             XElement profile = XElement.Parse(NetworkInfo.GetProfileXml("Tom & Jerry", Dot11.AuthAlgorithm.RSNA_PSK, Dot11.CipherAlgorithm.CCMP, "secret12"));
 
@@ -61,11 +61,7 @@ namespace SureLock.Tests
             Assert.Equal("AES", (string)security.Element(Wlan + "authEncryption").Element(Wlan + "encryption"));
             Assert.Equal("passPhrase", (string)security.Element(Wlan + "sharedKey").Element(Wlan + "keyType"));
             Assert.Equal("secret12", (string)security.Element(Wlan + "sharedKey").Element(Wlan + "keyMaterial"));
-        }
 
-        [Fact]
-        public void ProfileXml_WepKeyIsANetworkKey_AndAnOpenNetworkHasNoKey()
-        {
             XElement wep = XElement.Parse(NetworkInfo.GetProfileXml("Old", Dot11.AuthAlgorithm.IEEE80211_Open, Dot11.CipherAlgorithm.WEP104, "abcde"));
             XElement open = XElement.Parse(NetworkInfo.GetProfileXml("Free", Dot11.AuthAlgorithm.IEEE80211_Open, Dot11.CipherAlgorithm.None, null));
 

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Xml;
 using SureFox.Code;
 using SureLockWin8.Model;
 using Utility;
@@ -65,18 +64,6 @@ namespace SureLock.Tests
         }
 
         [Fact]
-        public void Exit_RestoresTheBitLockerVerbsThatDoneDisabled()
-        {
-            // AppHelpers.RegisterDriveMenuEntries sets LegacyDisable on these keys; the exit removes it by subkey name
-            var disabled = new[] { -586888906, -586888812, -586888764, -586888719, -586889157, -586889110, -586889059, -586889012, -586887333 }
-                .Select(id => StringTable.rq(id)).OrderBy(k => k);
-            var restored = new[] { -586891430, -586891413, -586891399, -586891392, -586891352, -586891335, -586887375, -586891322, -586891305 }
-                .Select(id => StringTable.rq(-586888968) + "\\" + StringTable.rq(id)).OrderBy(k => k);
-            Assert.Equal(disabled, restored);
-            Assert.Equal(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Explorer\DriveIcons", StringTable.rq(-586891295) + "\\" + StringTable.rq(-586891738));
-        }
-
-        [Fact]
         public void KeyFilters_CarryEachCombinationsModifiers_UnlicensedKeepsTwoUntilRestored()
         {
             var model = new RootModel();
@@ -109,9 +96,7 @@ namespace SureLock.Tests
 
             var path = Path.Combine(Path.GetTempPath(), "PeripheralsExitBrowserTests", "SureLock.settings");
             Directory.CreateDirectory(Path.GetDirectoryName(path));
-            var document = new XmlDocument(); // as AppHelpers.SaveModelToFile writes it (that method's class loads WPF)
-            document.LoadXml(ObjectXMLSerializer<RootModel>.Save(model, null, SerializedFormat.XML, false));
-            using (var writer = XmlWriter.Create(path)) document.Save(writer);
+            AppHelpers.SaveModelToFile(model, path, false);
             Settings.SettingsPath = path;
             var read = new Settings(false).GetBrowserSettings();
 

@@ -24,23 +24,11 @@ namespace SureLock.Tests
         }
 
         [Fact]
-        public void ChangePassword_WrongOldPassword_IsRefused()
+        public void ChangePassword_NeedsTheOldPasswordAndAMatchingConfirmation()
         {
             var model = new RootModel();
             Assert.Equal(StringTable.rq(-586895214), PasswordDialog(model, "wrong", "N3w!pass", "N3w!pass").CheckPasswords());
-        }
-
-        [Fact]
-        public void ChangePassword_NewAndConfirmationMustMatch()
-        {
-            var model = new RootModel();
             Assert.Equal(StringTable.rq(-586895218), PasswordDialog(model, "SureLockpassword", "N3w!pass", "N3w!pas").CheckPasswords());
-        }
-
-        [Fact]
-        public void ChangePassword_FactoryPasswordAndMatchingNewOnes_AreAccepted()
-        {
-            var model = new RootModel();
             Assert.Null(PasswordDialog(model, "SureLockpassword", "N3w!pass", "N3w!pass").CheckPasswords());
         }
 

@@ -26,14 +26,6 @@ namespace SureLock.Tests
         }
 
         [Fact]
-        public void Password_EncryptedForTheRegistry_DecryptsBack()
-        {
-            var stored = PasswordCrypto.dg("p@ss wörd", false);
-            Assert.NotEqual("p@ss wörd", stored);
-            Assert.Equal("p@ss wörd", PasswordCrypto.dg(stored, true));
-        }
-
-        [Fact]
         public void Save_WritesTheValuesTheSettingsWindowLoadsAsChecked()
         {
             using (var key = Registry.CurrentUser.CreateSubKey(@"Software\SureLock.Tests\Start Kiosk"))

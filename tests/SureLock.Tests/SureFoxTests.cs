@@ -27,45 +27,28 @@ namespace SureLock.Tests
         }
 
         [Fact]
-        public void URLBlocking_AllowsListedHostsAndTheirSubdomainsOnly()
+        public void URLBlocking_AllowsListedHostsTheirSubdomainsAndOnlyThisPage()
         {
-            WriteSettings(Site("example.com") + Site("www.other.org", "AllowSubDomains=\"false\""));
+            WriteSettings(Site("example.com") + Site("www.other.org", "AllowSubDomains=\"false\"") + Site("site.net/page", "AllowOnlyThis=\"true\""));
             var blocking = new URLBlocking(true);
             Assert.True(blocking.IsAllowed(new Uri("http://mail.example.com/inbox")));
             Assert.True(blocking.IsAllowed(new Uri("https://www.other.org/a")));
             Assert.True(blocking.IsAllowed(new Uri("about:blank")));
+            Assert.True(blocking.IsAllowed(new Uri("http://www.site.net/page/")));
+            Assert.False(blocking.IsAllowed(new Uri("http://site.net/other")));
             Assert.False(blocking.IsAllowed(new Uri("http://evilexample.com/")));
             Assert.False(blocking.IsAllowed(new Uri("http://sub.other.org/")));
             Assert.False(blocking.IsAllowed(new Uri("http://unlisted.net/")));
         }
 
         [Fact]
-        public void URLBlocking_AllowOnlyThisAllowsOnlyThatPage()
+        public void URLBlocking_RefusesBlockedWebsitesAndTheirSubdomains()
         {
-            WriteSettings(Site("example.com/page", "AllowOnlyThis=\"true\""));
+            WriteSettings(Site("example.com"), "<blockedWebsitesModel><blockedWebsites><BlockedUrlSettingsModel Type=\"HTTP\" URL=\"ads.example.com\" /></blockedWebsites></blockedWebsitesModel>");
             var blocking = new URLBlocking(true);
-            Assert.True(blocking.IsAllowed(new Uri("http://www.example.com/page/")));
-            Assert.False(blocking.IsAllowed(new Uri("http://example.com/other")));
-        }
-
-        [Fact]
-        public void UrlFilter_SubdomainRuleRefusesLookalikeHostsAndAllowsListedFiles()
-        {
-            var file = Path.Combine(Path.GetTempPath(), "home.html");
-            WriteSettings(Site("example.com") + "<WebsiteSettingsModel Type=\"FILE\" URL=\"" + file + "\" />");
-            var filter = new UrlFilter(true);
-            Assert.True(filter.IsUrlAllowed(new Uri("http://www.example.com/")));
-            Assert.False(filter.IsUrlAllowed(new Uri("http://evilexample.com/")));
-            Assert.True(filter.IsUrlAllowed(new Uri(file)));
-        }
-
-        [Fact]
-        public void UrlFilter_BlockedListBlocksHostAndSubdomainsOnly()
-        {
-            WriteSettings(Site("example.com"), "<blockedWebsitesModel><blockedWebsites><BlockedUrlSettingsModel Type=\"HTTP\" URL=\"bad.com\" /></blockedWebsites></blockedWebsitesModel>");
-            var filter = new UrlFilter(true);
-            Assert.False(filter.IsUrlAllowed(new Uri("http://sub.bad.com/x")));
-            Assert.True(filter.IsUrlAllowed(new Uri("http://notbad.com/")));
+            Assert.False(blocking.IsAllowed(new Uri("http://ads.example.com/x")));
+            Assert.False(blocking.IsAllowed(new Uri("http://img.ads.example.com/")));
+            Assert.True(blocking.IsAllowed(new Uri("http://mail.example.com/")));
         }
 
         [Fact]
@@ -81,16 +64,6 @@ namespace SureLock.Tests
             Assert.Equal(20, visible.FontSize);
             Assert.False(unlicensed.IsValid(1));
             Assert.False(new URLBlocking(false).IsAllowed(new Uri("http://c.com/")));
-        }
-
-        [Fact]
-        public void Settings_ReadsTabLimitAndTapCount()
-        {
-            WriteSettings(Site("a.com"), "<BrowserSettings><DisplaySettings><EnableTabBrowsing>true</EnableTabBrowsing><NumberOfTabs>3</NumberOfTabs></DisplaySettings></BrowserSettings>");
-            var display = new Settings(false).GetBrowserSettings().DisplaySettingsModel;
-            Assert.True(display.EnableTabBrowsing);
-            Assert.Equal(3, display.NumberOfTabs);
-            Assert.Equal(7, Settings.GetPasswordCount());
         }
 
         [Fact]

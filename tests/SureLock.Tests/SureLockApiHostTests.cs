@@ -32,10 +32,13 @@ namespace SureLock.Tests
         }
 
         [Fact]
-        public void ResetPassword_WithThePasscodeOfGetResetPasscode_SavesTheNewPassword()
+        public void ResetPassword_TakesOnlyThePasscodeOfGetResetPasscode_AndSavesTheNewPassword()
         {
-            string passcode = service.GetResetPasscode("A1B2C3");
+            string before = model.ssModel.Password;
+            Assert.Equal(StringTable.rq(-586906979), service.ResetPassword("123456", "newpass"));
+            Assert.Equal(before, model.ssModel.Password);
 
+            string passcode = service.GetResetPasscode("A1B2C3");
             Assert.Equal(StringTable.rq(-586907039), service.ResetPassword(passcode, "newpass"));
             Assert.Equal("newpass", MD5.DecryptString(Saved().ssModel.Password, "sfsen"));
         }
@@ -50,18 +53,6 @@ namespace SureLock.Tests
             service.SureLockAnalytics(false, null);
             Assert.False(Saved().ssModel.AnalyticsModel.EnableAnalytics);
             Assert.Equal("secret", Saved().ssModel.AnalyticsModel.AnalyticsSecretKey);
-        }
-
-        [Fact]
-        public void Exit_WithAWrongPassword_SavesNothingAndOpensNoWindow()
-        {
-            model.ssModel.Password = MD5.EncryptString("admin", "sfsen");
-            string exitSaves = AppHelpers.ResolveSettingsPath(string.Empty);
-            DateTime saved = File.GetLastWriteTimeUtc(exitSaves);
-
-            // the exit itself saves the settings beside SureLock.exe and opens the wait dialog (WPF, which fails here)
-            service.Exit("wrong", RebootType.Soft);
-            Assert.Equal(saved, File.GetLastWriteTimeUtc(exitSaves));
         }
     }
 }

@@ -79,12 +79,9 @@ namespace SureLock.Tests
             Assert.False(ScreensaverTrigger.ShouldStart(settings, TimeSpan.FromSeconds(60), false));
         }
 
-        // SQLite's native library ships here for x64 Linux only (README).
-        [Fact]
+        [X64Fact]
         public void Analytics_RecordsLaunchesOnlyWhileEnabled_AndExportsThemToAFile()
         {
-            if (RuntimeInformation.OSArchitecture != Architecture.X64)
-                return;
             string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             Directory.CreateDirectory(folder);
             string previous = Environment.CurrentDirectory;
@@ -200,6 +197,16 @@ namespace SureLock.Tests
 
             settings.ACPreventSuspend = true;
             Assert.False(TimeoutTrigger.PreventsSleep(settings, monday.AddHours(23), false));
+        }
+    }
+
+    // SQLite's native library ships here for x64 Linux only (README): elsewhere the test is reported as skipped.
+    public sealed class X64FactAttribute : FactAttribute
+    {
+        public X64FactAttribute()
+        {
+            if (RuntimeInformation.ProcessArchitecture != Architecture.X64)
+                Skip = "SQLite's native library is shipped for x64 only";
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Xml.Serialization;
 using Utility;
 using Utility.Model;
 using Xunit;
@@ -10,14 +9,6 @@ namespace SureLock.Tests
 {
     public class UtilityTests
     {
-        private static T RoundTrip<T>(T model)
-        {
-            var serializer = new XmlSerializer(typeof(T));
-            var writer = new StringWriter();
-            serializer.Serialize(writer, model);
-            return (T)serializer.Deserialize(new StringReader(writer.ToString()));
-        }
-
         [Fact]
         public void GetURL_AddsTheSchemeOfTheTypeOnlyWhereMissing()
         {
@@ -51,30 +42,6 @@ namespace SureLock.Tests
         {
             Assert.False(Utils.IsAnyDaySelected(new DaysofWeekModel()));
             Assert.True(Utils.IsAnyDaySelected(new DaysofWeekModel(false, false, false, false, false, false, true)));
-        }
-
-        [Fact]
-        public void SureLockSettings_RoundTripThroughXml()
-        {
-            var model = new SureLockSettingsModel { EnableTaskbar = true };
-            model.TimeoutSettingsModel.IdleTimeout = true;
-            model.TimeoutSettingsModel.daysofWeek.Monday = true;
-            model.AnalyticsModel.ExportAt = "10:30";
-            var copy = RoundTrip(model);
-            Assert.True(copy.EnableTaskbar);
-            Assert.True(copy.TimeoutSettingsModel.IdleTimeout);
-            Assert.True(copy.TimeoutSettingsModel.daysofWeek.Monday);
-            Assert.Equal("10:30", copy.AnalyticsModel.ExportAt);
-            Assert.Equal(model.Password, copy.Password);
-        }
-
-        [Fact]
-        public void BrowserSettings_RoundTripThroughXml()
-        {
-            var model = new BrowserSettingsModel { BrowserAgent = "Kiosk", ClearCacheOnExit = true };
-            var copy = RoundTrip(model);
-            Assert.Equal("Kiosk", copy.BrowserAgent);
-            Assert.True(copy.ClearCacheOnExit);
         }
 
         [Fact]

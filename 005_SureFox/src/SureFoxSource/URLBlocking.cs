@@ -14,10 +14,12 @@ namespace SureFox.Code
     public class URLBlocking
     {
         private Settings Settings;
+        private UrlFilter urlFilter;
 
         public URLBlocking(bool isLicensed)
         {
             Settings = new Settings(isLicensed);
+            urlFilter = new UrlFilter(isLicensed);
         }
 
         /// <summary>
@@ -47,6 +49,11 @@ namespace SureFox.Code
                 if (sUrl.StartsWith("res://ieframe.dll"))
                 {
                     return true;
+                }
+                //With blocked websites, the newer browser's rule: every site but the blocked ones.
+                if (Settings.GetBlockedWebsites()?.Count > 0)
+                {
+                    return urlFilter.IsUrlAllowed(url);
                 }
                 if (allowedWebsites != null && allowedWebsites.Count > 0 && Settings != null)
                 {
