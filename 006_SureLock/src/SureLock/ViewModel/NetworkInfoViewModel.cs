@@ -192,8 +192,12 @@ internal sealed class WifiSettingsViewModel : ViewModelBase, IRefresh
         this.ConnectToSelectedNetwork(ssid);
     }
 
+    // the network whose Connect was pressed, kept until it is connected (the password window takes the list's selection)
+    private WifiNetwork networkToConnect;
+
     private void OnConnectionButtonClickCommand(object param)
     {
+        this.networkToConnect = param as WifiNetwork ?? this.SelectedNetwork;
         this.ConnectButtonClick();
     }
 
@@ -201,14 +205,14 @@ internal sealed class WifiSettingsViewModel : ViewModelBase, IRefresh
     {
         try
         {
-            if (this.SelectedNetwork.isConnected)
+            if (this.networkToConnect.isConnected)
             {
-                if (this.objNetworkInfo != null && this.objNetworkInfo.DisconnectNetwork(this.SelectedNetwork))
+                if (this.objNetworkInfo != null && this.objNetworkInfo.DisconnectNetwork(this.networkToConnect))
                 {
                     this.Initializa();
                 }
             }
-            else if ((this.SelectedNetwork.hasProfile == false) && (this.SelectedNetwork.isProtected))
+            else if ((this.networkToConnect.hasProfile == false) && (this.networkToConnect.isProtected))
             {
                 this.ShowWifiPasswordPopup();
             }
@@ -245,49 +249,49 @@ internal sealed class WifiSettingsViewModel : ViewModelBase, IRefresh
                     return;
                 }
 
-                if (this.SelectedNetwork.hasProfile == true)
+                if (this.networkToConnect.hasProfile == true)
                 {
-                    if (this.objNetworkInfo.ConnectNetworkUsingProfile(this.SelectedNetwork))
+                    if (this.objNetworkInfo.ConnectNetworkUsingProfile(this.networkToConnect))
                     {
-                        this.SelectedNetwork.isConnected = true;
+                        this.networkToConnect.isConnected = true;
                         this.EnableProgress(false);
                         this.RefreshNetworks();
                     }
                     else
                     {
                         // Connection has failed, using the network's profile.
-                        this.objNetworkInfo.RefreshNetwork(this.SelectedNetwork);
+                        this.objNetworkInfo.RefreshNetwork(this.networkToConnect);
                         this.ShowConnectionFailedMessage();
                     }
                 }
                 else
                 {
                     // If network is protected
-                    if (this.SelectedNetwork.isProtected)
+                    if (this.networkToConnect.isProtected)
                     {
-                        if (this.objNetworkInfo.ConnectNetworkUsingPassword(this.SelectedNetwork, passcode))
+                        if (this.objNetworkInfo.ConnectNetworkUsingPassword(this.networkToConnect, passcode))
                         {
-                            this.SelectedNetwork.isConnected = true;
+                            this.networkToConnect.isConnected = true;
                             this.EnableProgress(false);
                             this.RefreshNetworks();
                         }
                         else
                         {
-                            this.objNetworkInfo.RefreshNetwork(this.SelectedNetwork);
+                            this.objNetworkInfo.RefreshNetwork(this.networkToConnect);
                             this.ShowConnectionFailedMessage();
                         }
                     }
                     else
                     {
-                        if (this.objNetworkInfo.ConnectNetworkUsingPassword(this.SelectedNetwork, null))
+                        if (this.objNetworkInfo.ConnectNetworkUsingPassword(this.networkToConnect, null))
                         {
-                            this.SelectedNetwork.isConnected = true;
+                            this.networkToConnect.isConnected = true;
                             this.EnableProgress(false);
                             this.RefreshNetworks();
                         }
                         else
                         {
-                            this.objNetworkInfo.RefreshNetwork(this.SelectedNetwork);
+                            this.objNetworkInfo.RefreshNetwork(this.networkToConnect);
                             this.ShowConnectionFailedMessage();
                         }
                     }
@@ -496,7 +500,7 @@ internal sealed class WifiSettingsViewModel : ViewModelBase, IRefresh
 
     private bool CompareSelectedNetwork(WifiNetwork x)
     {
-        return !(x == this.SelectedNetwork);
+        return !(x == this.networkToConnect);
     }
 
     private void OnWifiChecked(object param)
