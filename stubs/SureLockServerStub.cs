@@ -2,12 +2,16 @@
 // this machine: an HttpListener on 127.0.0.1. Cloud: a POST to /surelock/cloud/putsettings stores the settings of
 // the CloudSettings envelope under a new Cloud ID (empty FilePath) or under the given known ID; a POST to
 // /surelock/cloud/getsettings returns the settings stored for FilePath. Activation and deactivation are always refused.
+// The tests compile it in; for a run of SureLock, stubs/SureLockServerStub.csproj builds it as an exe:
+//     SureLockServerStub.exe http://127.0.0.1:8080      (Ctrl+C stops it)
+// and SureLock.exe.config's appSettings key ServerUrl points SureLock at that URL.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Security;
+using System.Threading;
 using System.Xml.Linq;
 
 public sealed class SureLockServerStub : IDisposable
@@ -17,13 +21,26 @@ public sealed class SureLockServerStub : IDisposable
 
     public string Url { get; private set; }
 
-    public SureLockServerStub()
+    public static void Main(string[] args)
     {
-        var socket = new TcpListener(IPAddress.Loopback, 0);
-        socket.Start();
-        int port = ((IPEndPoint)socket.LocalEndpoint).Port;
-        socket.Stop();
-        Url = "http://127.0.0.1:" + port;
+        using (var server = new SureLockServerStub(args.Length > 0 ? args[0] : null))
+        {
+            Console.WriteLine("SureLock server stand-in at " + server.Url);
+            Thread.Sleep(Timeout.Infinite);
+        }
+    }
+
+    // url: where to listen (e.g. http://127.0.0.1:8080); null: a free port of 127.0.0.1
+    public SureLockServerStub(string url = null)
+    {
+        if (url == null)
+        {
+            var socket = new TcpListener(IPAddress.Loopback, 0);
+            socket.Start();
+            url = "http://127.0.0.1:" + ((IPEndPoint)socket.LocalEndpoint).Port;
+            socket.Stop();
+        }
+        Url = url.TrimEnd('/');
         listener.Prefixes.Add(Url + "/");
         listener.Start();
         listener.BeginGetContext(OnRequest, null);
@@ -43,10 +60,11 @@ public sealed class SureLockServerStub : IDisposable
             string id = (string)request.Element("FilePath") ?? string.Empty;
             if (path.EndsWith("/putsettings"))
             {
-                bool known = settings.ContainsKey(id);
+                // a new Cloud ID (empty FilePath) or a known one: stored; any other ID is refused and nothing is stored
+                bool success = id.Length == 0 || settings.ContainsKey(id);
                 if (id.Length == 0) id = Guid.NewGuid().ToString("N").Substring(0, 8);
-                if (id.Length > 0 && (known || !settings.ContainsKey(id))) settings[id] = (string)request.Element("Settings");
-                reply = known || ((string)request.Element("FilePath")).Length == 0
+                if (success) settings[id] = (string)request.Element("Settings");
+                reply = success
                     ? "<Result><status>success</status><cloudid>" + id + "</cloudid><ErrorResult>Success</ErrorResult></Result>"
                     : "<Result><status>failed</status><ErrorResult>Invalid ID</ErrorResult></Result>";
             }

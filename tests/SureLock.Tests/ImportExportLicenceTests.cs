@@ -59,6 +59,8 @@ namespace SureLock.Tests
 
                 string settings = AppHelpers.FetchCloudSettings(cloudId, new RootModel());
                 var imported = (RootModel)new System.Xml.Serialization.XmlSerializer(typeof(RootModel)).Deserialize(new StringReader(settings));
+                new WebRequestClient().PostAndRead(ApplicationConstants.CloudPutSettingsUrl, AppHelpers.BuildSettingsXml(model, "nosuchid", false));
+                Assert.Null(AppHelpers.FetchCloudSettings("nosuchid", new RootModel())); // the refused put stored nothing
                 var unknown = Import(importer => importer.LoadFromCloud("nosuchid"));
 
                 Assert.Equal(9, imported.ssModel.NumberOfTaps);

@@ -17,8 +17,8 @@ namespace Utility.Common
         public static string CloudGetSettingsUrl { get { return ServerUrl + "/surelock/cloud/getsettings"; } }
         public static readonly string[] FileAssociationApp = { "rundll32.exe", "explorer.exe" };
         public const string MINIMIZE_PasswordKey = "sfsen";
-        // Licence and cloud settings servers: this machine (stubs/ serves them), or the address set here.
-        public static string ServerUrl = "http://localhost";
+        // Licence and cloud settings servers: appSettings key ServerUrl of the exe's config (SureLock.exe.config), else this machine.
+        public static string ServerUrl = System.Configuration.ConfigurationManager.AppSettings["ServerUrl"] ?? "http://localhost";
         public static string CloudPutSettingsUrl { get { return ServerUrl + "/surelock/cloud/putsettings"; } }
 
         // SureLock's application editor and app picker
