@@ -64,6 +64,20 @@ namespace SureLock.Tests
         }
 
         [Fact]
+        public void KeyboardShortcut_ItsKeyWithItsModifierSelectsItsApplication()
+        {
+            var model = new RootModel();
+            model.allowedAppsModel.allowedapps.Add(new ApplicationSettingsModel { Label = "A" });
+            model.allowedAppsModel.allowedapps.Add(new ApplicationSettingsModel { Label = "B" });
+            model.keyboardFiltering.Shortcuts.KeyboardShortcuts.Add(new KeyboardShortcutModel { ScanCode = 30, Application = 1, KeyboardModifier = KeyboardModifiers.Control });
+            var home = new KioskShell.ShellViewModel(model);
+
+            Assert.Equal("B", home.GetShortcutApplication(30, KeyboardModifiers.Control).Label);
+            Assert.Null(home.GetShortcutApplication(30, KeyboardModifiers.None));
+            Assert.Null(home.GetShortcutApplication(31, KeyboardModifiers.Control));
+        }
+
+        [Fact]
         public void KeyFilters_CarryEachCombinationsModifiers_UnlicensedKeepsTwoUntilRestored()
         {
             var model = new RootModel();

@@ -74,6 +74,19 @@ namespace KioskShell
             AnalyticsSchedule.Start();
             AutoImportSchedule.Start();
             TimeoutTrigger.Start();
+            // the blocked key combinations go to the filter driver again (Exit cleared them), as the page's Done sends them
+            if (rootModel.keyboardFiltering.enableKeyboardFiltering) new KeyboardSettingsViewModel(rootModel).SaveKeyboardSettings();
+        }
+
+        /// <summary>
+        /// A key (scan code) pressed with a modifier: the allowed application of the saved keyboard shortcut that it is
+        /// (without a licence, of the first two), or null.
+        /// </summary>
+        public ApplicationSettingsModel GetShortcutApplication(int scanCode, Utility.Enum.KeyboardModifiers modifier)
+        {
+            KeyboardShortcutModel shortcut = rootModel.keyboardFiltering.Shortcuts.KeyboardShortcuts.Take(rootModel.isLicensed ? int.MaxValue : 2)
+                .FirstOrDefault(s => s.ScanCode == scanCode && s.KeyboardModifier == modifier);
+            return shortcut == null ? null : rootModel.allowedAppsModel.allowedapps.ElementAtOrDefault(shortcut.Application);
         }
 
         public void LaunchPageNavigation(object sender, EventArgs e)

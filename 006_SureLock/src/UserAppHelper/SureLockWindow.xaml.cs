@@ -451,6 +451,8 @@ public sealed partial class MainWindow : Window
 				ShowCustomPage(true);
 				viewModel.OnMainWindowLoaded();
 				MouseHook.InstallMouseHook(viewModel.bll);
+				LowLevelKeyboardHook.AddRawKeyHandler(OnShortcutKey);
+				LowLevelKeyboardHook.InstallHook();
 			}
 			SureLockApiListener.InitListener();
 		}
@@ -458,6 +460,19 @@ public sealed partial class MainWindow : Window
 		{
 			Logger.LogMessage("MainAppWindow - Exception in MainWindow_Loaded Stack trace " + ex.StackTrace);
 		}
+	}
+
+	// A saved keyboard shortcut pressed (WM_KEYDOWN / WM_SYSKEYDOWN): its application starts as a tile tap starts it,
+	// on the UI thread, and the key is swallowed.
+	private IntPtr OnShortcutKey(int nCode, int wParam, ref LowLevelKeyboardHook.KeyboardHookStruct key)
+	{
+		if (wParam != 256 && wParam != 260) return IntPtr.Zero;
+		var modifier = Win32.GetAsyncKeyState(0x12) < 0 ? Utility.Enum.KeyboardModifiers.Alt : Win32.GetAsyncKeyState(0x11) < 0 ? Utility.Enum.KeyboardModifiers.Control
+			: Win32.GetAsyncKeyState(0x10) < 0 ? Utility.Enum.KeyboardModifiers.Shift : Utility.Enum.KeyboardModifiers.None;
+		ApplicationSettingsModel app = viewModel.GetShortcutApplication(key.ScanCode, modifier);
+		if (app == null) return IntPtr.Zero;
+		Dispatcher.BeginInvoke(new Action(() => viewModel.LaunchAppsFromWebPage(app)));
+		return (IntPtr)1;
 	}
 
 	public void CloseExistingInstance()
