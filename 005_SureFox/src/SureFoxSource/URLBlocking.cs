@@ -50,10 +50,10 @@ namespace SureFox.Code
                 {
                     return true;
                 }
-                //With blocked websites, the newer browser's rule: every site but the blocked ones.
+                //With blocked websites, the newer browser's rule (UrlFilter): every site but the blocked ones.
                 if (Settings.GetBlockedWebsites()?.Count > 0)
                 {
-                    return urlFilter.IsUrlAllowed(url);
+                    return urlFilter.IsUrlBlocked(url);
                 }
                 if (allowedWebsites != null && allowedWebsites.Count > 0 && Settings != null)
                 {
