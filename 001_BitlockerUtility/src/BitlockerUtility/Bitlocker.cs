@@ -64,7 +64,7 @@ namespace BitlockerUtility
                             automaticUnlock = Convert.ToBoolean(result["LockStatus"]);
                         }
 
-                        if (((protectionStatus == 1) || ((protectionStatus == 2)) && automaticUnlock == false))
+                        if ((protectionStatus == 1) || (protectionStatus == 2) || automaticUnlock == true)
                         {
                             return true;
                         }
