@@ -68,7 +68,7 @@ namespace Utility
                 registryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion");
 
                 if (registryKey == null) return buildVersion;
-                objValue = registryKey.GetValue("BuildLabEx");
+                objValue = registryKey.GetValue("ReleaseId");
                 if (objValue == null) return buildVersion;
                 Int32.TryParse(Convert.ToString(objValue), out buildVersion);
             }
@@ -419,7 +419,7 @@ namespace Utility
                                 BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.InvokeMethod,
                                                             null, stylusLogic, new object[] { (uint)0 });
                         }
-                        catch(Exception ex) { }
+                        catch(Exception ex) { break; }
                     }
                 }
             }
