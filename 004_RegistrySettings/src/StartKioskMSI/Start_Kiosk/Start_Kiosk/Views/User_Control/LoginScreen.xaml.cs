@@ -122,9 +122,15 @@ namespace Start_Kiosk.Views.User_Control
                         }
                     }));
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-
+                    Logger.LogMessage(ex.ToString());
+                    Dispatcher.BeginInvoke((Action)(() =>
+                    {
+                        this.loadingScreen.Visibility = Visibility.Collapsed;
+                        this.loadingScreen.IsActive = false;
+                        CustomDialog.Show(ex.Message, false);
+                    }));
                 }
             });
             t.Start();
