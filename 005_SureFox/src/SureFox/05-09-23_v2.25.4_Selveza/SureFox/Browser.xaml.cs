@@ -763,6 +763,7 @@ namespace Browser
             {
                 ShowTabLimitMessage();
             }
+            cancel = true;
         }
 
         private void ShowTabLimitMessage()
