@@ -663,6 +663,7 @@ namespace SureFox.View
             }
             else
             {
+                Cancel = true;
                 MessageBox.Show(string.Format("You cannot open more than {0} {1}", MaximumTabs, MaximumTabs == 1 ? "tab" : "tabs"), "Error", MessageBoxButton.OK, MessageBoxImage.Stop);
             }
         }
@@ -1400,6 +1401,7 @@ namespace SureFox.View
         private void TabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             var currentBrowser = GetCurrentBrowser();
+            SureFoxBrowser = currentBrowser != null ? currentBrowser.ActiveXInstance as SHDocVw.WebBrowser : null;
             if (currentBrowser != null && currentBrowser.Url != null)
             {
                 SetURL(currentBrowser.Url.ToString());
