@@ -21,7 +21,10 @@ namespace SureLockWin8.Template_Selector
             string templateName = string.Empty;
             if (item is Model.ApplicationSettingsModel)
             {
-                (item as Model.ApplicationSettingsModel).UseSmallIcons = settings.UseSmallIcons;
+                if (settings != null)
+                {
+                    (item as Model.ApplicationSettingsModel).UseSmallIcons = settings.UseSmallIcons;
+                }
                 templateName = "PinApplicationTemplate";
             }
             else if (settings != null)
