@@ -12,7 +12,7 @@ namespace App.Views
         {
             this.InitializeComponent();
 
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanging += this.OnDisplaySettingsChanging; // 画面解像度が変更された
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += this.OnDisplaySettingsChanging; // 画面解像度が変更された
             this.CenterOnScreen();
 
             this.IsVisibleChanged += (e, x) =>
@@ -42,7 +42,7 @@ namespace App.Views
         /// <param name="x">x</param>
         private void OnWindowClosing(object e, System.ComponentModel.CancelEventArgs x)
         {
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanging -= this.OnDisplaySettingsChanging; // イベントから外す
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= this.OnDisplaySettingsChanging; // イベントから外す
         }
 
         /// <summary>
@@ -386,7 +386,7 @@ namespace App.Views
         {
             this.rootModel = rootModel;
             this.Initialize();
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanging += this.OnDisplaySettingsChanging; // 画面解像度が変更された
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += this.OnDisplaySettingsChanging; // 画面解像度が変更された
         }
 
         /// <summary>
@@ -698,7 +698,7 @@ namespace App.Views
                 this.closeEvent(this, null);
             }
 
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanging -= this.OnDisplaySettingsChanging; // イベントから外す
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= this.OnDisplaySettingsChanging; // イベントから外す
         }
 
         /// <summary>
