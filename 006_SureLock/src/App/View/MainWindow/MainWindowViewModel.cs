@@ -25,7 +25,7 @@ public sealed class MainMenuViewModel : ViewModelBase, IViewModel
         UpdateListViewHeights();
         rootModel = sgModel;
         InitializeDataModels();
-        SystemEvents.DisplaySettingsChanging += SystemEventsOnDisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged += SystemEventsOnDisplaySettingsChanging;
     }
 
     public void AddChangedHandler(EventHandler<EventArgs> handler)
@@ -568,9 +568,9 @@ public sealed class MainMenuViewModel : ViewModelBase, IViewModel
         Logger.LogMessage($"{nameof(MainMenuViewModel)} {nameof(ListView_Done)} {nameof(ListView_Done_Executed)} after ButtonStartSettingUtil.HandleLogoffButton");
         WindowManager.ShowAppsPanelStateAsync();
 
-        SystemEvents.DisplaySettingsChanging -= SystemEventsOnDisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged -= SystemEventsOnDisplaySettingsChanging;
 
-        Logger.LogMessage($"{nameof(MainMenuViewModel)} {nameof(ListView_Done)} {nameof(ListView_Done_Executed)} after SystemEvents.DisplaySettingsChanging -= SystemEventsOnDisplaySettingsChanging");
+        Logger.LogMessage($"{nameof(MainMenuViewModel)} {nameof(ListView_Done)} {nameof(ListView_Done_Executed)} after SystemEvents.DisplaySettingsChanged -= SystemEventsOnDisplaySettingsChanging");
     }
 
     public void RaiseClosed()
