@@ -28,7 +28,7 @@ public sealed class SettingsLoader
     /// <param name="rootModel"></param>
     private static void VerifyTaskbarModelDefaults(ref RootModel rootModel)
     {
-        if (rootModel.ssModel != null)
+        if (rootModel.browserSettings != null && rootModel.browserSettings.DisplaySettingsModel != null)
         {
             if (rootModel.browserSettings.DisplaySettingsModel.NumberOfTabs < 1)
             {
