@@ -20,6 +20,7 @@ public sealed class TripleDesCipher
         else
         {
             keyArray = Encoding.UTF8.GetBytes(key);
+            Array.Resize(ref keyArray, 16);
         }
 
         TripleDESCryptoServiceProvider tdes = new TripleDESCryptoServiceProvider();
@@ -47,6 +48,7 @@ public sealed class TripleDesCipher
         else
         {
             keyArray = Encoding.UTF8.GetBytes(key);
+            Array.Resize(ref keyArray, 16);
         }
 
         TripleDESCryptoServiceProvider tdes = new TripleDESCryptoServiceProvider();
