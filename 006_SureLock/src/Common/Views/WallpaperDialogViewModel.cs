@@ -16,7 +16,7 @@ public sealed class WallpaperDialogViewModel : ViewModelBase, IViewModel
         this.rootModel = ssModel;
         this.Wallpaper = rootModel.ssModel.Wallpaper;
         SetViewSize();
-        Microsoft.Win32.SystemEvents.DisplaySettingsChanging += new EventHandler(SystemEvents_DisplaySettingsChanging);
+        Microsoft.Win32.SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanging);
     }
 
     private event EventHandler<EventArgs> ClosingEvent;
@@ -297,7 +297,7 @@ public sealed class WallpaperDialogViewModel : ViewModelBase, IViewModel
         {
             this.ClosingEvent(this, null);
         }
-        Microsoft.Win32.SystemEvents.DisplaySettingsChanging -= SystemEvents_DisplaySettingsChanging;
+        Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanging;
     }
     #endregion Methods
 
