@@ -12,7 +12,7 @@ namespace App.Views
         public void SetBusy(bool state)
         {
 
-            if (state == false)
+            if (state == true)
             {
                 BusyText.Visibility = Visibility.Visible;
                 IdleText.Visibility = Visibility.Collapsed;
