@@ -66,7 +66,7 @@ public sealed class WallpaperDialogViewModel2 : ViewModelBase, IViewModel
         this.rootModel = model;
         this.Wallpaper = this.rootModel.ssModel.CustomView;
         this.UpdateDimensions();
-        SystemEvents.DisplaySettingsChanging += this.DisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged += this.DisplaySettingsChanging;
     }
 
     /// <summary>
@@ -250,7 +250,7 @@ public sealed class WallpaperDialogViewModel2 : ViewModelBase, IViewModel
     }
 
     /// <summary>
-    /// Display settings changing event handler
+    /// Display settings changed event handler
     /// </summary>
     private void DisplaySettingsChanging(object sender, EventArgs e)
     {
@@ -313,7 +313,7 @@ public sealed class WallpaperDialogViewModel2 : ViewModelBase, IViewModel
             this.closed(this, null);
         }
 
-        SystemEvents.DisplaySettingsChanging -= this.DisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged -= this.DisplaySettingsChanging;
     }
 
     /// <summary>
