@@ -345,6 +345,11 @@ public sealed class IconSizeViewModel : ViewModelBase
     {
         AppHelpers.SaveModelToFile(rootModel, string.Empty, false);
 
+        if (OnshowIconSizeViewChanged != null)
+        {
+            this.OnshowIconSizeViewChanged(rootModel.browserSettings.DisplaySettingsModel.DefaultZoomLevel);
+        }
+
         if (OnShowIconSizeViewChangedEvent != null)
         {
             this.OnShowIconSizeViewChangedEvent(this, null);
