@@ -40,7 +40,7 @@ public sealed class IconSizeViewModel2 : ViewModelBase
         this.rootModel = rootModel;
         this.SetRadioButton(rootModel.ssModel.IconSize);
         resolutionSetting();
-        SystemEvents.DisplaySettingsChanging += new System.EventHandler(this.OnDisplaySettingsChanging);
+        SystemEvents.DisplaySettingsChanged += new System.EventHandler(this.OnDisplaySettingsChanging);
 
     }
     #endregion
@@ -342,6 +342,11 @@ public sealed class IconSizeViewModel2 : ViewModelBase
     {
         AppHelpers.SaveModelToFile(rootModel, string.Empty, false);
         SettingsLoader.PropagateIconSettings(ref rootModel);
+        IntHandler handler = sizeSelected;
+        if (handler != null)
+        {
+            handler(rootModel.ssModel.IconSize);
+        }
 
         this.closeWindow();
     }
@@ -355,7 +360,7 @@ public sealed class IconSizeViewModel2 : ViewModelBase
             
         }
 
-        SystemEvents.DisplaySettingsChanging -= new System.EventHandler(OnDisplaySettingsChanging);
+        SystemEvents.DisplaySettingsChanged -= new System.EventHandler(OnDisplaySettingsChanging);
     }
 
     #region customIconSizeView functionality
