@@ -12,7 +12,7 @@ namespace Views
         {
             InitializeComponent();
 
-            SystemEvents.DisplaySettingsChanging += OnDisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged += OnDisplaySettingsChanging;
         }
 
         private void OnDisplaySettingsChanging(object sender, EventArgs e)
@@ -42,7 +42,7 @@ namespace Views
         private void OnCancelMouseDown(object e, MouseButtonEventArgs x)
         {
             this.Close();
-            SystemEvents.DisplaySettingsChanging -= OnDisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanging;
         }
     }
 }
