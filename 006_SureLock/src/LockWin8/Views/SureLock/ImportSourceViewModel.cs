@@ -27,7 +27,7 @@ namespace Views
         {
             rootModel = model;
             Initialize();
-            SystemEvents.DisplaySettingsChanging += OnDisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged += OnDisplaySettingsChanging;
         }
 
         public void AddCompletedListener(EventHandler<EventArgs> handler)
@@ -216,7 +216,7 @@ namespace Views
             {
                 Completed(this, null);
             }
-            SystemEvents.DisplaySettingsChanging -= OnDisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanging;
         }
 
         private void OnCloudChecked(object param)
