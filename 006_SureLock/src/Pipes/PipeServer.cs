@@ -55,24 +55,26 @@ internal sealed class PipeServer
     /// </summary>
     private void OnClientConnected(IAsyncResult result)
     {
+        NamedPipeServerStream server = (NamedPipeServerStream)result.AsyncState;
         try
         {
-            NamedPipeServerStream server = (NamedPipeServerStream)result.AsyncState;
             server.EndWaitForConnection(result);
 
             byte[] buffer = new byte[255];
-            server.Read(buffer, 0, 255);
-            string message = Encoding.UTF8.GetString(buffer, 0, buffer.Length);
+            int bytesRead = server.Read(buffer, 0, 255);
+            string message = Encoding.UTF8.GetString(buffer, 0, bytesRead);
 
             this.messageReceived(message);
-
+        }
+        catch (Exception ex)
+        {
+            Utility.Logger.Logger.LogException(ex);
+        }
+        finally
+        {
             server.Close();
             server = null;
-            server = new NamedPipeServerStream(this.pipeName, PipeDirection.In, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
-            server.BeginWaitForConnection(new AsyncCallback(this.OnClientConnected), server);
-        }
-        catch
-        {
+            this.StartListening(this.pipeName);
         }
     }
 }
