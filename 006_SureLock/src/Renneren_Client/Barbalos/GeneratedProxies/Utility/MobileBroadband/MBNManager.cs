@@ -14,6 +14,8 @@ namespace SureLockWin8.Utils.MobileBroadband
       
         // MBNIF Event Interface objects.
         static MbnInterfaceManager mbnInfMgr;
+        private IConnectionPoint connectionEventsPoint;
+        private uint connectionEventsCookie;
         
         public event EventHandler<EventArgs> ConnectionSuccessful;
         public event EventHandler<EventArgs> ConnectionFailed;
@@ -149,7 +151,15 @@ namespace SureLockWin8.Utils.MobileBroadband
                         IConnectionPoint cp;
                         cm.FindConnectionPoint(ref iid, out cp);
                         uint pdwCookie;
+                        if (connectionEventsPoint != null)
+                        {
+                            IConnectionPoint previousPoint = connectionEventsPoint;
+                            connectionEventsPoint = null;
+                            previousPoint.Unadvise(connectionEventsCookie);
+                        }
                         cp.Advise(this, out pdwCookie);
+                        connectionEventsPoint = cp;
+                        connectionEventsCookie = pdwCookie;
                         IMbnConnection ormiConnection = ormiInterfaces[0].GetConnection();
                         if (ormiConnection != null)
                         {
