@@ -236,7 +236,9 @@ namespace App {
         private string GetTemplateKey(object e, global::Utility.Model.SureLockSettingsModel x) {
             string template = string.Empty;
             if (e is global::SureLockWin8.Model.ApplicationSettingsModel) {
-                (e as global::SureLockWin8.Model.ApplicationSettingsModel).UseSmallIcons = x.UseSmallIcons;
+                if (x != null) {
+                    (e as global::SureLockWin8.Model.ApplicationSettingsModel).UseSmallIcons = x.UseSmallIcons;
+                }
                 template = ResourceStrings.ro(-80917754);
             } else if (x != null) {
                 if (x.UseWideIcons) {
