@@ -41,9 +41,9 @@ public sealed class BlockedWebsitesViewModel : ViewModelBase, IViewModel
         if (mainMenu != null)
         {
             previousTitle = mainMenu.TitleText;
+            mainMenu.TitleText = StringTable.rq(-586899261);
         }
         this.mainMenu = mainMenu;
-        this.mainMenu.TitleText = StringTable.rq(-586899261);
         rootModel = model;
         UpdateColumnWidths();
         HideWebsitesOverLimit();
