@@ -236,7 +236,7 @@ public sealed class SettingsViewModel : ViewModelBase, IViewModel
         {
             _mainMenuViewModel.TitleText = StringTable.rq(-586905602);
         }
-        Microsoft.Win32.SystemEvents.DisplaySettingsChanging += new EventHandler(this.SystemEvents_DisplaySettingsChanging);
+        Microsoft.Win32.SystemEvents.DisplaySettingsChanged += new EventHandler(this.SystemEvents_DisplaySettingsChanging);
         SetListviewHeight();
     }
     
@@ -1029,6 +1029,12 @@ public sealed class SettingsViewModel : ViewModelBase, IViewModel
         {
             SetLoadingScreen(false, null, null);
             (sender as StartupCoordinator).RemoveCompletedHandler(new ViewModelBase.SettingsChangeHandler(this.ResetModel_ResetConfigChanged));
+            if (!isResetSucceeded)
+            {
+                this.WarningMessageVisible = false;
+                ThrowGridMessage(errorMessage ?? "The settings could not be reset.", StringTable.rq(-586904624));
+                return;
+            }
             
             this.rootModel = aRootModel;
             this.WarningMessageVisible = false;
@@ -1320,7 +1326,7 @@ public sealed class SettingsViewModel : ViewModelBase, IViewModel
         }
         AppHelpers.SaveModelToFile(rootModel, string.Empty, false);
         RaiseClosed();
-        Microsoft.Win32.SystemEvents.DisplaySettingsChanging -= new EventHandler(this.SystemEvents_DisplaySettingsChanging);
+        Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= new EventHandler(this.SystemEvents_DisplaySettingsChanging);
     }
 
 }
