@@ -12,7 +12,8 @@ namespace KioskShell
           string returnValue = string.Empty;
             if (item is ApplicationSettingsModel)
             {
-                 ((ApplicationSettingsModel)item).UseSmallIcons = rt.UseSmallIcons;
+                if (rt != null)
+                    ((ApplicationSettingsModel)item).UseSmallIcons = rt.UseSmallIcons;
                 returnValue = "SettingsDescription";
             }
             else if (rt != null)
