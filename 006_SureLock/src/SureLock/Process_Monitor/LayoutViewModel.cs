@@ -30,7 +30,7 @@ public sealed class LayoutViewModel : ViewModelBase, IViewModel
     {
         this.rootModel = rootSettings;
         UpdateViewSize();
-        Microsoft.Win32.SystemEvents.DisplaySettingsChanging += NotifyResolutionChanged;
+        Microsoft.Win32.SystemEvents.DisplaySettingsChanged += NotifyResolutionChanged;
     }
     #endregion
 
@@ -187,6 +187,6 @@ public sealed class LayoutViewModel : ViewModelBase, IViewModel
             Closed(this, null);
         }
 
-        Microsoft.Win32.SystemEvents.DisplaySettingsChanging -= NotifyResolutionChanged;
+        Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= NotifyResolutionChanged;
     }
 }
