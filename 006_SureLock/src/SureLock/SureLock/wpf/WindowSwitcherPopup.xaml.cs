@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
+using System.Windows.Media;
 using Utility.Common;
 using Utility.Logger;
 
@@ -34,8 +35,8 @@ namespace App.Views
 
             _clickButtonHandler = new RoutedEventHandler(ListViewItem_MouseLeftButtonDown);
             _clickRightButtonHandler = new RoutedEventHandler(ListViewItem_MouseRightButtonDown);
-            EventManager.RegisterClassHandler(typeof(ListBoxItem), ListBoxItem.MouseLeftButtonDownEvent, _clickButtonHandler);
-            EventManager.RegisterClassHandler(typeof(ListBoxItem), ListBoxItem.MouseRightButtonDownEvent, _clickRightButtonHandler);
+            this.AddHandler(UIElement.MouseLeftButtonDownEvent, _clickButtonHandler, true);
+            this.AddHandler(UIElement.MouseRightButtonDownEvent, _clickRightButtonHandler, true);
             Activate();
         }
 
@@ -79,9 +80,17 @@ namespace App.Views
             }
         }
         
+        private static ListBoxItem FindListBoxItem(DependencyObject element)
+        {
+            while (element != null && !(element is ListBoxItem))
+                element = element is Visual ? VisualTreeHelper.GetParent(element) : LogicalTreeHelper.GetParent(element);
+            return element as ListBoxItem;
+        }
+
         private void ListViewItem_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            WindowItem data = (sender as ListBoxItem).DataContext as WindowItem;
+            ListBoxItem item = FindListBoxItem(e.OriginalSource as DependencyObject);
+            WindowItem data = item == null ? null : item.DataContext as WindowItem;
             if (data != null)
             {
                 SendMessageLeftMouseClick(data);
@@ -90,7 +99,8 @@ namespace App.Views
 
         private void ListViewItem_MouseRightButtonDown(object sender, RoutedEventArgs e)
         {
-            WindowItem data = (sender as ListBoxItem).DataContext as WindowItem;
+            ListBoxItem item = FindListBoxItem(e.OriginalSource as DependencyObject);
+            WindowItem data = item == null ? null : item.DataContext as WindowItem;
             if (data != null)
             {
                 SendMessageRightMouseClick(data);
