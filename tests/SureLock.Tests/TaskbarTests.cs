@@ -21,11 +21,11 @@ namespace SureLock.Tests
         }
 
         // What Shell_TrayWnd forwards to SureLock's listener window: NIM_ADD/NIM_DELETE of a notification icon.
-        private static bool SendTrayMessage(Win32.NIM message, uint hwnd, string balloon)
+        private static bool SendTrayMessage(Win32.NIM message, uint hwnd, string balloon, uint id = 1)
         {
             var data = new Win32.SHELLTRAYDATA { dwMessage = message };
             data.nid.hwnd = hwnd;
-            data.nid.uID = 1;
+            data.nid.uID = id;
             data.nid.uFlags = Win32.NIF.Message;
             data.nid.szInfo = balloon;
             MethodInfo handler = typeof(TrayIconHost).GetMethod("HandleTrayNotificationMessages", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -64,6 +64,13 @@ namespace SureLock.Tests
             Assert.Single(TrayIconHost.Icons);
             Assert.Single(TrayIconHost.NotifiedIcons);
             Assert.Equal("second", TrayIconHost.NotifiedIcons[0].Notification);
+
+            // a second icon of the same window is another icon: listed apart, and deleting it keeps the first
+            SendTrayMessage(Win32.NIM.NIM_ADD, 0x100, "other", 2);
+            Assert.Equal(2, TrayIconHost.Icons.Count);
+            Assert.Equal("second", TrayIconHost.NotifiedIcons[0].Notification);
+            Assert.True(SendTrayMessage(Win32.NIM.NIM_DELETE, 0x100, null, 2));
+            Assert.Equal(1u, Assert.Single(TrayIconHost.Icons).GetIconId());
         }
 
         [Fact]

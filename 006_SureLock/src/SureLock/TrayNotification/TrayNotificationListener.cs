@@ -106,7 +106,7 @@ public sealed class TrayIconHost : ViewModelBase
         NotifyIconWrapper nIcon = null;
         if (Icons != null && Icons.Count > 0)
         {
-            nIcon = Icons.Where(icon => icon.GetWindowHandle() == hWnd).FirstOrDefault();
+            nIcon = Icons.Where(icon => icon.GetWindowHandle() == hWnd && icon.GetIconId() == uID).FirstOrDefault();
         }
         return nIcon;
     }
@@ -171,7 +171,7 @@ public sealed class TrayIconHost : ViewModelBase
         {
             if (nIcon.Notification != null)
             {
-                NotifyIconWrapper nIcon_Notification = NotifiedIcons.Where(ic => ic.GetWindowHandle() == nIcon.GetWindowHandle()).FirstOrDefault();
+                NotifyIconWrapper nIcon_Notification = NotifiedIcons.Where(ic => ic.GetWindowHandle() == nIcon.GetWindowHandle() && ic.GetIconId() == nIcon.GetIconId()).FirstOrDefault();
                 if (nIcon_Notification == null)
                 {
                     NotifiedIcons.Add(nIcon);
