@@ -55,16 +55,34 @@ public sealed class NotifyIconWrapper
     {
         get
         {
-            return this.iconHandle != 0
-                    ? Imaging.CreateBitmapSourceFromHBitmap(
-                System.Drawing.Icon.FromHandle(
-                    new IntPtr(this.iconHandle)).ToBitmap().GetHbitmap(),
-                    IntPtr.Zero,
-                    System.Windows.Int32Rect.Empty,
-                    System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions())
-                    : null;
+            if (this.iconHandle == 0)
+            {
+                return null;
+            }
+
+            using (System.Drawing.Bitmap bitmap = System.Drawing.Icon.FromHandle(
+                    new IntPtr(this.iconHandle)).ToBitmap())
+            {
+                IntPtr hBitmap = bitmap.GetHbitmap();
+                try
+                {
+                    return Imaging.CreateBitmapSourceFromHBitmap(
+                        hBitmap,
+                        IntPtr.Zero,
+                        System.Windows.Int32Rect.Empty,
+                        System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                }
+                finally
+                {
+                    DeleteObject(hBitmap);
+                }
+            }
         }
     }
+
+    [DllImport("gdi32.dll")]
+    [return: MarshalAs(UnmanagedType.Bool)]
+    private static extern bool DeleteObject(IntPtr hObject);
 
     private void UpdateIcon(ref Win32.NOTIFYICONDATA data)
     {
@@ -170,6 +188,10 @@ public sealed class NotifyIconWrapper
     {
         // Should ignore params that don't have the appropriate flags set.
         this.UpdateCallbackMessage(ref nimp);
+        if ((nimp.uFlags & Win32.NIF.State) != 0)
+        {
+            this.UpdateState(nimp.dwState, nimp.dwStateMask);
+        }
         // Manage the icon state scrupulously.
         this.UpdateIcon(ref nimp);
 
