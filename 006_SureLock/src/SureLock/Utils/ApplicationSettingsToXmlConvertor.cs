@@ -896,6 +896,8 @@ static class AppHelpers
 
             new Thread(() =>
                 {
+                  try
+                  {
                     var driveLst = GetBitlockedDrives().Split(new[] { StringTable.rq(-586890120) }, StringSplitOptions.RemoveEmptyEntries);
                     var drives = new List<string>();
 
@@ -917,6 +919,11 @@ static class AppHelpers
                         }
                     }
                     RegisterShellContextMenu(string.Join(StringTable.rq(-586890120), drives));
+                  }
+                  catch (Exception ex)
+                  {
+                      Logger.LogException(ex);
+                  }
                 }).Start();
         }
         catch (Exception ex)
