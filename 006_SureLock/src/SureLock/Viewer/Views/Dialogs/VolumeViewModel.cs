@@ -33,7 +33,12 @@ public sealed class VolumeViewModel : ViewModelBase
     {
         new Thread(() =>
         {
-            VolumeValue = DisplayBrightness.GetBrightnessPercent();
+            int level = DisplayBrightness.GetBrightnessPercent();
+            System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(() =>
+            {
+                VolumeValue = level;
+                OnPropertyChanged("Value");
+            }));
             UpdateVolumeIcon();
         }).Start();
     }
