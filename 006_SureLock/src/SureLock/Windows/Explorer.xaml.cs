@@ -32,14 +32,14 @@ namespace KioskShell
             leftClickHandler = new RoutedEventHandler(OnLeftMouseDown);
             rightClickHandler = delegate(object sender, RoutedEventArgs args)
             {
-                TrayItem item = (sender as ListBoxItem).DataContext as TrayItem;
+                TrayItem item = ItemFromSource(args.OriginalSource);
                 if (item != null)
                 {
                     IconClicked(item);
                 }
             };
-            EventManager.RegisterClassHandler(typeof(ListBoxItem), Control.MouseLeftButtonDownEvent, leftClickHandler);
-            EventManager.RegisterClassHandler(typeof(ListBoxItem), Control.MouseRightButtonDownEvent, rightClickHandler);
+            this.AddHandler(UIElement.MouseLeftButtonDownEvent, leftClickHandler, true);
+            this.AddHandler(UIElement.MouseRightButtonDownEvent, rightClickHandler, true);
             this.Activate();
         }
 
@@ -78,11 +78,18 @@ namespace KioskShell
 
         private void OnLeftMouseDown(object e, RoutedEventArgs x)
         {
-            TrayItem item = (e as ListBoxItem).DataContext as TrayItem;
+            TrayItem item = ItemFromSource(x.OriginalSource);
             if (item != null)
             {
                 IconLeftClicked(item);
             }
+        }
+
+        private static TrayItem ItemFromSource(object source)
+        {
+            DependencyObject element = source as DependencyObject;
+            ListBoxItem container = element == null ? null : ItemsControl.ContainerFromElement(null, element) as ListBoxItem;
+            return container == null ? null : container.DataContext as TrayItem;
         }
 
         private void MoveWindow()
