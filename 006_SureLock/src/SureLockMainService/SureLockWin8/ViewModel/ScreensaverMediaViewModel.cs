@@ -38,6 +38,13 @@ namespace SureLockWin8.ViewModel
         {
             baseModel = rm;
 
+            if (ScreensaverMediaList != null)
+            {
+                foreach (ScreensaverMediaModel item in ScreensaverMediaList)
+                {
+                    item.Click += CheckBox_Click;
+                }
+            }
         }
 
         #endregion // Constructors
