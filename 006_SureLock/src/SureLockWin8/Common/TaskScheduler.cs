@@ -21,7 +21,7 @@ namespace SureLockWin8.Common
                 if (File.Exists(exePath))
                 {
                     string xml = GetTaskPayload(exePath);
-                    File.WriteAllText(taskFile, xml);
+                    File.WriteAllText(taskFile, xml, Encoding.Unicode);
 
                     string arg = string.Format("/create /xml \"{0}\" /tn {1} /F", taskFile, TASK_NAME);
                     Process.Start(new ProcessStartInfo
