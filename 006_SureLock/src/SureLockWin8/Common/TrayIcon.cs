@@ -148,6 +148,8 @@ namespace SureLockWin8.Common
         public void Update(ref Win32.NOTIFYICONDATA nidSource)
         {
             Copy_Message(ref nidSource);
+            if ((nidSource.uFlags & Win32.NIF.NIF_STATE) != 0)
+                Update_State(nidSource.dwState, nidSource.dwStateMask);
             Copy_Icon(ref nidSource);
             Copy_Tip(ref nidSource);
         }
@@ -189,7 +191,7 @@ namespace SureLockWin8.Common
         {
             get
             {
-                return m_hIcon != 0 ? Imaging.CreateBitmapSourceFromHBitmap(Icon.FromHandle((IntPtr)m_hIcon).ToBitmap().GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions()) : null;
+                return m_hIcon != 0 ? Imaging.CreateBitmapSourceFromHIcon((IntPtr)m_hIcon, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions()) : null;
             }
         }
 
@@ -239,7 +241,7 @@ namespace SureLockWin8.Common
         {
             get
             {
-                return (((uint)(m_uFlags & Win32.NIF.NIF_STATE) & (NIS_HIDDEN & m_dwState)) != 0);
+                return (((uint)(m_uFlags & Win32.NIF.NIF_STATE) != 0) && ((NIS_HIDDEN & m_dwState) != 0));
             }
         }
 
@@ -248,7 +250,7 @@ namespace SureLockWin8.Common
         {
             get
             {
-                return (((uint)(m_uFlags & Win32.NIF.NIF_STATE) & (NIS_SHAREDICON & m_dwState)) != 0);
+                return (((uint)(m_uFlags & Win32.NIF.NIF_STATE) != 0) && ((NIS_SHAREDICON & m_dwState) != 0));
             }
         }
 
