@@ -35,7 +35,23 @@ public sealed class WindowEnumerator
             uint pid;
             Win32.GetWindowThreadProcessId(hWnd, out pid);//get hte THREAD PID
 
-            String p = Process.GetProcessById((int)pid).MainModule.ModuleName.ToLower();//get the process Module associated with the THREAD Pid
+            String p;
+            try
+            {
+                p = Process.GetProcessById((int)pid).MainModule.ModuleName.ToLower();//get the process Module associated with the THREAD Pid
+            }
+            catch (System.ComponentModel.Win32Exception) //access denied to the process modules
+            {
+                return true;
+            }
+            catch (InvalidOperationException) //process has exited
+            {
+                return true;
+            }
+            catch (ArgumentException) //process is no longer running
+            {
+                return true;
+            }
 
             if (!p.Contains("explorer.exe"))
             { //do not add explorer
