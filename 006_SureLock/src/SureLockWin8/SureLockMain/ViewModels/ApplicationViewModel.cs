@@ -169,7 +169,10 @@ public sealed class ApplicationSettingsViewModel : ViewModelBase, IViewModel
         }
 
         this.mainMenuViewModel = mainMenuViewModel;
-        this.mainMenuViewModel.TitleText = Resources.ApplicationSettings_Title;
+        if (this.mainMenuViewModel != null)
+        {
+            this.mainMenuViewModel.TitleText = Resources.ApplicationSettings_Title;
+        }
         this.rootModel = initRootModel;
         this.SetColumnsWidth();
         this.HideExtraApplications();
