@@ -99,5 +99,20 @@ namespace SureLock.Tests
             Assert.Equal(before, model.ssModel.TaskbarColor);
             Assert.Equal(1, closed);
         }
+
+        [Fact]
+        public void MouseScheme_OkKeepsTheSavedSchemeWhenItIsNotInstalled()
+        {
+            var model = new RootModel();
+            model.ssModel.MouseScheme = "Not installed";
+            var dialog = new SureLockWin8.ViewModel.MouseSchemeViewModel(model);
+            int closed = 0;
+            dialog.Closed += (sender, e) => closed++;
+
+            dialog.OK.Execute(null);
+
+            Assert.Equal("Not installed", model.ssModel.MouseScheme);
+            Assert.Equal(1, closed);
+        }
     }
 }

@@ -80,7 +80,8 @@ namespace SureLockWin8.ViewModel
 
         private void OnOK()
         {
-            rootModel.ssModel.MouseScheme = MouseSchemes[CurrentScheme];
+            if (CurrentScheme >= 0)
+                rootModel.ssModel.MouseScheme = MouseSchemes[CurrentScheme];
             Close();
         }
 
