@@ -634,7 +634,8 @@ public sealed class TaskbarViewModel : ViewModelBase
     {
         try
         {
-            AppSettings.WifiManager.AddNotificationCallback(new WlanClient.WlanNotificationCallback(OnWlanNotification));
+            if (AppSettings.WifiManager != null)
+                AppSettings.WifiManager.AddNotificationCallback(new WlanClient.WlanNotificationCallback(OnWlanNotification));
             AppSettings.HardwareManager.AddConnectedHandler(new EventHandler<EventArgs>(Network_PropertyChanged));
             AppSettings.HardwareManager.AddDisconnectedHandler(new EventHandler<EventArgs>((sender, e) =>
             {
@@ -691,7 +692,8 @@ public sealed class TaskbarViewModel : ViewModelBase
     protected override void DisposeResources()
     {
         isClockRunning = false;
-        AppSettings.WifiManager.RemoveNotificationCallback(new WlanClient.WlanNotificationCallback(OnWlanNotification));
+        if (AppSettings.WifiManager != null)
+            AppSettings.WifiManager.RemoveNotificationCallback(new WlanClient.WlanNotificationCallback(OnWlanNotification));
         NetworkChange.NetworkAddressChanged -= new NetworkAddressChangedEventHandler(OnNetworkAddressChanged);
     }
 
@@ -953,7 +955,7 @@ public sealed class TaskbarViewModel : ViewModelBase
     {
         var root = Win32.GetAncestor(hWnd, Win32.GetAncestorFlags.GetRootOwner);
         IntPtr HWND_tmp;
-        while ((HWND_tmp = Win32.GetLastActivePopup(root)) != HWND_tmp)
+        while ((HWND_tmp = Win32.GetLastActivePopup(root)) != root)
         {
             if (Win32.IsWindowVisible(HWND_tmp))
             {
