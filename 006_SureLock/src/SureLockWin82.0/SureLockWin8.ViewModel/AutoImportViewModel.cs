@@ -47,7 +47,10 @@ namespace App
 
         private void SetProportionateWidthHeight()
         {
-            SetBasedOnSelection(RootModel.AutoImportSource);
+            if (RootModel.AutoImportSource == (int)ImportSource.Cloud)
+            {
+                SelectedRadioButton = ImportSource.Cloud;
+            }
             SetWidthHeight();
         }
 
