@@ -222,7 +222,7 @@ public sealed class MobileBroadbandMonitor : IMbnConnectionEvents, IMbnPinEvents
                         uint requestId;
                         connection.Disconnect(out requestId);
                     }
-                    else
+                    else if (disconnected != null)
                     {
                         disconnected.Invoke(this, null);
                     }
