@@ -73,11 +73,13 @@ public sealed class NotificationItem : ViewModelBase
   public ObservableCollection<NotificationItem> ReadItemsFromDatabase()
   {
     ObservableCollection<NotificationItem> pWorks = new ObservableCollection<NotificationItem>();
-    SQLiteConnection pCon = new SQLiteConnection(Utility.Database.SQLiteDBManager.LiteDBConnectionString);
+    using (SQLiteConnection pCon = new SQLiteConnection(Utility.Database.SQLiteDBManager.LiteDBConnectionString))
+    {
     pCon.Open();
     string query = "select * from CloudAccess order by id desc";
-    SQLiteCommand pComm = new SQLiteCommand(query, pCon);
-    SQLiteDataReader pReader = pComm.ExecuteReader();
+    using (SQLiteCommand pComm = new SQLiteCommand(query, pCon))
+    using (SQLiteDataReader pReader = pComm.ExecuteReader())
+    {
     pWorks.Clear();
     while (pReader.Read())
     {
@@ -86,6 +88,8 @@ public sealed class NotificationItem : ViewModelBase
       string cT = pReader.GetValue(3).ToString();
       NotificationItem pEvents = CreateItem(cD, cN, cT);
       pWorks.Add(pEvents);
+    }
+    }
     }
     return new ObservableCollection<NotificationItem>(from e in pWorks orderby e.Timestamp descending select e);
   }
@@ -96,12 +100,16 @@ public sealed class NotificationItem : ViewModelBase
     {
       ObservableCollection<NotificationItem> fInfo = new ObservableCollection<NotificationItem>();
       fInfo.Clear();
-      SQLiteConnection con = new SQLiteConnection(Utility.Database.SQLiteDBManager.LiteDBConnectionString);
+      using (SQLiteConnection con = new SQLiteConnection(Utility.Database.SQLiteDBManager.LiteDBConnectionString))
+      {
       con.Open();
       string query = StringTable.rq(-586906052);
-      SQLiteCommand comm = new SQLiteCommand(query, con);
-      SQLiteDataReader reader = comm.ExecuteReader();
+      using (SQLiteCommand comm = new SQLiteCommand(query, con))
+      using (SQLiteDataReader reader = comm.ExecuteReader())
+      {
       return fInfo;
+      }
+      }
     }
     catch (Exception e)
     {
