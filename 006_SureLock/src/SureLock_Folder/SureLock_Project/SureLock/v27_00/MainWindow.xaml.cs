@@ -310,6 +310,9 @@ namespace App.Views
                     host.Child = wb;
 
                     //Show views
+                    foreach (Popup popup in ContentGrid.Children.OfType<Popup>())
+                        popup.IsOpen = false;
+                    ContentGrid.Children.Clear();
                     ContentGrid.Children.Add(host);
                     wb.Navigate(_refRootModel.ssModel.CustomView);
 
@@ -353,6 +356,8 @@ namespace App.Views
                 }
                 else
                 {
+                    foreach (Popup popup in ContentGrid.Children.OfType<Popup>())
+                        popup.IsOpen = false;
                     ContentGrid.Children.Clear();
                 }
             }
