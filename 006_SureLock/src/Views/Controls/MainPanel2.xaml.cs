@@ -10,7 +10,7 @@ namespace App.Views
         public MainPanel2()
         {
             InitializeComponent();
-            SystemEvents.DisplaySettingsChanging += (s, e) =>
+            SystemEvents.DisplaySettingsChanged += (s, e) =>
             {
                 ToolbarPanel.ApplyRowHeights();
                 FilterPanel.ApplyResponsiveLayout();
