@@ -177,7 +177,7 @@ public sealed class HotspotManager
                     }
                 }
 
-                return interfaceInfo.GetNetworkId();
+                continue;
             }
         }
 
