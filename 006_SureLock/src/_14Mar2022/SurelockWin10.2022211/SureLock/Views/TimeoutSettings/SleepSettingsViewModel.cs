@@ -96,7 +96,7 @@ public sealed class SleepSettingsViewModel : ViewModelBase
         {
             this._wizardPageBase.TitleText = StringLiterals.TIMEOUT_POWER_SETTINGS_STRING;
         }
-        Microsoft.Win32.SystemEvents.DisplaySettingsChanging += Screen_ResolutionChanged;
+        Microsoft.Win32.SystemEvents.DisplaySettingsChanged += Screen_ResolutionChanged;
     }
 
     public SleepSettingsViewModel(RootModel model)
@@ -1182,7 +1182,7 @@ public sealed class SleepSettingsViewModel : ViewModelBase
         {
             _closeRequested(this, null);
         }
-        Microsoft.Win32.SystemEvents.DisplaySettingsChanging -= Screen_ResolutionChanged;
+        Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= Screen_ResolutionChanged;
     }
     #endregion
 
