@@ -25,7 +25,7 @@ public sealed class EntriesViewModel : ViewModelBase, IViewModel
     {
         rootModel = model;
         SetLayout();
-        Microsoft.Win32.SystemEvents.DisplaySettingsChanging += SystemEvents_DisplaySettingsChanging;
+        Microsoft.Win32.SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanging;
     }
 
     #region Required events for DialogWindowBehavior
@@ -287,7 +287,7 @@ public sealed class EntriesViewModel : ViewModelBase, IViewModel
         }
 
         //To Remove event handlers
-        Microsoft.Win32.SystemEvents.DisplaySettingsChanging -= SystemEvents_DisplaySettingsChanging;
+        Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanging;
     }
 
 
