@@ -21,7 +21,7 @@ internal sealed class FrameSinkAdapter : lt
 
         for(int ctr=0;ctr < tl.Sequence; ctr++)
         {
-            newBrightnessValues[ctr] = (float)Marshal.PtrToStructure(pTasks, typeof(float));
+            newBrightnessValues[ctr] = (float)Marshal.PtrToStructure((IntPtr)((long)pTasks + (long)ctr * sizeof(float)), typeof(float));
         }
 
         SampleBuffer notificationArgs = new SampleBuffer(tl.Identifier, tl.IsActive, tl.Scale, newBrightnessValues);
