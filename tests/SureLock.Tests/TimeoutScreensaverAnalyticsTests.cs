@@ -3,6 +3,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using SureLockWin8.Model;
 using SureLockWin8.View;
+using Utility.Enum;
 using Utility.Model;
 using Xunit;
 
@@ -60,6 +61,21 @@ namespace SureLock.Tests
             Assert.True(page.SelectAll);
             page.SelectedMedia = list[1];
             Assert.False(page.SelectAll);
+        }
+
+        [Fact]
+        public void AnalyticsExportDialog_CancelKeepsTheSavedChoice_OkSavesTheNewOne()
+        {
+            var model = new RootModel();
+            model.ssModel.AnalyticsModel.AnalyticsSecretKey = "key";
+            var dialog = new ExportSettingsViewModel(model) { exportType = (int)ExportType.SureLock_Server, SecretKeyTextBox = "other" };
+            dialog.Cancel_Click.Execute(null);
+            Assert.Equal(ExportType.Local, model.ssModel.AnalyticsModel.ExportTo);
+            Assert.Equal("key", model.ssModel.AnalyticsModel.AnalyticsSecretKey);
+
+            dialog.Ok_Click.Execute(null);
+            Assert.Equal(ExportType.SureLock_Server, model.ssModel.AnalyticsModel.ExportTo);
+            Assert.Equal("other", model.ssModel.AnalyticsModel.AnalyticsSecretKey);
         }
 
         [Fact]

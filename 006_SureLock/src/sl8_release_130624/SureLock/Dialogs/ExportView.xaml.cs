@@ -66,9 +66,9 @@ public sealed class ExportSettingsViewModel : ViewModelBase
 
     public void LoadFromModel()
     {
-        AnalyticsModel = rootModel.ssModel.AnalyticsModel;
-        this.exportType = (int)AnalyticsModel.ExportTo;
-        this.SecretKeyTextBox = AnalyticsModel.AnalyticsSecretKey;
+        SureLockAnalyticsModel sourceModel = rootModel.ssModel.AnalyticsModel;
+        this.exportType = (int)sourceModel.ExportTo;
+        this.SecretKeyTextBox = sourceModel.AnalyticsSecretKey;
     }
 
     /// <summary>
