@@ -284,6 +284,8 @@ internal sealed class MobileBroadbandViewModel : ViewModelBase, Utility.Interfac
     /// <param name="e"></param>
     private void mobilePinCancelCallBack(object sender, EventArgs e)
     {
+        networkManager.RemovePinEnteredHandler(new MobileBroadbandMonitor.PinEnteredHandler(mobilePinVerified));
+        _pinEnteredHandlerAdded = false;
         Refresh(true);
         WindowManager.HideTouchKeyboard();
     }
@@ -318,12 +320,18 @@ internal sealed class MobileBroadbandViewModel : ViewModelBase, Utility.Interfac
         }
     }
 
+    private bool _pinEnteredHandlerAdded = false;
+
     private void MobilePinTextChanged(string mobilePin)
     {
         if (!string.IsNullOrWhiteSpace(mobilePin))
         {
             networkManager.SetFirstInterfaceName(mobilePin);
-            networkManager.AddPinEnteredHandler(new MobileBroadbandMonitor.PinEnteredHandler(mobilePinVerified));
+            if (!_pinEnteredHandlerAdded)
+            {
+                networkManager.AddPinEnteredHandler(new MobileBroadbandMonitor.PinEnteredHandler(mobilePinVerified));
+                _pinEnteredHandlerAdded = true;
+            }
         }
     }
 
