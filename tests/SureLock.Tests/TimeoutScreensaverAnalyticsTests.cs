@@ -61,6 +61,13 @@ namespace SureLock.Tests
             Assert.True(page.SelectAll);
             page.SelectedMedia = list[1];
             Assert.False(page.SelectAll);
+
+            // unticking a saved item after Select All clears Select All (Remove would otherwise clear the whole list)
+            page.SelectAll = true;
+            page.SelectAll_Click.Execute(null);
+            list[0].SelectedMediaProp = false;
+            list[0].ClickCommand.Execute(null);
+            Assert.False(page.SelectAll);
         }
 
         [Fact]

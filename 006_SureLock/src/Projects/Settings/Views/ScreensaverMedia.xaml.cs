@@ -31,6 +31,9 @@ public sealed class ScreensaverMediaPage : ViewModelBase, IViewModel {
     #region constructor
     public ScreensaverMediaPage(RootModel moderoot){
         rootModel = moderoot;
+        if (ScreensaverMediaList != null)
+            foreach (ScreensaverMediaModel media in ScreensaverMediaList)
+                media.Click += ProRow_Click;
     }
     #endregion
 
