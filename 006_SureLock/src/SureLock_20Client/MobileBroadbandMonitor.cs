@@ -35,6 +35,7 @@ public sealed class MobileBroadbandMonitor : IMbnConnectionEvents, IMbnPinEvents
     #region Members
 
     static IMbnSessionHost m_pMbnManager;
+    bool connectionEventsAdvised;
 
     #endregion Members
 
@@ -252,7 +253,11 @@ public sealed class MobileBroadbandMonitor : IMbnConnectionEvents, IMbnPinEvents
                         IConnectionPointSource connectionPoint;
                         pWork1.FindConnectionPoint(ref jj, out connectionPoint);
                         uint cookie;
-                        connectionPoint.Advise(this, out cookie);
+                        if (!connectionEventsAdvised)
+                        {
+                            connectionPoint.Advise(this, out cookie);
+                            connectionEventsAdvised = true;
+                        }
                         IConnection connection = program[0].GetConnection();
                         if (connection != null)
                         {
