@@ -20,7 +20,7 @@ namespace KioskShell {
 
         public ItemListView() {
             this.InitializeComponent();
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanging += new EventHandler(this.OnDisplaySettingsChanging);
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += new EventHandler(this.OnDisplaySettingsChanging);
         }
 
         private void OnDisplaySettingsChanging(object sender, System.EventArgs args) {

@@ -47,7 +47,7 @@ public sealed class BlockedWebsitesViewModel : ViewModelBase, IViewModel
         rootModel = model;
         UpdateColumnWidths();
         HideWebsitesOverLimit();
-        SystemEvents.DisplaySettingsChanging += OnDisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged += OnDisplaySettingsChanging;
     }
 
     #endregion
@@ -476,7 +476,7 @@ public sealed class BlockedWebsitesViewModel : ViewModelBase, IViewModel
         SettingsLoader.PropagateIconSettings(ref rootModel);
         AppHelpers.SaveModelToFile(rootModel, string.Empty, false);
         RestoreTitleAndNotify();
-        SystemEvents.DisplaySettingsChanging -= OnDisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanging;
     }
 
     public void RestoreTitleAndNotify()

@@ -36,7 +36,7 @@ public sealed class ExportViewModel3 : ViewModelBase
         rootModel = lmodel;
         InitializeSizes();
 
-        SystemEvents.DisplaySettingsChanging += SystemEvents_DisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanging;
     }
 
     #region events and commands
@@ -85,7 +85,7 @@ public sealed class ExportViewModel3 : ViewModelBase
             closeRequested(this, null);
             WindowManager.HideTouchKeyboard();
         }
-        SystemEvents.DisplaySettingsChanging -= SystemEvents_DisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanging;
     }
 
     /// <summary>

@@ -66,7 +66,7 @@ public sealed partial class MainWindow : Window
 			Logger.LogMessage("SureLockMainWindow - framework ctor called");
 			this.Loaded += MainFrameworkWindow_Loaded;
 			setSize();
-			SystemEvents.DisplaySettingsChanging += SystemEvents_DisplaySettingsChanging;
+			SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanging;
 			NetworkChange.NetworkAvailabilityChanged += NetworkChange_NetworkAvailabilityChanged;
 			ShellViewModel.OpenSettings += ShowSettingsWindow;
 		}

@@ -26,7 +26,7 @@ namespace SureLockWin8.View
         {
             InitializeComponent();
 
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanging += new EventHandler(SystemEvents_DisplaySettingsChanging);
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanging);
         }
 
         #endregion Constructor
@@ -72,7 +72,7 @@ namespace SureLockWin8.View
         {
             this.Close();
 
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanging -= new EventHandler(SystemEvents_DisplaySettingsChanging);
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= new EventHandler(SystemEvents_DisplaySettingsChanging);
         }
 
         #endregion

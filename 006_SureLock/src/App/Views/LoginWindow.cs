@@ -12,7 +12,7 @@ namespace App.Views
             {
                 PositionWindow();
             };
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanging += delegate(object e, EventArgs x)
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += delegate(object e, EventArgs x)
             {
                 PositionWindow();
             };

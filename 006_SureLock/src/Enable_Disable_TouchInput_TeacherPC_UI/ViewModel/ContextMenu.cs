@@ -385,7 +385,7 @@ public sealed class PowerOptionsViewModel : ViewModelBase
          this.rootModel = rootModel;            
             ChooseMode(action);
             InitView();
-            SystemEvents.DisplaySettingsChanging += DisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged += DisplaySettingsChanging;
         
     }
 
@@ -495,6 +495,6 @@ public sealed class PowerOptionsViewModel : ViewModelBase
     {
         if (ContextMenuPageCallback != null)
             this.ContextMenuPageCallback(this, null);
-        SystemEvents.DisplaySettingsChanging -= DisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged -= DisplaySettingsChanging;
     }
 }

@@ -100,7 +100,7 @@ public sealed class ActivationViewModel : ViewModelBase, IViewModel
         
         initialPrefID = rootModel.PreferredActivationID;
         
-        Microsoft.Win32.SystemEvents.DisplaySettingsChanging += new EventHandler(OnDisplaySettingChanged);
+        Microsoft.Win32.SystemEvents.DisplaySettingsChanged += new EventHandler(OnDisplaySettingChanged);
     }
     
     public ActivationViewModel(RootModel rootModel)
@@ -545,7 +545,7 @@ public sealed class ActivationViewModel : ViewModelBase, IViewModel
 
         OnLicenseDispose();
 
-        Microsoft.Win32.SystemEvents.DisplaySettingsChanging -= new EventHandler(OnDisplaySettingChanged);
+        Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= new EventHandler(OnDisplaySettingChanged);
     }
     
     public Visibility ActivationKeyVisible

@@ -26,7 +26,7 @@ public sealed class ExportViewModel2 : ViewModelBase
     public ExportViewModel2()
     {
         RefreshViewHeightWidth();
-        Microsoft.Win32.SystemEvents.DisplaySettingsChanging += SystemEvents_DisplaySettingsChanging;
+        Microsoft.Win32.SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanging;
     }
 
     public ExportViewModel2(RootModel model) : this()
@@ -337,7 +337,7 @@ public sealed class ExportViewModel2 : ViewModelBase
             closeExecuted(this, null);
             WindowManager.HideTouchKeyboard();
         }
-        Microsoft.Win32.SystemEvents.DisplaySettingsChanging -= SystemEvents_DisplaySettingsChanging;
+        Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanging;
     }
 
     /// <summary>

@@ -9,7 +9,7 @@ namespace KioskShell
         public DisplaySettingsWatcher()
         {
             InitializeComponent();
-            SystemEvents.DisplaySettingsChanging += OnDisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged += OnDisplaySettingsChanging;
         }
 
         private void OnDisplaySettingsChanging(object e, EventArgs x)
@@ -19,7 +19,7 @@ namespace KioskShell
 
         private void VirtualKeyboardWindow_Closing(object e, CancelEventArgs x)
         {
-            SystemEvents.DisplaySettingsChanging -= OnDisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanging;
         }
     }
 }

@@ -16,7 +16,7 @@ namespace SureLockWin8.View_UserControl
         public MainMenuView()
         {
             this.InitializeComponent();
-            SystemEvents.DisplaySettingsChanging += new EventHandler(SystemEvents_DisplaySettingsChanging);
+            SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanging);
         }
 
 

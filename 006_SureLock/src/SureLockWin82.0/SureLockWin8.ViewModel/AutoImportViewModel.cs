@@ -27,7 +27,7 @@ namespace App
         {
             RootModel = rootModel;
             SetProportionateWidthHeight();
-            SystemEvents.DisplaySettingsChanging += ScreenResolutionChanged;
+            SystemEvents.DisplaySettingsChanged += ScreenResolutionChanged;
         }
 
         public void AddSettingsChanged(EventHandler<EventArgs> popUP)
@@ -245,7 +245,7 @@ namespace App
             {
                 ClosePopUp(this, null);
             }
-            SystemEvents.DisplaySettingsChanging -= ScreenResolutionChanged;
+            SystemEvents.DisplaySettingsChanged -= ScreenResolutionChanged;
         }
 
         private void RadioButtonFileCheckedClick(object param)

@@ -95,7 +95,7 @@ namespace App.Views
         {
             this.InitializeComponent();
 
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanging += this.OnDisplaySettingsChanging; // 画面解像度が変更された
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += this.OnDisplaySettingsChanging; // 画面解像度が変更された
         }
 
         /// <summary>
@@ -115,7 +115,7 @@ namespace App.Views
         /// <param name="x">x</param>
         private void OnWindowClosing(object e, System.ComponentModel.CancelEventArgs x)
         {
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanging -= this.OnDisplaySettingsChanging; // イベントから外す
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= this.OnDisplaySettingsChanging; // イベントから外す
         }
     }
 
@@ -144,7 +144,7 @@ namespace App.Views
         public TaskbarLayoutWindow()
         {
             this.InitializeComponent();
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanging += this.OnDisplaySettingsChanging; // 画面解像度が変更された
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += this.OnDisplaySettingsChanging; // 画面解像度が変更された
         }
 
         /// <summary>
@@ -196,7 +196,7 @@ namespace App.Views
         private void OnCloseButtonPreviewMouseLeftButtonDown(object e, System.Windows.Input.MouseButtonEventArgs x)
         {
             this.Close();
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanging -= this.OnDisplaySettingsChanging; // イベントから外す
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= this.OnDisplaySettingsChanging; // イベントから外す
         }
     }
 

@@ -10,7 +10,7 @@ namespace App.Views
         public CenteredWindow2()
         {
             this.InitializeComponent();
-            SystemEvents.DisplaySettingsChanging += OnDisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged += OnDisplaySettingsChanging;
             this.CenterOnPrimaryScreen();
         }
 
@@ -29,7 +29,7 @@ namespace App.Views
 
         private void OnWindowClosing(object sender, CancelEventArgs e)
         {
-            SystemEvents.DisplaySettingsChanging -= OnDisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanging;
         }
     }
 }

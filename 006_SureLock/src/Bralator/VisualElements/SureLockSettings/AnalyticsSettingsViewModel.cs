@@ -84,7 +84,7 @@ public sealed class AnalyticsSettingsViewModel : ViewModelBase
         this._reference = mainMenu;
         this.rootModel = rootModel;
         Initialize();
-        SystemEvents.DisplaySettingsChanging += new EventHandler(HandleDisplaySettingsChanging);
+        SystemEvents.DisplaySettingsChanged += new EventHandler(HandleDisplaySettingsChanging);
     }
 
     /// <summary>
@@ -1135,7 +1135,7 @@ public sealed class AnalyticsSettingsViewModel : ViewModelBase
             OnProcessCompleted.Invoke(this, null);
         }
 
-        SystemEvents.DisplaySettingsChanging -= new EventHandler(HandleDisplaySettingsChanging);
+        SystemEvents.DisplaySettingsChanged -= new EventHandler(HandleDisplaySettingsChanging);
     }
 
     /// <summary>

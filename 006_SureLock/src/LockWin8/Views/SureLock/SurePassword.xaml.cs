@@ -10,7 +10,7 @@ namespace Views
             InitializeComponent();
 
             Loaded += OnLoaded;
-            SystemEvents.DisplaySettingsChanging += (e, x) => Reposition();
+            SystemEvents.DisplaySettingsChanged += (e, x) => Reposition();
         }
 
         private void OnLoaded(object e, RoutedEventArgs x)

@@ -12,7 +12,7 @@ namespace App.Views
         public CenteredWindow3()
         {
             InitializeComponent();
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanging += new EventHandler((sender, e) => CenterOnScreen4());
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += new EventHandler((sender, e) => CenterOnScreen4());
         }
 
         public void CenterOnScreen4()

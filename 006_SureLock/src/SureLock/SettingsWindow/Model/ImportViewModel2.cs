@@ -22,7 +22,7 @@ public sealed class ImportViewModel2 : ViewModelBase
     {
         rootModel = model;
         doTextChanges();
-        SystemEvents.DisplaySettingsChanging += SystemEvents_DisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanging;
     }
 
     private void SystemEvents_DisplaySettingsChanging(object sender, EventArgs e)
@@ -106,7 +106,7 @@ public sealed class ImportViewModel2 : ViewModelBase
         {
             Closed(this, args);
             WindowManager.HideTouchKeyboard();
-            SystemEvents.DisplaySettingsChanging -= SystemEvents_DisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanging;
         }
     }
 

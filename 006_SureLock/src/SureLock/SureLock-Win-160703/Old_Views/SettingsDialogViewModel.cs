@@ -14,7 +14,7 @@ public sealed class SettingsDialogViewModel : ViewModelBase, IViewModel
         DialogTitle = title;
         ViewType = viewType;
         SetViewWidth();
-        Microsoft.Win32.SystemEvents.DisplaySettingsChanging += (senderObj, e) => { SetViewWidth(); };
+        Microsoft.Win32.SystemEvents.DisplaySettingsChanged += (senderObj, e) => { SetViewWidth(); };
 
         switch (ViewType)
         {

@@ -228,7 +228,7 @@ public sealed class SettingsViewModel2 : ViewModelBase, IViewModel
 		settingsModel = base.rootModel.ssModel;
 		watchDogCheckBox = base.rootModel.ssModel.WatchDogService;
 		Initialize();
-		SystemEvents.DisplaySettingsChanging += OnDisplaySettingsChanging;
+		SystemEvents.DisplaySettingsChanged += OnDisplaySettingsChanging;
 	}
 
 	public void AddClosedHandler(EventHandler<System.EventArgs> e)
@@ -2191,7 +2191,7 @@ public sealed class SettingsViewModel2 : ViewModelBase, IViewModel
 		base.rootModel.ssModel.WatchDogService = watchDogCheckBox;
 		AppHelpers.SaveModelToFile(base.rootModel, string.Empty, false);
 		RaiseClosed();
-		SystemEvents.DisplaySettingsChanging -= OnDisplaySettingsChanging;
+		SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanging;
 	}
 
 	public string IconSize

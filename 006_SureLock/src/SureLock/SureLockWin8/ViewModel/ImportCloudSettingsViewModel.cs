@@ -38,7 +38,7 @@ namespace SureLockWin8.ViewModel
             _mainMenuViewModel = mainMenuViewModel;
             rootModel = rm;
             InitView();
-            SystemEvents.DisplaySettingsChanging += new EventHandler(SystemEvents_DisplaySettingsChanging);
+            SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanging);
         }
         
         void SystemEvents_DisplaySettingsChanging(object sender, EventArgs e)
@@ -231,7 +231,7 @@ namespace SureLockWin8.ViewModel
                 this.RequestClose(this, null);
                 WindowManager.HideTouchKeyboard();                                                                
             }
-            SystemEvents.DisplaySettingsChanging -= new EventHandler(SystemEvents_DisplaySettingsChanging);
+            SystemEvents.DisplaySettingsChanged -= new EventHandler(SystemEvents_DisplaySettingsChanging);
         }
 
         public int SelectedIndex

@@ -49,7 +49,7 @@ public sealed class WebsiteSettingsViewModel : ViewModelBase, IViewModel
         rootModel = model;
         UpdateColumnWidths();
         InitializeWebsites();
-        SystemEvents.DisplaySettingsChanging += OnDisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged += OnDisplaySettingsChanging;
     }
     #endregion
 
@@ -327,7 +327,7 @@ public sealed class WebsiteSettingsViewModel : ViewModelBase, IViewModel
         SettingsLoader.PropagateIconSettings(ref rootModel);
         AppHelpers.SaveModelToFile(rootModel, string.Empty, false);
         RaiseFinished();
-        SystemEvents.DisplaySettingsChanging -= OnDisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanging;
     }
 
     public void RaiseFinished()

@@ -176,7 +176,7 @@ public sealed class ApplicationSettingsViewModel : ViewModelBase, IViewModel
         this.rootModel = initRootModel;
         this.SetColumnsWidth();
         this.HideExtraApplications();
-        SystemEvents.DisplaySettingsChanging += this.SystemEvents_DisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged += this.SystemEvents_DisplaySettingsChanging;
     }
 
     #region Finished
@@ -950,7 +950,7 @@ public sealed class ApplicationSettingsViewModel : ViewModelBase, IViewModel
         SettingsLoader.PropagateIconSettings(ref this.rootModel);
         AppHelpers.SaveModelToFile(this.rootModel, string.Empty, false);
         this.NotifyFinished();
-        SystemEvents.DisplaySettingsChanging -= this.SystemEvents_DisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged -= this.SystemEvents_DisplaySettingsChanging;
     }
     #endregion
 

@@ -21,7 +21,7 @@ namespace SureLockWin8.ViewModel
         {
             baseModel = bm;
             InitView();
-            SystemEvents.DisplaySettingsChanging += SystemEvents_DisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanging;
         }
 
         #region Implementation
@@ -148,7 +148,7 @@ namespace SureLockWin8.ViewModel
             {
                 Close(this, e);
                 Taskbar.HideKeyboard();
-                SystemEvents.DisplaySettingsChanging -= SystemEvents_DisplaySettingsChanging;
+                SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanging;
             }
         }
 

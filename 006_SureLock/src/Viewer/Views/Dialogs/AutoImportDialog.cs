@@ -31,7 +31,7 @@ private string fileNameValue;
         this.rootModel = rootmodel;
         this.Filename = this.rootModel.AutoImportFileName;
         SetViewSizeAndPosition();
-        SystemEvents.DisplaySettingsChanging += DisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged += DisplaySettingsChanging;
     }
 
     public void AddCloseHandler(EventHandler<EventArgs> handler)
@@ -168,7 +168,7 @@ private string fileNameValue;
             rootModel.AutoImportFileName = Filename;
             if (OnOKClicked != null)
                 OnOKClicked(this, null);
-            SystemEvents.DisplaySettingsChanging -= DisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged -= DisplaySettingsChanging;
         }
         else
         {
@@ -231,7 +231,7 @@ private string fileNameValue;
        
         if (OnOKClicked != null)
             OnOKClicked(this, null);
-        SystemEvents.DisplaySettingsChanging -= DisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged -= DisplaySettingsChanging;
         
     }
 

@@ -40,7 +40,7 @@ public sealed class IconSizeViewModel : ViewModelBase
         }
 
         SetViewSizeAndPosition();
-        SystemEvents.DisplaySettingsChanging += (s, e) => SetViewSizeAndPosition();
+        SystemEvents.DisplaySettingsChanged += (s, e) => SetViewSizeAndPosition();
     }
 
     public void AddClosedHandler(EventHandler<EventArgs> handler)

@@ -9,7 +9,7 @@ namespace App.Views
         public SearchWindow()
         {
             InitializeComponent();
-            SystemEvents.DisplaySettingsChanging += SystemEvents_DisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanging;
             IsVisibleChanged += (s, e) =>
             {
                 if (Visibility == Visibility.Visible)
@@ -36,7 +36,7 @@ namespace App.Views
 
         private void Window_Unloaded(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            SystemEvents.DisplaySettingsChanging -= SystemEvents_DisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanging;
         }
     }
 }

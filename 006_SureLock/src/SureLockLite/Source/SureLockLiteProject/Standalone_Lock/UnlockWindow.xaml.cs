@@ -13,7 +13,7 @@ namespace App.Views
         public UnlockWindow()
         {
             InitializeComponent();
-            SystemEvents.DisplaySettingsChanging += SystemEvents_DisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanging;
             CenterOnScreen2();
             InputBox.Focus();
         }
@@ -27,7 +27,7 @@ namespace App.Views
 
         private void Window_Closing(object sender, CancelEventArgs e)
         {
-            SystemEvents.DisplaySettingsChanging -= SystemEvents_DisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanging;
         }
         #endregion
 

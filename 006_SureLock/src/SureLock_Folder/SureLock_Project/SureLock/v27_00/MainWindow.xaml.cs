@@ -80,7 +80,7 @@ namespace App.Views
                 Logger.LogMessage("InitializeComponent");
                 this.Loaded += MainWindow_Loaded;
                 AdjustWindow();
-                Microsoft.Win32.SystemEvents.DisplaySettingsChanging += (e,x) => { DisplayHelper.DisableTabletSupport(); AdjustWindow(); };
+                Microsoft.Win32.SystemEvents.DisplaySettingsChanged += (e,x) => { DisplayHelper.DisableTabletSupport(); AdjustWindow(); };
                 NetworkChange.NetworkAvailabilityChanged += NetworkChange_NetworkAvailabilityChanged;                
             }
             catch (Exception ex)
