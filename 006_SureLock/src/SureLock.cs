@@ -236,11 +236,11 @@ public sealed class SettingsViewModel : ViewModelBase, IViewModel
         {
             _mainMenuViewModel.TitleText = StringTable.rq(-586905602);
         }
-        Microsoft.Win32.SystemEvents.DisplaySettingsChanged += new EventHandler(this.SystemEvents_DisplaySettingsChanging);
+        Microsoft.Win32.SystemEvents.DisplaySettingsChanged += new EventHandler(this.SystemEvents_DisplaySettingsChanged);
         SetListviewHeight();
     }
     
-    private void SystemEvents_DisplaySettingsChanging(object sender, EventArgs e)
+    private void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)
     {
         SetListviewHeight();
     }
@@ -1326,7 +1326,7 @@ public sealed class SettingsViewModel : ViewModelBase, IViewModel
         }
         AppHelpers.SaveModelToFile(rootModel, string.Empty, false);
         RaiseClosed();
-        Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= new EventHandler(this.SystemEvents_DisplaySettingsChanging);
+        Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= new EventHandler(this.SystemEvents_DisplaySettingsChanged);
     }
 
 }

@@ -66,7 +66,7 @@ public sealed class WallpaperDialogViewModel2 : ViewModelBase, IViewModel
         this.rootModel = model;
         this.Wallpaper = this.rootModel.ssModel.CustomView;
         this.UpdateDimensions();
-        SystemEvents.DisplaySettingsChanged += this.DisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged += this.DisplaySettingsChanged;
     }
 
     /// <summary>
@@ -252,7 +252,7 @@ public sealed class WallpaperDialogViewModel2 : ViewModelBase, IViewModel
     /// <summary>
     /// Display settings changed event handler
     /// </summary>
-    private void DisplaySettingsChanging(object sender, EventArgs e)
+    private void DisplaySettingsChanged(object sender, EventArgs e)
     {
         this.UpdateDimensions();
     }
@@ -313,7 +313,7 @@ public sealed class WallpaperDialogViewModel2 : ViewModelBase, IViewModel
             this.closed(this, null);
         }
 
-        SystemEvents.DisplaySettingsChanged -= this.DisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged -= this.DisplaySettingsChanged;
     }
 
     /// <summary>

@@ -20,10 +20,10 @@ namespace KioskShell {
 
         public ItemListView() {
             this.InitializeComponent();
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += new EventHandler(this.OnDisplaySettingsChanging);
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += new EventHandler(this.OnDisplaySettingsChanged);
         }
 
-        private void OnDisplaySettingsChanging(object sender, System.EventArgs args) {
+        private void OnDisplaySettingsChanged(object sender, System.EventArgs args) {
             this.HeaderPanel.frm();
             this.FooterPanel.fsd();
         }

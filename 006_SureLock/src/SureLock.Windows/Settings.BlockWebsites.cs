@@ -47,7 +47,7 @@ public sealed class BlockedWebsitesViewModel : ViewModelBase, IViewModel
         rootModel = model;
         UpdateColumnWidths();
         HideWebsitesOverLimit();
-        SystemEvents.DisplaySettingsChanged += OnDisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged += OnDisplaySettingsChanged;
     }
 
     #endregion
@@ -85,7 +85,7 @@ public sealed class BlockedWebsitesViewModel : ViewModelBase, IViewModel
         }
     }
 
-    private void OnDisplaySettingsChanging(object sender, EventArgs e)
+    private void OnDisplaySettingsChanged(object sender, EventArgs e)
     {
         UpdateColumnWidths();
     }
@@ -476,7 +476,7 @@ public sealed class BlockedWebsitesViewModel : ViewModelBase, IViewModel
         SettingsLoader.PropagateIconSettings(ref rootModel);
         AppHelpers.SaveModelToFile(rootModel, string.Empty, false);
         RestoreTitleAndNotify();
-        SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanged;
     }
 
     public void RestoreTitleAndNotify()

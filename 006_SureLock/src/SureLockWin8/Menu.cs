@@ -36,7 +36,7 @@ public sealed class ExportViewModel3 : ViewModelBase
         rootModel = lmodel;
         InitializeSizes();
 
-        SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
     }
 
     #region events and commands
@@ -85,7 +85,7 @@ public sealed class ExportViewModel3 : ViewModelBase
             closeRequested(this, null);
             WindowManager.HideTouchKeyboard();
         }
-        SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
     }
 
     /// <summary>
@@ -93,7 +93,7 @@ public sealed class ExportViewModel3 : ViewModelBase
     /// </summary>
     /// <param name="sender"></param>
     /// <param name="e"></param>
-    private void SystemEvents_DisplaySettingsChanging(object sender, EventArgs e)
+    private void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)
     {
         InitializeSizes();
     }

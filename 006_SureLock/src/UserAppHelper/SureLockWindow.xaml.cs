@@ -66,7 +66,7 @@ public sealed partial class MainWindow : Window
 			Logger.LogMessage("SureLockMainWindow - framework ctor called");
 			this.Loaded += MainFrameworkWindow_Loaded;
 			setSize();
-			SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanging;
+			SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
 			NetworkChange.NetworkAvailabilityChanged += NetworkChange_NetworkAvailabilityChanged;
 			ShellViewModel.OpenSettings += ShowSettingsWindow;
 		}
@@ -354,7 +354,7 @@ public sealed partial class MainWindow : Window
 		this.Height = SystemParameters.WorkArea.Height;
 	}
 
-	void SystemEvents_DisplaySettingsChanging(object sender, EventArgs e)
+	void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)
 	{
 		DisplayManager.CheckForOSGoingToShutsownOrBeingLogOff();
 		setSize();

@@ -26,7 +26,7 @@ namespace SureLockWin8.View
         {
             InitializeComponent();
 
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanging);
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanged);
         }
 
         #endregion Constructor
@@ -34,7 +34,7 @@ namespace SureLockWin8.View
 
         #region Private Methods
 
-        private void SystemEvents_DisplaySettingsChanging(object sender, EventArgs e)
+        private void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)
         {
             SetDimensions();
         }
@@ -72,7 +72,7 @@ namespace SureLockWin8.View
         {
             this.Close();
 
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= new EventHandler(SystemEvents_DisplaySettingsChanging);
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= new EventHandler(SystemEvents_DisplaySettingsChanged);
         }
 
         #endregion

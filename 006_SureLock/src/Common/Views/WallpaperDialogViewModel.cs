@@ -16,7 +16,7 @@ public sealed class WallpaperDialogViewModel : ViewModelBase, IViewModel
         this.rootModel = ssModel;
         this.Wallpaper = rootModel.ssModel.Wallpaper;
         SetViewSize();
-        Microsoft.Win32.SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanging);
+        Microsoft.Win32.SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanged);
     }
 
     private event EventHandler<EventArgs> ClosingEvent;
@@ -50,7 +50,7 @@ public sealed class WallpaperDialogViewModel : ViewModelBase, IViewModel
     private double _wrapPanelWidth;
 
     private double _viewHeight;
-    void SystemEvents_DisplaySettingsChanging(object sender, EventArgs e)
+    void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)
     {
         SetViewSize();
     }
@@ -297,7 +297,7 @@ public sealed class WallpaperDialogViewModel : ViewModelBase, IViewModel
         {
             this.ClosingEvent(this, null);
         }
-        Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanging;
+        Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
     }
     #endregion Methods
 

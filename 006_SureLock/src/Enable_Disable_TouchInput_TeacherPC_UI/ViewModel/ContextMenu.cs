@@ -385,7 +385,7 @@ public sealed class PowerOptionsViewModel : ViewModelBase
          this.rootModel = rootModel;            
             ChooseMode(action);
             InitView();
-            SystemEvents.DisplaySettingsChanged += DisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged += DisplaySettingsChanged;
         
     }
 
@@ -414,7 +414,7 @@ public sealed class PowerOptionsViewModel : ViewModelBase
         ListHeight = ViewHeight * 300 / 450;
     }
 
-    private void DisplaySettingsChanging(object sender, EventArgs e)
+    private void DisplaySettingsChanged(object sender, EventArgs e)
     {
         InitView();
     }
@@ -495,6 +495,6 @@ public sealed class PowerOptionsViewModel : ViewModelBase
     {
         if (ContextMenuPageCallback != null)
             this.ContextMenuPageCallback(this, null);
-        SystemEvents.DisplaySettingsChanged -= DisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged -= DisplaySettingsChanged;
     }
 }

@@ -26,7 +26,7 @@ public sealed class ExportViewModel2 : ViewModelBase
     public ExportViewModel2()
     {
         RefreshViewHeightWidth();
-        Microsoft.Win32.SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanging;
+        Microsoft.Win32.SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
     }
 
     public ExportViewModel2(RootModel model) : this()
@@ -337,7 +337,7 @@ public sealed class ExportViewModel2 : ViewModelBase
             closeExecuted(this, null);
             WindowManager.HideTouchKeyboard();
         }
-        Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanging;
+        Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
     }
 
     /// <summary>
@@ -345,7 +345,7 @@ public sealed class ExportViewModel2 : ViewModelBase
     /// </summary>
     /// <param name="sender">The object raising the event.</param>
     /// <param name="e">The argument for the event.</param>
-    private void SystemEvents_DisplaySettingsChanging(object sender, System.EventArgs e)
+    private void SystemEvents_DisplaySettingsChanged(object sender, System.EventArgs e)
     {
         RefreshViewHeightWidth();
     }

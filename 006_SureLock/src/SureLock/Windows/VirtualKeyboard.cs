@@ -9,17 +9,17 @@ namespace KioskShell
         public DisplaySettingsWatcher()
         {
             InitializeComponent();
-            SystemEvents.DisplaySettingsChanged += OnDisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged += OnDisplaySettingsChanged;
         }
 
-        private void OnDisplaySettingsChanging(object e, EventArgs x)
+        private void OnDisplaySettingsChanged(object e, EventArgs x)
         {
             CenterOnScreen();
         }      
 
         private void VirtualKeyboardWindow_Closing(object e, CancelEventArgs x)
         {
-            SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanged;
         }
     }
 }

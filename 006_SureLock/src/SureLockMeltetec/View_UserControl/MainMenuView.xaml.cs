@@ -16,13 +16,13 @@ namespace SureLockWin8.View_UserControl
         public MainMenuView()
         {
             this.InitializeComponent();
-            SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanging);
+            SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanged);
         }
 
 
         #endregion
 
-        private void SystemEvents_DisplaySettingsChanging(object sender, EventArgs e)
+        private void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)
         {
             allowedApplicationView.SetRowDefinitions();
             allowedWebsiteView.SetRowDefinitions();

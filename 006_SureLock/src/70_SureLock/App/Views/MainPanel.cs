@@ -12,7 +12,7 @@ namespace App.Views
         {
             this.InitializeComponent();
 
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += this.OnDisplaySettingsChanging; // 画面解像度が変更された
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += this.OnDisplaySettingsChanged; // 画面解像度が変更された
             this.CenterOnScreen();
 
             this.IsVisibleChanged += (e, x) =>
@@ -30,7 +30,7 @@ namespace App.Views
         /// </summary>
         /// <param name="e">e</param>
         /// <param name="x">x</param>
-        private void OnDisplaySettingsChanging(object e, System.EventArgs x)
+        private void OnDisplaySettingsChanged(object e, System.EventArgs x)
         {
             this.CenterOnScreen();
         }
@@ -42,7 +42,7 @@ namespace App.Views
         /// <param name="x">x</param>
         private void OnWindowClosing(object e, System.ComponentModel.CancelEventArgs x)
         {
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= this.OnDisplaySettingsChanging; // イベントから外す
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= this.OnDisplaySettingsChanged; // イベントから外す
         }
 
         /// <summary>
@@ -95,7 +95,7 @@ namespace App.Views
         {
             this.InitializeComponent();
 
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += this.OnDisplaySettingsChanging; // 画面解像度が変更された
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += this.OnDisplaySettingsChanged; // 画面解像度が変更された
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace App.Views
         /// </summary>
         /// <param name="e">e</param>
         /// <param name="x">x</param>
-        private void OnDisplaySettingsChanging(object e, System.EventArgs x)
+        private void OnDisplaySettingsChanged(object e, System.EventArgs x)
         {
             this.CenterOnScreen();
         }
@@ -115,7 +115,7 @@ namespace App.Views
         /// <param name="x">x</param>
         private void OnWindowClosing(object e, System.ComponentModel.CancelEventArgs x)
         {
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= this.OnDisplaySettingsChanging; // イベントから外す
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= this.OnDisplaySettingsChanged; // イベントから外す
         }
     }
 
@@ -144,7 +144,7 @@ namespace App.Views
         public TaskbarLayoutWindow()
         {
             this.InitializeComponent();
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += this.OnDisplaySettingsChanging; // 画面解像度が変更された
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += this.OnDisplaySettingsChanged; // 画面解像度が変更された
         }
 
         /// <summary>
@@ -152,7 +152,7 @@ namespace App.Views
         /// </summary>
         /// <param name="e">e</param>
         /// <param name="x">x</param>
-        private void OnDisplaySettingsChanging(object e, System.EventArgs x)
+        private void OnDisplaySettingsChanged(object e, System.EventArgs x)
         {
             this.AdjustLayout();
         }
@@ -196,7 +196,7 @@ namespace App.Views
         private void OnCloseButtonPreviewMouseLeftButtonDown(object e, System.Windows.Input.MouseButtonEventArgs x)
         {
             this.Close();
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= this.OnDisplaySettingsChanging; // イベントから外す
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= this.OnDisplaySettingsChanged; // イベントから外す
         }
     }
 
@@ -386,7 +386,7 @@ namespace App.Views
         {
             this.rootModel = rootModel;
             this.Initialize();
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += this.OnDisplaySettingsChanging; // 画面解像度が変更された
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += this.OnDisplaySettingsChanged; // 画面解像度が変更された
         }
 
         /// <summary>
@@ -426,7 +426,7 @@ namespace App.Views
         /// </summary>
         /// <param name="e">e</param>
         /// <param name="x">x</param>
-        private void OnDisplaySettingsChanging(object e, System.EventArgs x)
+        private void OnDisplaySettingsChanged(object e, System.EventArgs x)
         {
             this.AdjustLayout();
         }
@@ -698,7 +698,7 @@ namespace App.Views
                 this.closeEvent(this, null);
             }
 
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= this.OnDisplaySettingsChanging; // イベントから外す
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= this.OnDisplaySettingsChanged; // イベントから外す
         }
 
         /// <summary>

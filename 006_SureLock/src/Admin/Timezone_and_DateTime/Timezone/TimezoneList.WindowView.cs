@@ -10,7 +10,7 @@ namespace App.Views
         public CenteredWindow2()
         {
             this.InitializeComponent();
-            SystemEvents.DisplaySettingsChanged += OnDisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged += OnDisplaySettingsChanged;
             this.CenterOnPrimaryScreen();
         }
 
@@ -22,14 +22,14 @@ namespace App.Views
             Top = (primaryScreenHeight - Height) / 2d;
         }
 
-        private void OnDisplaySettingsChanging(object sender, EventArgs e)
+        private void OnDisplaySettingsChanged(object sender, EventArgs e)
         {
             this.CenterOnPrimaryScreen();
         }
 
         private void OnWindowClosing(object sender, CancelEventArgs e)
         {
-            SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanged;
         }
     }
 }

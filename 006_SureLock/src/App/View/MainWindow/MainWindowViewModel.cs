@@ -25,7 +25,7 @@ public sealed class MainMenuViewModel : ViewModelBase, IViewModel
         UpdateListViewHeights();
         rootModel = sgModel;
         InitializeDataModels();
-        SystemEvents.DisplaySettingsChanged += SystemEventsOnDisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged += SystemEventsOnDisplaySettingsChanged;
     }
 
     public void AddChangedHandler(EventHandler<EventArgs> handler)
@@ -68,7 +68,7 @@ public sealed class MainMenuViewModel : ViewModelBase, IViewModel
         _finished -= handler;
     }
 
-    private void SystemEventsOnDisplaySettingsChanging(object sender, EventArgs eventArgs)
+    private void SystemEventsOnDisplaySettingsChanged(object sender, EventArgs eventArgs)
     {
         UpdateListViewHeights();
     }
@@ -568,9 +568,9 @@ public sealed class MainMenuViewModel : ViewModelBase, IViewModel
         Logger.LogMessage($"{nameof(MainMenuViewModel)} {nameof(ListView_Done)} {nameof(ListView_Done_Executed)} after ButtonStartSettingUtil.HandleLogoffButton");
         WindowManager.ShowAppsPanelStateAsync();
 
-        SystemEvents.DisplaySettingsChanged -= SystemEventsOnDisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged -= SystemEventsOnDisplaySettingsChanged;
 
-        Logger.LogMessage($"{nameof(MainMenuViewModel)} {nameof(ListView_Done)} {nameof(ListView_Done_Executed)} after SystemEvents.DisplaySettingsChanged -= SystemEventsOnDisplaySettingsChanging");
+        Logger.LogMessage($"{nameof(MainMenuViewModel)} {nameof(ListView_Done)} {nameof(ListView_Done_Executed)} after SystemEvents.DisplaySettingsChanged -= SystemEventsOnDisplaySettingsChanged");
     }
 
     public void RaiseClosed()

@@ -84,7 +84,7 @@ public sealed class AnalyticsSettingsViewModel : ViewModelBase
         this._reference = mainMenu;
         this.rootModel = rootModel;
         Initialize();
-        SystemEvents.DisplaySettingsChanged += new EventHandler(HandleDisplaySettingsChanging);
+        SystemEvents.DisplaySettingsChanged += new EventHandler(HandleDisplaySettingsChanged);
     }
 
     /// <summary>
@@ -122,7 +122,7 @@ public sealed class AnalyticsSettingsViewModel : ViewModelBase
     /// <summary>
     /// Handling display settings change
     /// </summary>
-    private void HandleDisplaySettingsChanging(object sender, EventArgs e)
+    private void HandleDisplaySettingsChanged(object sender, EventArgs e)
     {
         UpdateSettingsListHeight();
     }
@@ -1135,7 +1135,7 @@ public sealed class AnalyticsSettingsViewModel : ViewModelBase
             OnProcessCompleted.Invoke(this, null);
         }
 
-        SystemEvents.DisplaySettingsChanged -= new EventHandler(HandleDisplaySettingsChanging);
+        SystemEvents.DisplaySettingsChanged -= new EventHandler(HandleDisplaySettingsChanged);
     }
 
     /// <summary>

@@ -12,10 +12,10 @@ namespace Views
         {
             InitializeComponent();
 
-            SystemEvents.DisplaySettingsChanged += OnDisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged += OnDisplaySettingsChanged;
         }
 
-        private void OnDisplaySettingsChanging(object sender, EventArgs e)
+        private void OnDisplaySettingsChanged(object sender, EventArgs e)
         {
             ChangeSize();
         }
@@ -42,7 +42,7 @@ namespace Views
         private void OnCancelMouseDown(object e, MouseButtonEventArgs x)
         {
             this.Close();
-            SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanged;
         }
     }
 }

@@ -27,7 +27,7 @@ namespace Views
         {
             rootModel = model;
             Initialize();
-            SystemEvents.DisplaySettingsChanged += OnDisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged += OnDisplaySettingsChanged;
         }
 
         public void AddCompletedListener(EventHandler<EventArgs> handler)
@@ -40,7 +40,7 @@ namespace Views
             Completed -= handler;
         }
 
-        private void OnDisplaySettingsChanging(object sender, EventArgs e)
+        private void OnDisplaySettingsChanged(object sender, EventArgs e)
         {
             UpdateSizes();
         }
@@ -216,7 +216,7 @@ namespace Views
             {
                 Completed(this, null);
             }
-            SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanged;
         }
 
         private void OnCloudChecked(object param)

@@ -22,10 +22,10 @@ public sealed class ImportViewModel2 : ViewModelBase
     {
         rootModel = model;
         doTextChanges();
-        SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
     }
 
-    private void SystemEvents_DisplaySettingsChanging(object sender, EventArgs e)
+    private void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)
     {
         doTextChanges();
     }
@@ -106,7 +106,7 @@ public sealed class ImportViewModel2 : ViewModelBase
         {
             Closed(this, args);
             WindowManager.HideTouchKeyboard();
-            SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
     }
 

@@ -228,7 +228,7 @@ public sealed class SettingsViewModel2 : ViewModelBase, IViewModel
 		settingsModel = base.rootModel.ssModel;
 		watchDogCheckBox = base.rootModel.ssModel.WatchDogService;
 		Initialize();
-		SystemEvents.DisplaySettingsChanged += OnDisplaySettingsChanging;
+		SystemEvents.DisplaySettingsChanged += OnDisplaySettingsChanged;
 	}
 
 	public void AddClosedHandler(EventHandler<System.EventArgs> e)
@@ -335,7 +335,7 @@ public sealed class SettingsViewModel2 : ViewModelBase, IViewModel
 		while (handler != handler2);
 	}
 
-	private void OnDisplaySettingsChanging(object e, System.EventArgs x)
+	private void OnDisplaySettingsChanged(object e, System.EventArgs x)
 	{
 		UpdateSettingsListSize();
 	}
@@ -2191,7 +2191,7 @@ public sealed class SettingsViewModel2 : ViewModelBase, IViewModel
 		base.rootModel.ssModel.WatchDogService = watchDogCheckBox;
 		AppHelpers.SaveModelToFile(base.rootModel, string.Empty, false);
 		RaiseClosed();
-		SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanging;
+		SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanged;
 	}
 
 	public string IconSize

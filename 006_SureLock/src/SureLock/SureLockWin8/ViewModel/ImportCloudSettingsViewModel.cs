@@ -38,10 +38,10 @@ namespace SureLockWin8.ViewModel
             _mainMenuViewModel = mainMenuViewModel;
             rootModel = rm;
             InitView();
-            SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanging);
+            SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanged);
         }
         
-        void SystemEvents_DisplaySettingsChanging(object sender, EventArgs e)
+        void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)
         {
             SetDimensions();
         }
@@ -231,7 +231,7 @@ namespace SureLockWin8.ViewModel
                 this.RequestClose(this, null);
                 WindowManager.HideTouchKeyboard();                                                                
             }
-            SystemEvents.DisplaySettingsChanged -= new EventHandler(SystemEvents_DisplaySettingsChanging);
+            SystemEvents.DisplaySettingsChanged -= new EventHandler(SystemEvents_DisplaySettingsChanged);
         }
 
         public int SelectedIndex

@@ -49,7 +49,7 @@ public sealed class WebsiteSettingsViewModel : ViewModelBase, IViewModel
         rootModel = model;
         UpdateColumnWidths();
         InitializeWebsites();
-        SystemEvents.DisplaySettingsChanged += OnDisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged += OnDisplaySettingsChanged;
     }
     #endregion
 
@@ -106,7 +106,7 @@ public sealed class WebsiteSettingsViewModel : ViewModelBase, IViewModel
         }
     }
 
-    private void OnDisplaySettingsChanging(object sender, EventArgs e)
+    private void OnDisplaySettingsChanged(object sender, EventArgs e)
     {
         UpdateColumnWidths();
     }
@@ -327,7 +327,7 @@ public sealed class WebsiteSettingsViewModel : ViewModelBase, IViewModel
         SettingsLoader.PropagateIconSettings(ref rootModel);
         AppHelpers.SaveModelToFile(rootModel, string.Empty, false);
         RaiseFinished();
-        SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanged;
     }
 
     public void RaiseFinished()

@@ -176,7 +176,7 @@ public sealed class ApplicationSettingsViewModel : ViewModelBase, IViewModel
         this.rootModel = initRootModel;
         this.SetColumnsWidth();
         this.HideExtraApplications();
-        SystemEvents.DisplaySettingsChanged += this.SystemEvents_DisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged += this.SystemEvents_DisplaySettingsChanged;
     }
 
     #region Finished
@@ -224,7 +224,7 @@ public sealed class ApplicationSettingsViewModel : ViewModelBase, IViewModel
     /// </summary>
     /// <param name="sender">Determines sender</param>
     /// <param name="e">Determines event data</param>
-    private void SystemEvents_DisplaySettingsChanging(object sender, EventArgs e)
+    private void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)
     {
         this.SetColumnsWidth();
     }
@@ -950,7 +950,7 @@ public sealed class ApplicationSettingsViewModel : ViewModelBase, IViewModel
         SettingsLoader.PropagateIconSettings(ref this.rootModel);
         AppHelpers.SaveModelToFile(this.rootModel, string.Empty, false);
         this.NotifyFinished();
-        SystemEvents.DisplaySettingsChanged -= this.SystemEvents_DisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged -= this.SystemEvents_DisplaySettingsChanged;
     }
     #endregion
 

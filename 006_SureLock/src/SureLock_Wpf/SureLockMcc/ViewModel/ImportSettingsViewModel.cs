@@ -21,7 +21,7 @@ namespace SureLockWin8.ViewModel
         {
             baseModel = bm;
             InitView();
-            SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
         }
 
         #region Implementation
@@ -39,7 +39,7 @@ namespace SureLockWin8.ViewModel
         public event EventHandler<EventArgs> showLoadingScreen;
         public event EventHandler<EventArgs> hideLoadingScreen;
 
-        private void SystemEvents_DisplaySettingsChanging(object sender, EventArgs e)
+        private void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)
         {
             InitView();
         }
@@ -148,7 +148,7 @@ namespace SureLockWin8.ViewModel
             {
                 Close(this, e);
                 Taskbar.HideKeyboard();
-                SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanging;
+                SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
             }
         }
 

@@ -31,7 +31,7 @@ private string fileNameValue;
         this.rootModel = rootmodel;
         this.Filename = this.rootModel.AutoImportFileName;
         SetViewSizeAndPosition();
-        SystemEvents.DisplaySettingsChanged += DisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged += DisplaySettingsChanged;
     }
 
     public void AddCloseHandler(EventHandler<EventArgs> handler)
@@ -44,7 +44,7 @@ private string fileNameValue;
         OnOKClicked -= handler;
     }
 
-    private void DisplaySettingsChanging(object sender, EventArgs e)
+    private void DisplaySettingsChanged(object sender, EventArgs e)
     {
         SetViewSizeAndPosition();
     }
@@ -168,7 +168,7 @@ private string fileNameValue;
             rootModel.AutoImportFileName = Filename;
             if (OnOKClicked != null)
                 OnOKClicked(this, null);
-            SystemEvents.DisplaySettingsChanged -= DisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged -= DisplaySettingsChanged;
         }
         else
         {
@@ -231,7 +231,7 @@ private string fileNameValue;
        
         if (OnOKClicked != null)
             OnOKClicked(this, null);
-        SystemEvents.DisplaySettingsChanged -= DisplaySettingsChanging;
+        SystemEvents.DisplaySettingsChanged -= DisplaySettingsChanged;
         
     }
 

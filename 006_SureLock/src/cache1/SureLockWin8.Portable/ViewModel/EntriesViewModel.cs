@@ -25,7 +25,7 @@ public sealed class EntriesViewModel : ViewModelBase, IViewModel
     {
         rootModel = model;
         SetLayout();
-        Microsoft.Win32.SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanging;
+        Microsoft.Win32.SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
     }
 
     #region Required events for DialogWindowBehavior
@@ -42,7 +42,7 @@ public sealed class EntriesViewModel : ViewModelBase, IViewModel
         }
     }
 
-    private void SystemEvents_DisplaySettingsChanging(object sender, EventArgs e)
+    private void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)
     {
         SetLayout();
     }
@@ -287,7 +287,7 @@ public sealed class EntriesViewModel : ViewModelBase, IViewModel
         }
 
         //To Remove event handlers
-        Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanging;
+        Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
     }
 
 

@@ -40,7 +40,7 @@ public sealed class IconSizeViewModel2 : ViewModelBase
         this.rootModel = rootModel;
         this.SetRadioButton(rootModel.ssModel.IconSize);
         resolutionSetting();
-        SystemEvents.DisplaySettingsChanged += new System.EventHandler(this.OnDisplaySettingsChanging);
+        SystemEvents.DisplaySettingsChanged += new System.EventHandler(this.OnDisplaySettingsChanged);
 
     }
     #endregion
@@ -62,7 +62,7 @@ public sealed class IconSizeViewModel2 : ViewModelBase
     /// </summary>
     /// <param name="sender"></param>
     /// <param name="e"></param>
-    private void OnDisplaySettingsChanging(object sender, EventArgs e)
+    private void OnDisplaySettingsChanged(object sender, EventArgs e)
     {
         resolutionSetting();
     }
@@ -360,7 +360,7 @@ public sealed class IconSizeViewModel2 : ViewModelBase
             
         }
 
-        SystemEvents.DisplaySettingsChanged -= new System.EventHandler(OnDisplaySettingsChanging);
+        SystemEvents.DisplaySettingsChanged -= new System.EventHandler(OnDisplaySettingsChanged);
     }
 
     #region customIconSizeView functionality

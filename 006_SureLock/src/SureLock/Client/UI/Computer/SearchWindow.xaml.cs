@@ -9,7 +9,7 @@ namespace App.Views
         public SearchWindow()
         {
             InitializeComponent();
-            SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
             IsVisibleChanged += (s, e) =>
             {
                 if (Visibility == Visibility.Visible)
@@ -21,7 +21,7 @@ namespace App.Views
             CenterOnScreen();
         }
 
-        private void SystemEvents_DisplaySettingsChanging(object sender, System.EventArgs e)
+        private void SystemEvents_DisplaySettingsChanged(object sender, System.EventArgs e)
         {
             CenterOnScreen();
         }
@@ -36,7 +36,7 @@ namespace App.Views
 
         private void Window_Unloaded(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
     }
 }

@@ -13,21 +13,21 @@ namespace App.Views
         public UnlockWindow()
         {
             InitializeComponent();
-            SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
             CenterOnScreen2();
             InputBox.Focus();
         }
         #endregion
 
         #region Events
-        void SystemEvents_DisplaySettingsChanging(object sender, System.EventArgs e)
+        void SystemEvents_DisplaySettingsChanged(object sender, System.EventArgs e)
         {
             CenterOnScreen2();
         }
 
         private void Window_Closing(object sender, CancelEventArgs e)
         {
-            SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
         #endregion
 

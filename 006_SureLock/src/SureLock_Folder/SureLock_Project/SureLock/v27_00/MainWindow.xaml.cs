@@ -262,7 +262,7 @@ namespace App.Views
         }
 
         //Adjust size of this window based on OS screen resolution change.
-        void Desktop_DisplaySettingsChanging(object sender, EventArgs e)
+        void Desktop_DisplaySettingsChanged(object sender, EventArgs e)
         {
             DisplayHelper.DisableTabletSupport(); AdjustWindow();
         }
