@@ -53,7 +53,7 @@ namespace SureFox.Code
                 //With blocked websites, the newer browser's rule (UrlFilter): every site but the blocked ones.
                 if (Settings.GetBlockedWebsites()?.Count > 0)
                 {
-                    return urlFilter.IsUrlBlocked(url);
+                    return urlFilter.IsOutsideBlockedList(url);
                 }
                 if (allowedWebsites != null && allowedWebsites.Count > 0 && Settings != null)
                 {

@@ -29,7 +29,7 @@ public sealed class UrlFilter
 
             if (blockedList != null && blockedList.Count != 0 && settingsLoader != null)
             {
-                returnValue = IsUrlBlocked(uri);
+                returnValue = IsOutsideBlockedList(uri);
             }
             else if (webList != null && webList.Count != 0 && settingsLoader != null)
             {
@@ -110,7 +110,7 @@ public sealed class UrlFilter
         return returnValue;
     }
 
-    public bool IsUrlBlocked(Uri uri)
+    public bool IsOutsideBlockedList(Uri uri)
     {
         bool returnValue = true;
         var url = uri.ToString();
