@@ -30,7 +30,7 @@ namespace StartKiosk
         public static void Save(RegistryKey key, RegistryKey accountKey, string user, string password, string domain, bool option, bool startOption)
         {
             key.SetValue(StringTable.bn(1835064460), user);
-            key.SetValue(StringTable.bn(1835064919), PasswordCrypto.dg(password, false));
+            key.SetValue(StringTable.bn(1835064919), PasswordCrypto.Crypt(password, false));
             key.SetValue(StringTable.bn(1835064920), domain);
             key.SetValue(StringTable.bn(1835064878), StringTable.bn(startOption ? 1835064206 : 1835063929));
             SetOption(accountKey, option);

@@ -22,7 +22,7 @@ namespace StartKiosk
 
         private void StartButton_Click(object sender, RoutedEventArgs e)
         {
-            StartupOptions.db(reboot);
+            StartupOptions.Start(reboot);
             Close();
         }
     }

@@ -10,15 +10,15 @@ namespace SureLock.Tests
         [Fact]
         public void PasscodeReset_TheDeviceTakesThePasscodeThatGetPasscodeGivesForItsCode()
         {
-            string code = PasscodeHelper.egy(6);
-            Assert.Equal(code, PasscodeHelper.egy(6)); // the code shown is the one checked
+            string code = PasscodeHelper.GetCode(6);
+            Assert.Equal(code, PasscodeHelper.GetCode(6)); // the code shown is the one checked
 
-            string passcode = al.zk(new RootModel(true), code);
-            Assert.Equal(code.Substring(0, 3), new PasscodeHelper().egx(passcode));
-            Assert.Null(new PasscodeHelper().egx("123456"));
+            string passcode = PasscodeVerbs.GetPasscode(new RootModel(true), code);
+            Assert.Equal(code.Substring(0, 3), new PasscodeHelper().CodeOfPasscode(passcode));
+            Assert.Null(new PasscodeHelper().CodeOfPasscode("123456"));
 
-            PasscodeHelper.ehb("used");
-            Assert.NotEqual(code, PasscodeHelper.egy(6));
+            PasscodeHelper.CodeUsed("used");
+            Assert.NotEqual(code, PasscodeHelper.GetCode(6));
         }
     }
 }

@@ -33,7 +33,7 @@ namespace SureLock.Tests
             {
                 SessionSettings.Save(key, account, "kiosk", "secret", "DOMAIN", true, false);
                 Assert.Equal("kiosk", key.GetValue(RegistrySettings.StringTable.bn(1835064460)));
-                Assert.Equal("secret", PasswordCrypto.dg((string)key.GetValue(RegistrySettings.StringTable.bn(1835064919)), true));
+                Assert.Equal("secret", PasswordCrypto.Crypt((string)key.GetValue(RegistrySettings.StringTable.bn(1835064919)), true));
                 Assert.Equal("DOMAIN", key.GetValue(RegistrySettings.StringTable.bn(1835064920)));
                 // the window checks the option on "1" and the start option on "True"
                 Assert.Equal(RegistrySettings.StringTable.bn(1835065298), account.GetValue(RegistrySettings.StringTable.bn(1835065259)));

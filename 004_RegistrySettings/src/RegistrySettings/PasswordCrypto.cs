@@ -9,7 +9,7 @@ namespace RegistrySettings
     {
         private const string Passphrase = "Start Kiosk";
 
-        public static string dg(string text, bool decrypt)
+        public static string Crypt(string text, bool decrypt)
         {
             return decrypt ? MD5.DecryptString(text, Passphrase) : MD5.EncryptString(text, Passphrase);
         }

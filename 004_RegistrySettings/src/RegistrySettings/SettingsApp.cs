@@ -30,13 +30,13 @@ namespace RegistrySettings
                 else if (args.Length == 1 && args[0].Equals(StringTable.bn(1835064963)))
                 {
                     bool option = false;
-                    StartupOptions.db(option);
+                    StartupOptions.Start(option);
                 }
                 else if (args.Length == 2 && args[0].Equals(StringTable.bn(1835064963))
                     && args[1].Equals(StringTable.bn(1835064983)))
                 {
                     bool option = true;
-                    StartupOptions.db(option);
+                    StartupOptions.Start(option);
                 }
             }
             catch (Exception ex)

@@ -104,7 +104,7 @@ namespace RegistrySettings
                         passwordValue = storedPassword;
                         try
                         {
-                            this.Credentials.password.Password = PasswordCrypto.dg(passwordValue.ToString(), true);
+                            this.Credentials.password.Password = PasswordCrypto.Crypt(passwordValue.ToString(), true);
                         }
                         catch (Exception)
                         {

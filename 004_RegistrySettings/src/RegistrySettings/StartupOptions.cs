@@ -8,7 +8,7 @@ namespace RegistrySettings
     /// </summary>
     public static class StartupOptions
     {
-        public static void db(bool reboot)
+        public static void Start(bool reboot)
         {
             foreach (var command in Commands(reboot))
             {

@@ -15,13 +15,13 @@ namespace KioskShell {
     public sealed partial class KioskApplication : Application {
         private RootModel rootModel;
         private string settingsPath;
-        public static il SharedSession = null;
+        public static SessionMonitor SharedSession = null;
         private bool contentLoaded;
 
         public KioskApplication() {
             Logger.LogMessage(ResourceKeys.rl(2096602021));
             if (IsCustomShellSet()) {
-                ab.tf();
+                ShellStart.UseExeFolder();
             }
 
             settingsPath = AppHelpers.ResolveSettingsPath(string.Empty);
@@ -45,7 +45,7 @@ namespace KioskShell {
 
         private void ApplyTaskbarSetting() {
             if (this.rootModel.ssModel.EnableTaskbar) return;
-            DisplayManager.byf();
+            DisplayManager.HideTaskbar();
         }
 
         public static bool IsCustomShellSet() {
@@ -65,14 +65,14 @@ namespace KioskShell {
 
         private void StoreDisplaySettings() {
             Microsoft.Win32.RegistryKey key = null;
-            di displaySettings = null;
+            SessionPolicy displaySettings = null;
             try {
                 key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(ResourceKeys.rl(2096601864), true);
                 if (key != null) {
-                    displaySettings = kp.dzr();
+                    displaySettings = SessionHandler.StartPolicy();
                     if (displaySettings != null) {
-                        key.SetValue(ResourceKeys.rl(2096601896), displaySettings.bkn(), RegistryValueKind.DWord);
-                        key.SetValue(ResourceKeys.rl(2096601818), displaySettings.bkl(), RegistryValueKind.DWord);
+                        key.SetValue(ResourceKeys.rl(2096601896), displaySettings.ResetBroken(), RegistryValueKind.DWord);
+                        key.SetValue(ResourceKeys.rl(2096601818), displaySettings.SingleSessionPerUser(), RegistryValueKind.DWord);
                     }
                     key.Close();
                 }
@@ -91,14 +91,14 @@ namespace KioskShell {
                     Current.Shutdown();
                 } else if (args.Args[0].Equals(ResourceKeys.rl(2096601855))) {
                     if (SharedSession == null) {
-                        SharedSession = new il();
-                        SharedSession.dfo();
+                        SharedSession = new SessionMonitor();
+                        SharedSession.Start();
                     }
                     this.ApplyTaskbarSetting();
                     this.StoreDisplaySettings();
                     this.SessionEnding += new SessionEndingCancelEventHandler(delegate (object sessionSender, SessionEndingCancelEventArgs sessionArgs) {
                         if (sessionArgs.ReasonSessionEnding == ReasonSessionEnding.Shutdown || sessionArgs.ReasonSessionEnding == ReasonSessionEnding.Logoff) {
-                            kp.dzu();
+                            SessionHandler.GiveTaskbarBack();
                         }
                     });
 
@@ -110,20 +110,20 @@ namespace KioskShell {
                     var mainWindow = new MainWindow { DataContext = viewModel };
                     IntPtr hwnd = new WindowInteropHelper(mainWindow).EnsureHandle();
                     mainWindow.OnWindowHandleReady(hwnd);
-                    viewModel.dqh(hwnd);
+                    viewModel.SetShellHandle(hwnd);
                     mainWindow.Show();
                     AppHelpers.RegisterDriveMenuEntries();
                     Utils.SetBrowserRegistry(false, ResourceKeys.rl(2096601835));
                 } else if (args.Args[0].Equals(ResourceKeys.rl(2096601758)) && args.Args.Length == 2) {
                     string msg = args.Args[1];
-                    string retMsg = al.zk(this.rootModel, msg);
+                    string retMsg = PasscodeVerbs.GetPasscode(this.rootModel, msg);
                     Win32.AttachConsole(-1);
                     Console.WriteLine(retMsg);
                     this.Shutdown(0);
                 } else if (args.Args[0].Equals(ResourceKeys.rl(2096601740)) && args.Args.Length == 3) {
                     string msg = args.Args[1];
                     string msg1 = args.Args[2];
-                    string retMsg = al.zj(rootModel, msg, msg1);
+                    string retMsg = PasscodeVerbs.ResetPassword(rootModel, msg, msg1);
                     AppHelpers.SaveModelToFile(this.rootModel, string.Empty, false);
                     Win32.AttachConsole(-1);
                     Console.WriteLine(retMsg);
@@ -153,7 +153,7 @@ namespace KioskShell {
 
         private void HandleSessionEnding(object sender, SessionEndingCancelEventArgs args) {
             if (args.ReasonSessionEnding == ReasonSessionEnding.Shutdown || args.ReasonSessionEnding == ReasonSessionEnding.Logoff) {
-                kp.dzu();
+                SessionHandler.GiveTaskbarBack();
             }
         }
 

@@ -52,7 +52,7 @@ namespace KioskShell
             return sites.Where(site => !site.HideURL).ToArray();
         }
 
-        public void dqh(IntPtr handle)
+        public void SetShellHandle(IntPtr handle)
         {
             shellHandle = handle;
         }
@@ -113,7 +113,7 @@ namespace KioskShell
         {
             if (start && !rootModel.ssModel.EnableTaskbar)
             {
-                DisplayManager.byf();
+                DisplayManager.HideTaskbar();
             }
             else if (start)
             {

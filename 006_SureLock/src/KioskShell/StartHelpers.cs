@@ -12,12 +12,12 @@ using Utility.Logger;
 /// <summary>
 /// Runs when SureLock is set as the Windows shell.
 /// </summary>
-public static class ab
+public static class ShellStart
 {
     /// <summary>
     /// Started by Winlogon as the shell, SureLock starts in System32: work from the exe's folder.
     /// </summary>
-    public static void tf()
+    public static void UseExeFolder()
     {
         Environment.CurrentDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
     }
@@ -27,39 +27,39 @@ public static class ab
 /// Terminal-services session policy that SureLock stores at start (HKLM policy DWORDs fResetBroken and
 /// fSingleSessionPerUser).
 /// </summary>
-public sealed class di
+public sealed class SessionPolicy
 {
     private readonly int resetBroken;
     private readonly int singleSession;
 
-    public di(int resetBroken, int singleSession)
+    public SessionPolicy(int resetBroken, int singleSession)
     {
         this.resetBroken = resetBroken;
         this.singleSession = singleSession;
     }
 
-    public int bkn() { return resetBroken; }
+    public int ResetBroken() { return resetBroken; }
 
-    public int bkl() { return singleSession; }
+    public int SingleSessionPerUser() { return singleSession; }
 }
 
 /// <summary>
 /// Session handling: the policy to store at start, and what to undo when the user logs off or shuts down.
 /// </summary>
-public static class kp
+public static class SessionHandler
 {
     /// <summary>
     /// A broken remote session is ended, and each user has one session only (none runs behind the kiosk).
     /// </summary>
-    public static di dzr()
+    public static SessionPolicy StartPolicy()
     {
-        return new di(1, 1);
+        return new SessionPolicy(1, 1);
     }
 
     /// <summary>
     /// Logoff or shutdown: give the Windows taskbar back.
     /// </summary>
-    public static void dzu()
+    public static void GiveTaskbarBack()
     {
         DisplayManager.ShowTaskbar(true);
     }
@@ -68,9 +68,9 @@ public static class kp
 /// <summary>
 /// Session monitor: locks the kiosk again when the session is unlocked or reconnected.
 /// </summary>
-public sealed class il
+public sealed class SessionMonitor
 {
-    public void dfo()
+    public void Start()
     {
         SystemEvents.SessionSwitch += (sender, e) =>
         {
@@ -99,7 +99,7 @@ public static class DisplayManager
     /// <summary>
     /// Hides the Windows taskbar (SureLock's own taskbar setting is off).
     /// </summary>
-    public static void byf()
+    public static void HideTaskbar()
     {
         ShowTaskbar(false);
     }
@@ -124,12 +124,12 @@ public static class DisplayManager
 /// <summary>
 /// The command-line verbs GetPasscode and ResetPassword (also what the ISureLock host answers).
 /// </summary>
-public static class al
+public static class PasscodeVerbs
 {
     /// <summary>
-    /// GetPasscode: the passcode that resets the admin password, for the code the device shows (PasscodeHelper.egy).
+    /// GetPasscode: the passcode that resets the admin password, for the code the device shows (PasscodeHelper.GetCode).
     /// </summary>
-    public static string zk(RootModel rootModel, string code)
+    public static string GetPasscode(RootModel rootModel, string code)
     {
         if (string.IsNullOrWhiteSpace(code))
         {
@@ -141,10 +141,10 @@ public static class al
     /// <summary>
     /// ResetPassword: sets the admin password when the passcode is one that GetPasscode gave.
     /// </summary>
-    public static string zj(RootModel rootModel, string passcode, string newPassword)
+    public static string ResetPassword(RootModel rootModel, string passcode, string newPassword)
     {
-        // the passcode is read back as on the device's passcode reset (PasscodeHelper.egx)
-        string code = new PasscodeHelper().egx(passcode);
+        // the passcode is read back as on the device's passcode reset (PasscodeHelper.CodeOfPasscode)
+        string code = new PasscodeHelper().CodeOfPasscode(passcode);
         if (string.IsNullOrWhiteSpace(code) || string.IsNullOrEmpty(newPassword))
         {
             return StringTable.rq(-586906979);

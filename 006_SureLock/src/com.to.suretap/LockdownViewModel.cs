@@ -236,8 +236,8 @@ public sealed class LockdownViewModel : ViewModelBase, IViewModel
         Utility.Utils.DisableLockWorkstation(false);
         SleepSettingsViewModel sleepSettings = new SleepSettingsViewModel();
         sleepSettings.ResetPowerPolicies();
-        NativeMethods.dte();
-        NativeMethods.dtd(false);
+        NativeMethods.ClearDisplayRequired();
+        NativeMethods.SetSystemRequired(false);
 
         var processForExplorer = new ProcessStartInfo
         {

@@ -1,8 +1,8 @@
 using System.Runtime.InteropServices;
 
 /// <summary>
-/// Power state calls of the exit (names of the obfuscated build; what they do is read from their call sites:
-/// WaitableTimer.Start calls dtd(true) while it waits to wake the device, the exit calls dte() and dtd(false)).
+/// Power state calls of the exit (what they do is read from their call sites: WaitableTimer.Start calls
+/// SetSystemRequired(true) while it waits to wake the device, the exit calls ClearDisplayRequired() and SetSystemRequired(false)).
 /// </summary>
 public static partial class NativeMethods
 {
@@ -13,13 +13,13 @@ public static partial class NativeMethods
     private static extern uint SetThreadExecutionState(uint flags);
 
     // clears the "display required" state that the power settings set
-    public static void dte()
+    public static void ClearDisplayRequired()
     {
         SetThreadExecutionState(ES_CONTINUOUS);
     }
 
     // keeps the system awake (true) or lets it sleep again (false)
-    public static void dtd(bool required)
+    public static void SetSystemRequired(bool required)
     {
         SetThreadExecutionState(required ? ES_CONTINUOUS | ES_SYSTEM_REQUIRED : ES_CONTINUOUS);
     }

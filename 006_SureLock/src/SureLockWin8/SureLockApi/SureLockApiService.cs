@@ -65,7 +65,7 @@ namespace SureLockWin8.SureLockApi
         {
             return OnUiThread(model =>
             {
-                string answer = al.zj(model, passcode, newPassword);
+                string answer = PasscodeVerbs.ResetPassword(model, passcode, newPassword);
                 AppHelpers.SaveModelToFile(model, settingsPath, false);
                 return answer;
             });
@@ -76,7 +76,7 @@ namespace SureLockWin8.SureLockApi
         /// </summary>
         public string GetResetPasscode(string code)
         {
-            return OnUiThread(model => al.zk(model, code));
+            return OnUiThread(model => PasscodeVerbs.GetPasscode(model, code));
         }
 
         /// <summary>

@@ -77,7 +77,7 @@ public sealed partial class WaitableTimer
         }
         System.Threading.ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(WaitForTimer), this);
         NativeMethods.dtf(true, false);
-        NativeMethods.dtd(true);
+        NativeMethods.SetSystemRequired(true);
     }
 
     private static void WaitForTimer(object state)

@@ -4,8 +4,9 @@ using Utility.Common;
 using Utility.Logger;
 
 /// <summary>
-/// The passcode reset of the admin password: the device shows a code (egy), the administrator gets its passcode from
-/// "SureLockAPI GetPasscode &lt;code&gt;" (al.zk), and the device takes the passcode back (egx; al.zj does the same).
+/// The passcode reset of the admin password: the device shows a code (GetCode), the administrator gets its passcode from
+/// "SureLockAPI GetPasscode &lt;code&gt;" (PasscodeVerbs.GetPasscode), and the device takes the passcode back
+/// (CodeOfPasscode; PasscodeVerbs.ResetPassword does the same).
 /// </summary>
 public sealed class PasscodeHelper
 {
@@ -14,9 +15,9 @@ public sealed class PasscodeHelper
     private static string code;
 
     /// <summary>
-    /// The code the device shows: drawn once and kept until a reset uses it (ehb).
+    /// The code the device shows: drawn once and kept until a reset uses it (CodeUsed).
     /// </summary>
-    public static string egy(int length)
+    public static string GetCode(int length)
     {
         if (code == null || code.Length != length)
         {
@@ -32,9 +33,9 @@ public sealed class PasscodeHelper
     }
 
     /// <summary>
-    /// The first three characters of the code that the passcode was given for; null when it is no passcode of al.zk.
+    /// The first three characters of the code that the passcode was given for; null when it is no passcode of PasscodeVerbs.GetPasscode.
     /// </summary>
-    public string egx(string passcode)
+    public string CodeOfPasscode(string passcode)
     {
         try
         {
@@ -51,7 +52,7 @@ public sealed class PasscodeHelper
     /// <summary>
     /// A reset used the code: logs it, and the next reset shows a new code.
     /// </summary>
-    public static void ehb(string message)
+    public static void CodeUsed(string message)
     {
         Logger.LogMessage(message);
         code = null;

@@ -108,7 +108,7 @@ public sealed class PasscodeViewModel : ViewModelBase, IViewModel
     {
         get
         {
-            return PasscodeHelper.egy(6);
+            return PasscodeHelper.GetCode(6);
         }
     }
 
@@ -149,13 +149,13 @@ public sealed class PasscodeViewModel : ViewModelBase, IViewModel
         else
         {
             string guid = this.RandomPasscode.Substring(0, 3);
-            result = new PasscodeHelper().egx(this.ReceivedPasscode);
+            result = new PasscodeHelper().CodeOfPasscode(this.ReceivedPasscode);
 
             if (guid.Equals(result))
             {
                 this.rootModel.ssModel.Password = MD5.EncryptString(StringTable.rq(-586881247), StringTable.rq(-586882713));
                 Toast.ShowToast(StringTable.rq(-586907039));
-                PasscodeHelper.ehb(StringTable.rq(-586881270));
+                PasscodeHelper.CodeUsed(StringTable.rq(-586881270));
             }
             else
             {
