@@ -1,57 +1,134 @@
-using System.Xml.Serialization;
-
 namespace Utility.Model
 {
-    public class ContextMenuSettingsModel
+    /// <summary>
+    /// Display Settings.
+    /// </summary>
+    [System.Serializable]
+    [System.Xml.Serialization.XmlRoot(IsNullable = true)]
+    public class DisplaySettingsModel
     {
-
-
-        public ContextMenuSettingsModel()
+        /// <summary>
+        /// DisplayStettings constructor.
+        /// </summary>
+        public DisplaySettingsModel()
         {
-            Refresh = true;
-            Stop = true;
-            Back = true;
-            Forward = true;
-            Home = true;
-        }
-        private bool refresh;
-
-        public bool Refresh
-        {
-            get { return refresh; }
-            set { refresh = value; }
-        }
-
-        private bool stop;
-
-        public bool Stop
-        {
-            get { return stop; }
-            set { stop = value; }
+            TitleBar = true;
+            LoadProgress = true;
+            NavigationURL = true;
+            ToastMessage = true;
+            FullScreen = true;
+            Toolbar = false;
+            ContextMenu = true;
+            ContextMenuSettings = new ContextMenuSettingsModel();
+            EnableZoom = true;
+            EnableNetworkDetect = true;
+            EnableTabBrowsing = false;
+            AllowAllWebsites = false;
+            NumberOfTabs = 8;
+            DefaultZoomLevel = 100;
         }
 
-        private bool back;
+        /// <summary>
+        /// Context Menu.
+        /// </summary>
+        public bool ContextMenu { get; set; }
 
-        public bool Back
+        /// <summary>
+        /// TitleBar.
+        /// </summary>
+        public bool TitleBar { get; set; }
+
+        /// <summary>
+        /// LoadProgress.
+        /// </summary>
+        public bool LoadProgress { get; set; }
+
+        /// <summary>
+        /// Navigation URL.
+        /// </summary>
+        public bool NavigationURL { get; set; }
+
+        /// <summary>
+        /// Toast Message for URL empty alert.
+        /// </summary>
+        public bool ToastMessage { get; set; }
+
+        /// <summary>
+        /// Security Warning.
+        /// </summary>
+        public bool SecurityWarning { get; set; }
+
+        /// <summary>
+        /// FullScreen.
+        /// </summary>
+        public bool FullScreen { get; set; }
+
+        /// <summary>
+        /// Toolbar.
+        /// </summary>
+        public bool Toolbar { get; set; }
+
+        /// <summary>
+        /// Enable Zoom.
+        /// </summary>
+        public bool EnableZoom { get; set; }
+
+        /// <summary>
+        /// Default Zoom Level.
+        /// </summary>
+        public int DefaultZoomLevel { get; set; }
+
+        /// <summary>
+        /// Enable Network Detect.
+        /// </summary>
+        public bool EnableNetworkDetect { get; set; }
+
+        /// <summary>
+        /// Enable tab browsing.
+        /// </summary>
+        public bool EnableTabBrowsing { get; set; }
+
+        /// <summary>
+        /// Allow specific websites.
+        /// </summary>
+        public bool AllowAllWebsites { get; set; }
+
+        /// <summary>
+        /// Number of tabs that can be opened.
+        /// </summary>
+        public int NumberOfTabs { get; set; }
+
+        /// <summary>
+        /// Context Menu settings.
+        /// </summary>
+        public ContextMenuSettingsModel ContextMenuSettings { get; set; }
+    }
+
+    /// <summary>
+    /// Wifi SSID and Password.
+    /// </summary>
+    [System.Serializable]
+    public class HotspotSettingsModel
+    {
+        /// <summary>
+        /// Hotspot Constructor.
+        /// </summary>
+        public HotspotSettingsModel()
         {
-            get { return back; }
-            set { back = value; }
+            SSID = string.Empty;
+            Password = string.Empty;
         }
 
-        private bool forward;
+        /// <summary>
+        /// SSID property.
+        /// </summary>
+        [System.Xml.Serialization.XmlElement("SSID")]
+        public string SSID { get; set; }
 
-        public bool Forward
-        {
-            get { return forward; }
-            set { forward = value; }
-        }
-
-        private bool home;
-
-        public bool Home
-        {
-            get { return home; }
-            set { home = value; }
-        }
+        /// <summary>
+        /// Password.
+        /// </summary>
+        [System.Xml.Serialization.XmlElement("Password")]
+        public string Password { get; set; }
     }
 }
