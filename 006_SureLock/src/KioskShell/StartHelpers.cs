@@ -92,7 +92,7 @@ public static class DisplayManager
         IntPtr taskbar = Win32.FindWindow(Constants.SYSTEM_TRAY_WND_CLASS_NAME, null);
         if (taskbar != IntPtr.Zero)
         {
-            Win32.ShowWindow(taskbar, show ? 5 : 0);
+            Win32.ShowWindow(taskbar, show ? ApplicationConstants.SW_SHOW : ApplicationConstants.SW_HIDE);
         }
     }
 
