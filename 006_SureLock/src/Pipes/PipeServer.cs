@@ -73,7 +73,6 @@ internal sealed class PipeServer
         finally
         {
             server.Close();
-            server = null;
             this.StartListening(this.pipeName);
         }
     }

@@ -285,7 +285,6 @@ internal sealed class MobileBroadbandViewModel : ViewModelBase, Utility.Interfac
     private void mobilePinCancelCallBack(object sender, EventArgs e)
     {
         networkManager.RemovePinEnteredHandler(new MobileBroadbandMonitor.PinEnteredHandler(mobilePinVerified));
-        _pinEnteredHandlerAdded = false;
         Refresh(true);
         WindowManager.HideTouchKeyboard();
     }
@@ -320,18 +319,14 @@ internal sealed class MobileBroadbandViewModel : ViewModelBase, Utility.Interfac
         }
     }
 
-    private bool _pinEnteredHandlerAdded = false;
-
     private void MobilePinTextChanged(string mobilePin)
     {
         if (!string.IsNullOrWhiteSpace(mobilePin))
         {
             networkManager.SetFirstInterfaceName(mobilePin);
-            if (!_pinEnteredHandlerAdded)
-            {
-                networkManager.AddPinEnteredHandler(new MobileBroadbandMonitor.PinEnteredHandler(mobilePinVerified));
-                _pinEnteredHandlerAdded = true;
-            }
+            // one handler at a time: the one an earlier PIN added is taken off first
+            networkManager.RemovePinEnteredHandler(new MobileBroadbandMonitor.PinEnteredHandler(mobilePinVerified));
+            networkManager.AddPinEnteredHandler(new MobileBroadbandMonitor.PinEnteredHandler(mobilePinVerified));
         }
     }
 
