@@ -1010,12 +1010,15 @@ static class AppHelpers
     /// Executes script
     /// </summary>
     /// <param name="script">Given script</param>
+    /// <param name="arguments">Values the script reads as $args, never spliced into its text</param>
     /// <returns>Data that is executed</returns>
-    public static Collection<PSObject> RunPowerShellScript(string script)
+    public static Collection<PSObject> RunPowerShellScript(string script, params object[] arguments)
     {
         using (PowerShell ps = PowerShell.Create())
         {
             ps.AddScript(script);
+            foreach (object argument in arguments)
+                ps.AddArgument(argument);
             Collection<PSObject> PSOutput = ps.Invoke();
             return PSOutput;
         }

@@ -197,9 +197,9 @@ public sealed class HotspotManager
             if (File.Exists(ApplicationConstants.HotspotStartScript))
             {
                 string scriptText = File.ReadAllText(ApplicationConstants.HotspotStartScript);
-                scriptText = scriptText.Replace(BridgeConnectionConstants.ReplacementStringSSID, ssid);
-                scriptText = scriptText.Replace(BridgeConnectionConstants.ReplacementStringkey, key);
-                AppHelpers.RunPowerShellScript(scriptText);
+                scriptText = scriptText.Replace(BridgeConnectionConstants.ReplacementStringSSID, "$($args[0])");
+                scriptText = scriptText.Replace(BridgeConnectionConstants.ReplacementStringkey, "$($args[1])");
+                AppHelpers.RunPowerShellScript(scriptText, ssid, key);
                 result = true;
             }
         }
