@@ -102,6 +102,8 @@ namespace SureLock.Tests
             Environment.CurrentDirectory = folder;
             try
             {
+                // a history that can't be read (no table yet) is empty, not an error
+                Assert.Empty(new NotificationItem().ReadItemsFromDatabase());
                 // the table as the Import/Export page creates it (SettingsViewModel.EnsureDatabase, a WPF page)
                 using (var connection = new System.Data.SQLite.SQLiteConnection(StringTable.rq(-586879579)))
                 {

@@ -73,6 +73,8 @@ public sealed class NotificationItem : ViewModelBase
   public ObservableCollection<NotificationItem> ReadItemsFromDatabase()
   {
     ObservableCollection<NotificationItem> pWorks = new ObservableCollection<NotificationItem>();
+    try
+    {
     using (SQLiteConnection pCon = new SQLiteConnection(Utility.Database.SQLiteDBManager.LiteDBConnectionString))
     {
     pCon.Open();
@@ -90,6 +92,11 @@ public sealed class NotificationItem : ViewModelBase
       pWorks.Add(pEvents);
     }
     }
+    }
+    }
+    catch (Exception exception)
+    {
+      Logger.LogException(exception);
     }
     return new ObservableCollection<NotificationItem>(from e in pWorks orderby e.Timestamp descending select e);
   }
