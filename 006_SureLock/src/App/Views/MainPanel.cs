@@ -165,7 +165,7 @@ namespace App.Views
             // タスクバー情報取得
             Utility.Common.Win32.MinimizedMetrics metrix = default(Utility.Common.Win32.MinimizedMetrics);
             metrix.cbSize = (uint)System.Runtime.InteropServices.Marshal.SizeOf(metrix);
-            Utility.Common.Win32.SystemParametersInfo(Utility.Common.Win32.SPI.SPI_GETMINIMIZEDMETRICS, metrix.cbSize, ref metrix, 0);
+            Utility.Common.Win32.SystemParametersInfo(Utility.Common.Win32.SPI.SPI_GETWORKAREA, metrix.cbSize, ref metrix, 0);
 
             // 高さ、幅を変更する
             this.Height = metrix.iVertGap;
