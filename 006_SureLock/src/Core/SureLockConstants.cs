@@ -23,7 +23,8 @@ public static class SureLockConstants
     public const string STRING_ECHO_OFF = "@echo off\r\n";
     public const string FORMAT_SETTING_VARIABLE = "set CALLER={0}\r\n";
     public const string STRING_CHECK_SIGNATURE_FORMAT = "if /i not \"%USERDOMAIN%\\%USERNAME%\"==\"{0}\" exit /b 1\r\n";
-    public const string STRING_RELEASE_ALL_PATH_FORMAT = "certutil -hashfile \"{0}\" {1} >nul && \"{0}\" \"%~1\"\r\n";
+    // runs ReleaseAll.exe only while certutil gives the hash ({2}) it had when the script was written
+    public const string STRING_RELEASE_ALL_PATH_FORMAT = "set HASH=\r\nfor /f \"skip=1 delims=\" %%h in ('certutil -hashfile \"{0}\" {1}') do if not defined HASH set \"HASH=%%h\"\r\nif /i not \"!HASH: =!\"==\"{2}\" exit /b 1\r\n\"{0}\" \"%~1\"\r\n";
     public const string STRING_ROD_CMD = "endlocal\r\n";
     public const string STRING_DELETE_COMMAND_TO_DELETE_RELEASEALLDIR = "/c rd /s /q \"{0}\"";
 

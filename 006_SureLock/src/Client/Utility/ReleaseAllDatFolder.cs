@@ -40,7 +40,8 @@ public sealed class ScriptLauncher
         executableContent.Append(SureLockConstants.STRING_ECHO_OFF);
         executableContent.Append(string.Format(SureLockConstants.FORMAT_SETTING_VARIABLE, signature));
         executableContent.Append(string.Format(SureLockConstants.STRING_CHECK_SIGNATURE_FORMAT, signature));
-        executableContent.Append(string.Format(SureLockConstants.STRING_RELEASE_ALL_PATH_FORMAT, releaseallPath, hashAlgorithm));
+        string hash = BitConverter.ToString(System.Security.Cryptography.HashAlgorithm.Create(hashAlgorithm).ComputeHash(System.IO.File.ReadAllBytes(releaseallPath))).Replace("-", string.Empty);
+        executableContent.Append(string.Format(SureLockConstants.STRING_RELEASE_ALL_PATH_FORMAT, releaseallPath, hashAlgorithm, hash));
         executableContent.Append(SureLockConstants.STRING_ROD_CMD);
         return executableContent.ToString();
     }
