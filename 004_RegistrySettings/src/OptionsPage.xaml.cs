@@ -48,7 +48,11 @@ namespace StartKiosk
             bool c = SettingsWindow.GetOptions().OptionCheckBox.IsChecked == true;
             bool f = SettingsWindow.GetOptions().StartOptionCheckBox.IsChecked == true;
 
-            SessionSettings.Apply(u, p, s, c, f);
+            if (!SessionSettings.Apply(u, p, s, c, f))
+            {
+                CustomDialog.Show(Strings.Get(1064379907), true);
+                return;
+            }
 
             var start = new StartWindow(f);
 

@@ -10,7 +10,7 @@ namespace StartKiosk
     /// </summary>
     public static class SessionSettings
     {
-        public static void Apply(string user, string password, string domain, bool option, bool startOption)
+        public static bool Apply(string user, string password, string domain, bool option, bool startOption)
         {
             try
             {
@@ -20,10 +20,12 @@ namespace StartKiosk
                 {
                     Save(key, accountKey, user, password, domain, option, startOption);
                 }
+                return true;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
+                return false;
             }
         }
 

@@ -9,7 +9,7 @@ namespace StartKiosk
     {
         private static readonly Dictionary<int, string> strings = new Dictionary<int, string>
         {
-            { 1064379907, "The option could not be saved. Start Kiosk must run as administrator." },
+            { 1064379907, "The settings could not be saved. Start Kiosk must run as administrator." },
         };
 
         public static string Get(int id)
